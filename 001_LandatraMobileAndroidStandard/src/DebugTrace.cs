@@ -1,0 +1,11 @@
+using MvvmCross.Logging;
+
+namespace Landatra.Mobile.Android.Standard
+{
+    public class DebugTrace
+    {
+        public DebugTrace()
+        {
+        }
+    }
+}

@@ -1,0 +1,341 @@
+using System;
+using System.Threading.Tasks;
+using Android;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Gms.Common.Apis;
+using Android.Gms.Location;
+using Android.Locations;
+using Android.OS;
+using AndroidX.AppCompat.App;
+using AndroidX.Core.App;
+using AndroidX.Core.Content;
+using AndroidX.Preference;
+using MvvmCross;
+using MvvmCross.Base;
+using MvvmCross.Exceptions;
+using MvvmCross.Platforms.Android;
+using Landatra.Mobile.Android.Standard.Helper;
+using Landatra.Mobile.Core.Standard.Interface.Service;
+using Landatra.Mobile.Core.Standard.Model;
+using Landatra.Mobile.Core.Standard.ViewModel;
+using Location = Landatra.Mobile.Core.Standard.Model.Location;
+
+
+namespace Landatra.Mobile.Android.Standard.UiService
+{
+    /// <summary>
+    /// Android implementation of the location permission flow. Preference keys
+    /// "is_location_permission_checked" and "location_permission_deny" are shared with the dialog
+    /// below and must stay in step.
+    /// </summary>
+    public class PermissionService : IPermissionService
+    {
+        [Obsolete]
+        private GoogleApiClient _googleApiClient;
+
+        public bool IsLocationPermissionGranted()
+        {
+            var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+
+            // A stored "Deny" from the custom dialog wins over everything else, so this returns
+            // false even when a provider is on.
+            var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mc.Activity).GetBoolean("location_permission_deny", false);
+            if (isUserDeny)
+            {
+                return false;
+            }
+
+            var gpsStatus = (LocationManager) mc.Activity.GetSystemService(Context.LocationService);
+
+            var isGpsOn = false;
+            var isNetworkOn = false;
+            // IsProviderEnabled can throw on some devices; a throw counts as the provider being
+            // off, not as an error.
+            try
+            {
+                isGpsOn = gpsStatus.IsProviderEnabled(LocationManager.GpsProvider);
+            }
+            catch (Exception e)
+            {
+            }
+
+            try
+            {
+                isNetworkOn = gpsStatus.IsProviderEnabled(LocationManager.NetworkProvider);
+            }
+            catch (Exception e)
+            {
+            }
+
+            // Either GPS or the network provider is enough; only both off counts as no location.
+            if (isGpsOn == false && isNetworkOn == false) return false;
+
+            return true;
+        }
+
+        public async Task<bool> IsLocationAccessNeedToOn()
+        {
+            return false;
+        }
+
+        [Obsolete]
+        public async Task<bool> IsLocationEnablePermissionGranted()
+        {
+            var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+
+            var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mc.Activity).GetBoolean("location_permission_deny", false);
+            if (isUserDeny)
+            {
+                return false;
+            }
+
+            var gpsStatus = (LocationManager) mc.Activity.GetSystemService(Context.LocationService);
+
+            var isGpsOn = false;
+            var isNetworkOn = false;
+            try
+            {
+                isGpsOn = gpsStatus.IsProviderEnabled(LocationManager.GpsProvider);
+            }
+            catch (Exception e)
+            {
+            }
+
+            try
+            {
+                isNetworkOn = gpsStatus.IsProviderEnabled(LocationManager.NetworkProvider);
+            }
+            catch (Exception e)
+            {
+            }
+
+            // Only when both providers are off is the system settings prompt shown; its outcome
+            // becomes the result.
+            if (isGpsOn == false && isNetworkOn == false)
+            {
+                var userLocation = await EnableLocation(mc.Activity);
+                return userLocation;
+            }
+
+            return true;
+        }
+
+        [Obsolete]
+        private Task<bool> EnableLocation(Activity activity)
+        {
+            // Completed by CallBack, either right away from the settings check or later when a
+            // LocationCallBack message arrives after the resolution dialog.
+            var tcs = new TaskCompletionSource<bool>();
+
+            _googleApiClient = new GoogleApiClient.Builder(activity)
+                .AddConnectionCallbacks(() =>
+                {
+                    var mLocationRequest = LocationRequest.Create();
+                    mLocationRequest.SetPriority(LocationRequest.PriorityHighAccuracy);
+                    // Interval 10 s and fastest 5 s are in milliseconds; they only shape the
+                    // settings check, and no updates are requested here.
+                    mLocationRequest.SetInterval(10 * 1000L);
+                    mLocationRequest.SetFastestInterval(5 * 1000L);
+
+                    var settingsBuilder = new LocationSettingsRequest.Builder()
+                        .AddLocationRequest(mLocationRequest);
+
+                    // Makes the settings dialog always appear, even if the user has dismissed it
+                    // before.
+                    settingsBuilder.SetAlwaysShow(true);
+
+                    var result = LocationServices.SettingsApi
+                        .CheckLocationSettings(_googleApiClient, settingsBuilder.Build());
+
+                    result.SetResultCallback(new CallBack(onCallBack: tcs.SetResult, activity));
+                })
+
+                .AddApi(LocationServices.API)
+                .Build();
+
+            // The settings check runs only after connection succeeds; if connection never
+            // succeeds, the returned task never completes.
+            _googleApiClient.Connect();
+            return tcs.Task;
+        }
+
+        public bool IsLocationPermissionModifiable()
+        {
+            var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+            // Modifiable until the user has answered the custom dialog once; the key is set by
+            // "Deny" here but not by "Allow".
+            return !PreferenceManager
+                .GetDefaultSharedPreferences(mc.Activity)
+                .GetBoolean("is_location_permission_checked", false);
+        }
+
+        public Location GetCurrentLocation()
+        {
+            return new Location()
+            {
+                Lat = LocationWatcher.Lat,
+                Lng = LocationWatcher.Lng
+            };
+        }
+
+        public void InitializeLocationPermission(PermissionViewModel permissionViewModel)
+        {
+            var mvx = Mvx.IoCProvider.Resolve<IMvxMainThreadAsyncDispatcher>();
+            mvx.ExecuteOnMainThreadAsync(async () =>
+            {
+                // Waits 1.5 s so the top activity is in place before a dialog is attached to it.
+                await Task.Delay(1500);
+
+                var mvxTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+                if (mvxTopActivity.Activity == null)
+                {
+                    // Throws inside the dispatched delegate, so the caller of this method never
+                    // sees it.
+                    throw new MvxException("Cannot get current top activity");
+                }
+
+                var isLocationPermissionChecked = PreferenceManager
+                    .GetDefaultSharedPreferences(mvxTopActivity.Activity)
+                    .GetBoolean("is_location_permission_checked", false);
+                if (isLocationPermissionChecked)
+                {
+                    permissionViewModel.OnPermissionFinish();
+                }
+                else
+                {
+                    ShowCustomLocationAlertDialog(permissionViewModel, mvxTopActivity);
+                }
+            });
+        }
+
+        public static void ShowCustomLocationAlertDialog(PermissionViewModel permissionViewModel, IMvxAndroidCurrentTopActivity mvxTopActivity)
+        {
+            var alertBuilder = new AndroidX.AppCompat.App.AlertDialog.Builder(mvxTopActivity.Activity);
+            alertBuilder.SetTitle("Location Permission")
+                .SetMessage("EnCue would like to know your location to find great performances nearby.")
+                .SetCancelable(false)
+                .SetPositiveButton("Allow", async (s, args) =>
+                {
+                    GetDefaultPermissionPopup(mvxTopActivity);
+                })
+
+                .SetNegativeButton("Deny", (s, args) =>
+                {
+                    // Deny records both that the question was answered and that it was refused;
+                    // IsLocationPermissionGranted then returns false from then on.
+                    var sharedPreference = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity);
+                    var mc = sharedPreference.Edit();
+                    mc.PutBoolean("is_location_permission_checked", true);
+                    mc.PutBoolean("location_permission_deny", true);
+                    mc.Apply();
+                    permissionViewModel.OnPermissionFinish();
+                });
+
+            var alertDialog = alertBuilder.Create();
+            alertDialog.Show();
+        }
+
+        private static void GetDefaultPermissionPopup(IMvxAndroidCurrentTopActivity mvxTopActivity)
+        {
+            // API 28 and below have no background location permission, so only fine and coarse are
+            // requested, with request code 1; newer versions add background with code 2.
+            if ((int) Build.VERSION.SdkInt <= 28)
+            {
+                // The request is skipped if either fine or coarse is already granted.
+                if (ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessFineLocation) !=
+                    Permission.Granted &&
+                    ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessCoarseLocation) !=
+                    Permission.Granted)
+                {
+                    string[] permissions =
+                    {
+                        Manifest.Permission.AccessFineLocation, Manifest.Permission.AccessCoarseLocation,
+                    };
+                    ActivityCompat.RequestPermissions(mvxTopActivity.Activity, permissions,
+                        1);
+                }
+            }
+            else
+            {
+                if (ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessFineLocation) !=
+                    Permission.Granted &&
+                    ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessCoarseLocation) !=
+                    Permission.Granted &&
+                    ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessBackgroundLocation) !=
+                    Permission.Granted)
+                {
+                    string[] permissions =
+                    {
+                        Manifest.Permission.AccessFineLocation, Manifest.Permission.AccessCoarseLocation,
+                        Manifest.Permission.AccessBackgroundLocation
+                    };
+                    ActivityCompat.RequestPermissions(mvxTopActivity.Activity, permissions,
+                        2);
+                }
+            }
+        }
+
+        public string GetCurrentCountryCode()
+        {
+            return string.Empty;
+        }
+
+        public bool HasLocationAccess()
+        {
+            return true;
+        }
+
+        public async Task<Location> GetCurrentLocationAsync()
+        {
+            // Polls LocationWatcher up to 5 times, 200 ms apart, about 1 s in total, before using
+            // the stored position.
+            var locationTried = 0;
+            var hasLocation = false;
+            var tcs = new TaskCompletionSource<Location>();
+            await Task.Run(async () =>
+            {
+                while (hasLocation == false && locationTried < 5)
+                {
+                    var location = GetCurrentLocation();
+                    if (location.HasLocation())
+                    {
+                        hasLocation = true;
+
+                        var mvxTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+                        var sharedPreference = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity);
+                        var editor = sharedPreference.Edit();
+                        editor.PutString("location_lat", location.Lat.ToString());
+                        editor.PutString("location_lng", location.Lng.ToString());
+                        editor.Apply();
+
+                        tcs.SetResult(location);
+
+                        break;
+                    }
+
+                    await Task.Delay(200);
+                    locationTried += 1;
+                }
+
+                // After 5 failed tries this falls back to the last saved position, or 0,0 if none
+                // was ever saved.
+                if (locationTried >= 5)
+                {
+                    var mvxTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+                    var lat = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity).GetString("location_lat", "0");
+                    var lng = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity).GetString("location_lng", "0");
+                    tcs.SetResult(new Location()
+                    {
+                        Lat = Convert.ToDouble(lat),
+                        Lng = Convert.ToDouble(lng)
+                    });
+                }
+            });
+
+            var location1 = await tcs.Task;
+            return location1;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Threading.Tasks;
+using Landatra.Mobile.Core.Standard.Model;
+
+namespace Landatra.Mobile.Core.Standard.Interface.Service
+{
+    /// <summary>
+    /// Get and Post throw ServerErrorException on non-OK status; Login returns an empty string and
+    /// Download returns null on failure.
+    /// </summary>
+    public interface IHttpService 
+    {
+        Task<T> Get<T>(string url, object routeValue = null);
+
+        Task<T> Get<T>(string url, string token, object routeValue = null);
+
+        Task<T> Post<T>(string url, object model);
+
+        Task<string> Login(string url, LoginModel model);
+        
+        Task<byte[]> Download(string url);
+
+    }
+}

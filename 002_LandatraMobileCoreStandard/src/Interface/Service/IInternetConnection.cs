@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+namespace Landatra.Mobile.Core.Standard.Interface.Service
+{
+    /// <summary>
+    /// Checked by HttpService before each request except Download.
+    /// </summary>
+    public interface IInternetConnection
+    {
+        Task<bool> IsConnectionAvailable();
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Landatra.Mobile.Core.Standard.Interface.Service
+{
+    /// <summary>
+    /// DownloadImage returns the local path stored in BackgroundImagePath. Its first argument
+    /// receives a URL.
+    /// </summary>
+    public interface IPlatformService
+    {
+        string GetCountryName();
+        Task<string> SaveFile(byte[] file);
+        Task OpenFile(string fileName);
+        Task<String> DownloadImage(string filePath, string backgroundImageName, string folderName);
+        Task ClearDownloadImages(string performandceImageFolder);
+        string GetDeviceId();
+
+        bool IsHowToUseEncueShown { get; set; }
+    }
+}

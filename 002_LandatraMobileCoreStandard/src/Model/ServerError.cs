@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+
+namespace Landatra.Mobile.Core.Standard.Model
+{
+    /// <summary>
+    /// Error body shape read by HttpService for non-OK responses.
+    /// </summary>
+    public class ServerError
+    {
+        public List<string> Message { get; set; }
+
+        public string GetErros
+        {
+            get
+            {
+                // A null Message makes Join throw ArgumentNullException instead of producing the
+                // server message.
+                return string.Join(",",Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+namespace Landatra.Mobile.Core.Standard.ViewModel
+{
+    /// <summary>
+    /// One welcome slide; each setter raises a change notice so bound views update.
+    /// </summary>
+    public class WelcomeSliderItemViewModel : LandatraBaseViewModel
+    {
+        private string _description;
+        private string _imageName;
+        private string _title;
+        private string _backgroundImage;
+
+        public string Title
+        {
+            get => _title;
+            set { _title = value; RaisePropertyChanged(() => Title); }
+        }
+        public string Description
+        {
+            get => _description;
+            set { _description = value; RaisePropertyChanged(() => Description); }
+        }
+
+        /// <summary>
+        /// Left empty on every slide but the first in ContentService.
+        /// </summary>
+        public string ImageName { get => _imageName; set { _imageName = value; RaisePropertyChanged(() => ImageName); } }
+        /// <summary>
+        /// Backed by _backgroundImage, whose name differs from the property.
+        /// </summary>
+        public string BackgroundImageName { get => _backgroundImage; set { _backgroundImage = value; RaisePropertyChanged(() => BackgroundImageName); } }
+
+    }
+}
