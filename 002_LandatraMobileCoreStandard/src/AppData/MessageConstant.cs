@@ -76,14 +76,4 @@ namespace Landatra.Mobile.Core.Standard.AppData
         public const string LocationDisabledTitle = "Location Services Disabled!";
 
     }
-    /// <summary>
-    /// Shared, writable location state. Lat and Lon default to 0, a real coordinate, so read them
-    /// only when IsLocationAvailable is true.
-    /// </summary>
-    public static class LocationData {
-        public static bool IsLocationAvailable = false;
-        public static double Lat;
-        public static double Lon;
-
-    }
 }

@@ -9,13 +9,13 @@ namespace Landatra.Mobile.Core.Standard.Helper
         /// unixTime is seconds since the UTC epoch, and the result has Kind Utc. Example: 86400
         /// gives 1970-01-02 00:00:00 UTC.
         /// </summary>
-        public static DateTime FromUnixTime(long unixTime)
+        public static DateTime FromUnixTime(this long unixTime)
         {
             var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             return epoch.AddSeconds(unixTime);
         }
 
-        public static long ToUnixTime(DateTime date)
+        public static long ToUnixTime(this DateTime date)
         {
             var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // The date's Kind is not converted before subtracting. Fractional seconds are rounded

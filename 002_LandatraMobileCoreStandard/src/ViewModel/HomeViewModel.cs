@@ -4,7 +4,6 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using MvvmValidation;
 using Landatra.Mobile.Core.Standard.AppData;
-using Landatra.Mobile.Core.Standard.Events;
 using Landatra.Mobile.Core.Standard.Exceptions;
 using Landatra.Mobile.Core.Standard.Interface;
 using Landatra.Mobile.Core.Standard.Interface.Repository;

@@ -176,7 +176,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                         {
                             { "WithoutNavigationBackPresenter", "" }
                         });
-                        await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<FaqsDetailViewModel>(defaultNav, btParam, default);
+                        await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(defaultNav, (IMvxBundle)btParam, default);
                     }
                 }
             }, true);

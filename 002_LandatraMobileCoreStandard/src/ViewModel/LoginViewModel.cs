@@ -44,6 +44,12 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
 
         public MvxAsyncCommand LoginCommand { get; private set; }
 
+        public override void Prepare(IParam parameter)
+        {
+            if (parameter is PresentationParams param)
+                Init(param);
+        }
+
         private void InitCommands()
         {
             LoginCommand = new MvxAsyncCommand(LoginCommandExecution);

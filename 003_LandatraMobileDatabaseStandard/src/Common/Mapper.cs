@@ -11,7 +11,7 @@ namespace Landatra.Mobile.Database.Standard.Common
         /// <summary>
         /// This method helps to convert realm object to normal object
         /// </summary>
-        public static TRt Map<TRt, TS>(TS source)
+        public static TRt Map<TRt, TS>(this TS source)
         {
             //Creating the instance of return type.
             TRt destination = Activator.CreateInstance<TRt>();
@@ -32,5 +32,10 @@ namespace Landatra.Mobile.Database.Standard.Common
             }
             return destination;
         }
+
+        /// <summary>
+        /// The same mapping with the source type taken from the object itself.
+        /// </summary>
+        public static TRt Map<TRt>(this object source) => Map<TRt, object>(source);
     }
 }

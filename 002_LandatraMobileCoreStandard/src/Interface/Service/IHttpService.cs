@@ -6,6 +6,8 @@ namespace Landatra.Mobile.Core.Standard.Interface.Service
     /// <summary>
     /// Get and Post throw ServerErrorException on non-OK status; Login returns an empty string and
     /// Download returns null on failure.
+    /// A string given as the second argument binds to the token overload, not to routeValue,
+    /// because string is the closer match.
     /// </summary>
     public interface IHttpService 
     {

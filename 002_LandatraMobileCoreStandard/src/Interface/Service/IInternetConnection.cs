@@ -2,7 +2,8 @@ using System.Threading.Tasks;
 namespace Landatra.Mobile.Core.Standard.Interface.Service
 {
     /// <summary>
-    /// Checked by HttpService before each request except Download.
+    /// Checked by HttpService before each request except Download. The answer reflects the
+    /// moment of the call only.
     /// </summary>
     public interface IInternetConnection
     {

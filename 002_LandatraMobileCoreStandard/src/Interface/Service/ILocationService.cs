@@ -2,7 +2,7 @@ namespace Landatra.Mobile.Core.Standard.Interface.Service
 {
     /// <summary>
     /// Reads and writes the static LocationData, so every implementation instance sees the same
-    /// point.
+    /// point. SetLocationPoint sets availability and both coordinates in one call.
     /// </summary>
     public interface ILocationService
     {

@@ -1,0 +1,72 @@
+// Stands in for MvvmCross's commands.
+using System;
+using System.Threading.Tasks;
+using System.Windows.Input;
+
+namespace MvvmCross.Commands
+{
+    public interface IMvxCommand : ICommand
+    {
+        void RaiseCanExecuteChanged();
+        void Execute();
+    }
+
+    public abstract class MvxCommandBase : IMvxCommand
+    {
+        private readonly Func<object, bool> _canExecute;
+
+        protected MvxCommandBase(Func<object, bool> canExecute) { _canExecute = canExecute; }
+
+        public event EventHandler CanExecuteChanged;
+        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public bool CanExecute() => CanExecute(null);
+        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        public void Execute() => Execute(null);
+
+        public void Execute(object parameter)
+        {
+            if (CanExecute(parameter)) Run(parameter);
+        }
+
+        protected abstract void Run(object parameter);
+    }
+
+    public class MvxCommand : MvxCommandBase
+    {
+        private readonly Action _execute;
+        public MvxCommand(Action execute, Func<bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : _ => canExecute()) { _execute = execute; }
+        protected override void Run(object parameter) => _execute();
+    }
+
+    public class MvxCommand<T> : MvxCommandBase
+    {
+        private readonly Action<T> _execute;
+        public MvxCommand(Action<T> execute, Func<T, bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : p => canExecute((T)p)) { _execute = execute; }
+        public void Execute(T parameter) => Execute((object)parameter);
+        protected override void Run(object parameter) => _execute((T)parameter);
+    }
+
+    public class MvxAsyncCommand : MvxCommandBase
+    {
+        private readonly Func<Task> _execute;
+        public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : _ => canExecute()) { _execute = execute; }
+        public Task ExecuteAsync(object parameter = null) => CanExecute(parameter) ? _execute() : Task.CompletedTask;
+        protected override async void Run(object parameter)
+        {
+            try { await _execute(); }
+            catch (Exception e) { Console.WriteLine(e); }
+        }
+    }
+
+    public class MvxAsyncCommand<T> : MvxCommandBase
+    {
+        private readonly Func<T, Task> _execute;
+        public MvxAsyncCommand(Func<T, Task> execute, Func<T, bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : p => canExecute((T)p)) { _execute = execute; }
+        public Task ExecuteAsync(T parameter) => CanExecute(parameter) ? _execute(parameter) : Task.CompletedTask;
+        protected override async void Run(object parameter)
+        {
+            try { await _execute((T)parameter); }
+            catch (Exception e) { Console.WriteLine(e); }
+        }
+    }
+}

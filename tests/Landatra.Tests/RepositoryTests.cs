@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Landatra.Mobile.Core.Standard.Model;
+using Landatra.Mobile.Database.Standard.Repository;
+using Xunit;
+
+namespace Landatra.Tests
+{
+    public class RepositoryTests
+    {
+        private static SlideModel Slide(long id, long sequence, long sectionId, long pieceId, bool ending = false)
+            => new SlideModel { Id = id, Sequence = sequence, SectionId = sectionId, PieceId = pieceId, IsEndingIntermission = ending, Name = "S" + id, SlideContent = "<p>" + id + "</p>" };
+
+        private static PerformanceModel Performance(long id, bool library = false) => new PerformanceModel
+        {
+            Id = id,
+            Title = "Performance " + id,
+            IsLibraryPerformance = library,
+            Status = "Purchased",
+            PerformanceState = "Ready",
+            ModifiedDate = new DateTime(2026, 3, 1, 10, 0, 0, DateTimeKind.Utc),
+            BroadcastDateTime = new DateTime(2026, 3, 2, 20, 30, 0, DateTimeKind.Utc),
+            Timeline = new List<PieceModel>
+            {
+                new PieceModel
+                {
+                    Id = 1, Title = "Piece",
+                    Sections = new List<SectionModel>
+                    {
+                        new SectionModel { Id = 20, Sequence = 2, Name = "Second", Slides = new List<SlideModel> { Slide(201, 1, 20, 1) } },
+                        new SectionModel { Id = 10, Sequence = 1, Name = "First", Slides = new List<SlideModel> { Slide(102, 2, 10, 1), Slide(101, 1, 10, 1) } },
+                        new SectionModel { Id = 10, Sequence = 3, Name = "Ending", IsEndingIntermission = true, Slides = new List<SlideModel> { Slide(101, 1, 10, 1, true) } },
+                    }
+                }
+            }
+        };
+
+        [Fact]
+        public async Task AuthenticationKeepsOneRecordWithTokenAndRoleUntilLogOff()
+        {
+            TestHome.New();
+            var repository = new AuthenticationRepository();
+            Assert.False(repository.IsLoginRequired());
+            Assert.Equal(string.Empty, repository.GetToken());
+
+            await repository.AddAuth("first", "Audience");
+            await repository.AddAuth("second", "DemoAccount");
+
+            Assert.Equal("second", new AuthenticationRepository().GetToken());
+            Assert.True(repository.IsDemoUser());
+            Assert.True(repository.CheckToken());
+            await repository.LogOff();
+            Assert.False(repository.CheckToken());
+            Assert.False(repository.IsDemoUser());
+        }
+
+        [Fact]
+        public async Task PerformanceIsReadBackFromItsFileWithSortedSlidesAndSections()
+        {
+            var home = TestHome.New();
+            await new PerformanceRepository().Add(Performance(7));
+
+            // A new folder holding only the file: the store is read from it anew.
+            var copy = TestHome.New();
+            File.Copy(Path.Combine(home, "Documents", "landatra.realm"), Path.Combine(copy, "Documents", "landatra.realm"));
+            var repository = new PerformanceRepository();
+
+            Assert.Equal(new List<long> { 7 }, repository.GetPerformanceIdList());
+            var downloaded = repository.GetDownloadedPerformance();
+            Assert.Equal("Performance 7", downloaded.Title);
+            Assert.Equal(new DateTime(2026, 3, 1, 10, 0, 0), downloaded.ModifiedDate);
+
+            var slides = repository.GetSlides(7);
+            Assert.Equal(new long[] { 201, 101, 102, 101 }, slides.Select(s => s.Id));
+            Assert.All(slides, s => Assert.Equal(string.Empty, s.SlideContent));
+
+            var sections = repository.GetSections(7);
+            Assert.Equal(new[] { "First", "Second", "Ending" }, sections.Select(s => s.Name));
+            Assert.All(sections.SelectMany(s => s.Slides), s => Assert.Equal(string.Empty, s.SlideContent));
+
+            Assert.Equal("<p>102</p>", repository.GetContent(new SlideModel { Id = 102, SectionId = 10, PieceId = 1 }, 7));
+            Assert.Equal("<p>101</p>", repository.GetContent(new SlideModel { Id = 101, SectionId = 10, PieceId = 1, IsEndingIntermission = true }, 7));
+
+            var timeline = repository.GetTimeLine(7);
+            Assert.Equal(new DateTime(2026, 3, 2, 20, 30, 0), timeline.BroadcastDateTime);
+            Assert.Equal("<p>201</p>", timeline.Timeline.Single().Sections[0].Slides.Single().SlideContent);
+            Assert.Equal(3, timeline.Timeline.Single().Sections.Count);
+
+            Assert.Empty(repository.GetSlides(8));
+            Assert.Equal(0, repository.GetPerformance(8).Id);
+        }
+
+        [Fact]
+        public async Task OneLibraryAndOneDownloadedPerformanceAreKeptAndUpdatedInPlace()
+        {
+            TestHome.New();
+            var repository = new PerformanceRepository();
+            await repository.Add(Performance(1));
+            await repository.Add(Performance(2, library: true));
+            await repository.Add(Performance(3));
+
+            Assert.Equal(new List<long> { 3 }, repository.GetPerformanceIdList());
+            Assert.True(repository.GetPerformance(2).IsLibraryPerformance);
+            Assert.Equal(0, repository.GetPerformance(1).Id);
+
+            repository.UpdatePerformanceState(new PerformanceModel { Id = 3, Status = "Purchased", PerformanceState = "Live" });
+            Assert.True(new PerformanceRepository().GetPerformance(3).IsLive);
+
+            var modified = new DateTime(2026, 4, 1, 0, 0, 0, DateTimeKind.Utc);
+            repository.UpdatePerformanceDateModified(new PerformanceModel { Id = 3, Status = "Demo", PerformanceState = "Ready", ModifiedDate = modified, IsDeprecated = true, Description = "new" });
+            var updated = new PerformanceRepository().GetDownloadedPerformance();
+            Assert.Equal(modified, updated.ModifiedDate);
+            Assert.True(updated.IsDeprecated);
+            Assert.Equal("new", updated.Description);
+            Assert.True(updated.CanSync);
+
+            repository.Clear();
+            Assert.Equal(0, repository.GetDownloadedPerformance().Id);
+        }
+
+        [Fact]
+        public async Task ProfileAndLinksRoundTrip()
+        {
+            TestHome.New();
+            await new UserProfileRepository().AddProfile(new UserProfile { FirstName = "Ada", LastName = "Lovelace", Email = "ada@example.com" });
+            await new StaticLinksRepository().AddStaticLinks(new StaticLinks { AboutUsLink = "about", FeedbackLink = "feedback" });
+
+            var profile = new UserProfileRepository().GetProfile();
+            Assert.Equal(("Ada", "Lovelace", "ada@example.com"), (profile.FirstName, profile.LastName, profile.Email));
+            var links = new StaticLinksRepository().GetStaticLinks();
+            Assert.Equal(("about", "feedback"), (links.AboutUsLink, links.FeedbackLink));
+
+            new UserProfileRepository().Clear();
+            Assert.Null(new UserProfileRepository().GetProfile().Email);
+        }
+    }
+}

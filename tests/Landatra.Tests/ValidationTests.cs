@@ -1,0 +1,80 @@
+using Landatra.Mobile.Core.Standard.AppData;
+using Landatra.Mobile.Core.Standard.ViewModel;
+using Xunit;
+
+namespace Landatra.Tests
+{
+    public class ValidationTests
+    {
+        [Fact]
+        public void LoginNamesEachFieldThatFails()
+        {
+            TestHome.New();
+            var login = new LoginViewModel(null, null, null);
+
+            Assert.False(login.Validate());
+            Assert.Equal("Email address is required.", login.ValidationErrors[AppConstant.LoginEmailValidationKey]);
+            Assert.Equal("Password is required.", login.ValidationErrors[AppConstant.LoginPasswordValidationKey]);
+
+            login.LoginModel.Username = "not-an-email";
+            login.LoginModel.Password = "short";
+            Assert.False(login.Validate());
+            Assert.Equal("Please enter a valid email address.", login.ValidationErrors[AppConstant.LoginEmailValidationKey]);
+            Assert.False(login.ValidationErrors.ContainsKey(AppConstant.LoginPasswordValidationKey));
+            Assert.False(login.ValidatePasssword());
+            Assert.Equal("Your password must include at least one symbol and be 8 or more characters long.", login.ValidationErrors[AppConstant.LoginPasswordValidationKey]);
+
+            login.LoginModel.Username = "user@example.com";
+            login.LoginModel.Password = "Passw0rd!";
+            Assert.True(login.Validate());
+            Assert.Empty(login.ValidationErrors);
+        }
+
+        [Fact]
+        public void SignupStaysOnItsStepUntilTheStepIsValid()
+        {
+            TestHome.New();
+            var signup = new SignupViewModel(null, null, null, null, null);
+
+            signup.SignupCommand.Execute();
+            Assert.Equal("BaseInfo", signup.ViewState);
+            Assert.Equal("First name is required.", signup.ValidationErrors[AppConstant.FirstNameValidationKey]);
+            Assert.Equal("Last name is required.", signup.ValidationErrors[AppConstant.LastNameValidationKey]);
+
+            signup.SignupModel.FirstName = "Ada";
+            signup.SignupModel.LastName = "Lovelace";
+            signup.SignupCommand.Execute();
+            Assert.Equal("Email", signup.ViewState);
+            Assert.Equal(66, signup.Progress);
+
+            signup.SignupModel.Email = "ada@";
+            signup.SignupCommand.Execute();
+            Assert.Equal("Email", signup.ViewState);
+            Assert.Equal("Please enter a valid email address.", signup.ValidationErrors[AppConstant.EmailValidationKey]);
+
+            signup.SignupModel.Password = "abcdefgh";
+            Assert.False(signup.ValidatePasssword());
+            Assert.Equal("Your password must include at least one symbol and be 8 or more characters long.", signup.ValidationErrors[AppConstant.PasswordValidationKey]);
+            signup.SignupModel.Password = "abcdefg!";
+            Assert.True(signup.ValidatePasssword());
+
+            signup.BackCommand.Execute();
+            Assert.Equal("BaseInfo", signup.ViewState);
+            Assert.Equal("What's your name?", signup.Title);
+        }
+
+        [Fact]
+        public void ForgotPasswordNeedsAValidEmailBeforeAnyRequest()
+        {
+            TestHome.New();
+            var forgot = new ForgotPasswordViewModel(null, null, null);
+
+            forgot.ResetPasswordCommand.Execute();
+            Assert.Equal("Email address is required.", forgot.ValidationErrors["EmailAddress"]);
+
+            forgot.EmailAddress = "someone.example.com";
+            forgot.ResetPasswordCommand.Execute();
+            Assert.Equal("Please enter a valid email address.", forgot.ValidationErrors["EmailAddress"]);
+        }
+    }
+}
