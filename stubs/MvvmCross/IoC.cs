@@ -8,6 +8,12 @@ using MvvmCross.IoC;
 
 namespace MvvmCross
 {
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class PreserveAttribute : Attribute
+    {
+        public bool AllMembers { get; set; }
+    }
+
     public static class Mvx
     {
         public static IMvxIoCProvider IoCProvider { get; set; } = new MvxIoCProvider();
@@ -115,6 +121,11 @@ namespace MvvmCross.IoC
                 throw new MvxIoCResolveException("Failed to construct " + type.FullName + ": " + e.InnerException, e.InnerException);
             }
         }
+    }
+
+    /// <summary>Property injection is not used by the app; the linker hint only constructs it.</summary>
+    public class MvxPropertyInjector
+    {
     }
 
     public class MvxIoCResolveException : MvxException

@@ -8,7 +8,7 @@ namespace Landatra.Mobile.Core.Standard.AppData
     /// </summary>
     public static class ApiConstant
     {
-        public static readonly string BaseAddress = "https://api.performance-app.example/";
+        public static readonly string BaseAddress = Environment.GetEnvironmentVariable("LANDATRA_API_BASE_ADDRESS") ?? "https://api.performance-app.example/";
 
         /// <summary>
         /// The token endpoint sits at the root, not under "Api/".
@@ -38,7 +38,7 @@ namespace Landatra.Mobile.Core.Standard.AppData
         public static string GetPerformanceState => BaseAddress + "/api/Performances/GetPerformanceState";
         public static string GetPerformanceModifiedDate => BaseAddress + "/api/Performances/GetPerformanceModifiedDate";
         public static string GetStaticLinks => BaseAddress + "/api/Mobile/GetStaticLinks";
-        public static readonly string S3BaseAddress = "https://s3.amazonaws.com/encue/";
+        public static readonly string S3BaseAddress = Environment.GetEnvironmentVariable("LANDATRA_FILES_BASE_ADDRESS") ?? "https://s3.amazonaws.com/encue/";
 
         public static readonly string CityImageBaseUrl = S3BaseAddress + "/cityimage/";
         public static readonly string PerformanceBaseImageUrl = BaseAddress + "/performance/";

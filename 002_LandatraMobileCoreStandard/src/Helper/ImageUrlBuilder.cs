@@ -1,3 +1,5 @@
+using Landatra.Mobile.Core.Standard.AppData;
+
 namespace Landatra.Mobile.Core.Standard.Helper
 {
     /// <summary>
@@ -6,14 +8,14 @@ namespace Landatra.Mobile.Core.Standard.Helper
     /// </summary>
     public static class ImageUrlBuilder
     {
-        private const string BaseUrl = "https://s3.amazonaws.com/encue/";
+        private static readonly string BaseUrl = ApiConstant.S3BaseAddress;
 
             /// <summary>
-            /// Uses the same prefix as BaseUrl, written out in full.
+            /// Uses the same prefix as BaseUrl.
             /// </summary>
             public static string CityImage(string imageName)
             {
-                return $"https://s3.amazonaws.com/encue/cityimage/{imageName}";
+                return $"{BaseUrl}cityimage/{imageName}";
             }
 
             public static string PerformanceImage(long id)
@@ -28,7 +30,7 @@ namespace Landatra.Mobile.Core.Standard.Helper
 
             public static string SlideBackgroundImage(string imageName)
             {
-                return $"https://s3.amazonaws.com/encue/slide/background/{imageName}";
+                return $"{BaseUrl}slide/background/{imageName}";
             }
 
             public static string GetPerformancePdf(long performanceId)
