@@ -89,6 +89,12 @@ namespace Realms
             }
         }
 
+        /// <summary>Drops every store from memory, as when the process ends; what was committed stays in the files.</summary>
+        public static void CloseAllInstances()
+        {
+            lock (Stores) Stores.Clear();
+        }
+
         public IQueryable<T> All<T>() where T : RealmObject
         {
             lock (_store) return _store.Objects<T>().ToList().AsQueryable();

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Landatra.Mobile.Core.Standard.Command;
 using Landatra.Mobile.Core.Standard.ViewModel;
 
 namespace Landatra.Mobile.Android.Standard.Views

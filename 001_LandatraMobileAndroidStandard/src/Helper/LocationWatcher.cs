@@ -1,0 +1,34 @@
+using Android.App;
+using Android.Gms.Location;
+using Android.OS;
+
+namespace Landatra.Mobile.Android.Standard.Helper
+{
+    /// <summary>
+    /// Keeps the last position the fused location provider reported; Lat and Lng stay 0 until the
+    /// first update.
+    /// </summary>
+    public class LocationWatcher : LocationCallback
+    {
+        public static double Lat { get; set; }
+
+        public static double Lng { get; set; }
+
+        public override void OnLocationResult(LocationResult result)
+        {
+            var location = result.LastLocation;
+            if (location == null) return;
+            Lat = location.Latitude;
+            Lng = location.Longitude;
+        }
+
+        public static void Start(Activity activity)
+        {
+            var request = LocationRequest.Create();
+            request.SetPriority(LocationRequest.PriorityHighAccuracy);
+            request.SetInterval(10 * 1000L);
+            LocationServices.GetFusedLocationProviderClient(activity)
+                .RequestLocationUpdates(request, new LocationWatcher(), Looper.MainLooper);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System.Linq;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using AndroidX.DrawerLayout.Widget;
+using AndroidX.LocalBroadcastManager.Content;
+using MvvmCross;
+using MvvmCross.Commands;
+using MvvmCross.Platforms.Android.Binding.Views;
+using MvvmCross.Platforms.Android.Views;
+using Landatra.Mobile.Core.Standard.Interface.Service;
+using Landatra.Mobile.Core.Standard.ViewModel;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+
+namespace Landatra.Mobile.Android.Standard.Views
+{
+    /// <summary>
+    /// Base of the app's screens: the toolbar with its title and back button, the side menu of
+    /// ContentService, and the "DEMO_LOG_OUT" broadcast that leads to the welcome screen.
+    /// </summary>
+    public class BaseActivity<TViewModel> : MvxActivity<TViewModel> where TViewModel : LandatraBaseViewModel
+    {
+        /// <summary>
+        /// The menu entry of this screen, its title without spaces or the start of it.
+        /// </summary>
+        protected string currentMenuName;
+
+        private DrawerLayout _drawerLayout;
+        private DemoLogOutReceiver _demoLogOutReceiver;
+
+        public bool IsShowBack { get; set; }
+
+        public bool CanGoBack { get; set; }
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            _demoLogOutReceiver = new DemoLogOutReceiver(() => ViewModel.ShowViewModelWithoutBack<WelcomeViewModel>());
+            LocalBroadcastManager.GetInstance(this).RegisterReceiver(_demoLogOutReceiver, new IntentFilter("DEMO_LOG_OUT"));
+        }
+
+        protected override void OnDestroy()
+        {
+            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(_demoLogOutReceiver);
+            base.OnDestroy();
+        }
+
+        /// <summary>
+        /// The toolbar's button goes back when IsShowBack or CanGoBack is set, else opens the side
+        /// menu.
+        /// </summary>
+        public void SetupToolbar()
+        {
+            var toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            SetSupportActionBar(toolbar);
+            SupportActionBar.Title = Title;
+            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+            toolbar.NavigationClick += (s, e) =>
+            {
+                if (IsShowBack || CanGoBack || _drawerLayout == null)
+                    OnBackPressed();
+                else
+                    _drawerLayout.OpenDrawer((int)GravityFlags.Start);
+            };
+        }
+
+        /// <summary>
+        /// Fills the side menu for the user type; a disabled entry does nothing when picked.
+        /// </summary>
+        public void InitSideDrawer()
+        {
+            _drawerLayout = FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
+            var items = Mvx.IoCProvider.Resolve<IContentService>().GetHomeSlidebarMenuItems(ViewModel.UserType).Cast<dynamic>().ToList();
+            var menu = FindViewById<MvxListView>(Resource.Id.lvMenu);
+            menu.ItemsSource = items;
+            menu.ItemClick = new MvxCommand<object>(item =>
+            {
+                dynamic menuItem = item;
+                if (menuItem.Disabled) return;
+                _drawerLayout.CloseDrawers();
+                menuItem.NavigationCommand.Execute();
+            });
+            var current = items.FindIndex(x => currentMenuName != null && ((string)x.Title).Replace(" ", "").StartsWith(currentMenuName));
+            if (current >= 0) menu.SetSelection(current);
+        }
+
+        private class DemoLogOutReceiver : BroadcastReceiver
+        {
+            private readonly System.Action _onLogOut;
+
+            public DemoLogOutReceiver(System.Action onLogOut)
+            {
+                _onLogOut = onLogOut;
+            }
+
+            public override void OnReceive(Context context, Intent intent)
+            {
+                _onLogOut();
+            }
+        }
+    }
+}

@@ -1,0 +1,436 @@
+// Stands in for the AndroidX libraries the app uses: AppCompat, Core, Preference, LocalBroadcastManager, ViewPager, RecyclerView, DrawerLayout, CardView.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Graphics.Drawables;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using AndroidStandIn;
+
+namespace AndroidX.AppCompat.App
+{
+    public class AppCompatActivity : Activity
+    {
+        public ActionBar SupportActionBar { get; private set; }
+        public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
+        {
+            SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
+            if (toolbar != null) { toolbar.Host = this; toolbar.Title = Title; }
+        }
+        internal override void TitleChanged() { if (SupportActionBar != null) SupportActionBar.Title = Title; }
+    }
+    public class ActionBar : Java.Lang.Object
+    {
+        internal readonly AndroidX.AppCompat.Widget.Toolbar Toolbar;
+        internal ActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { Toolbar = toolbar; }
+        public string Title { get => Toolbar.Title; set => Toolbar.Title = value; }
+        public string Subtitle { get => Toolbar.Subtitle; set => Toolbar.Subtitle = value; }
+        public bool IsShowing => Toolbar.Visibility == ViewStates.Visible;
+        public void Show() => Toolbar.Visibility = ViewStates.Visible;
+        public void Hide() => Toolbar.Visibility = ViewStates.Gone;
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => Toolbar.ShowsUp = showHomeAsUp;
+        public void SetHomeButtonEnabled(bool enabled) { }
+        public void SetDisplayShowHomeEnabled(bool showHome) { }
+        public void SetDisplayShowTitleEnabled(bool showTitle) { }
+        public void SetHomeAsUpIndicator(int resId) { }
+        public void SetHomeAsUpIndicator(Drawable indicator) { }
+    }
+    public class AlertDialog : Android.App.AlertDialog
+    {
+        public AlertDialog(Context context) : base(context) { }
+        public new class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(context, () => new AlertDialog(context)) { } }
+    }
+    public class ActionBarDrawerToggle : Java.Lang.Object, AndroidX.DrawerLayout.Widget.DrawerLayout.IDrawerListener
+    {
+        private readonly AndroidX.DrawerLayout.Widget.DrawerLayout _drawer;
+        public ActionBarDrawerToggle(Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, int openRes, int closeRes) { _drawer = drawerLayout; }
+        public ActionBarDrawerToggle(Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, AndroidX.AppCompat.Widget.Toolbar toolbar, int openRes, int closeRes)
+        {
+            _drawer = drawerLayout;
+            if (toolbar != null) toolbar.ToggleNavigation = () =>
+            {
+                if (DrawerIndicatorEnabled) Toggle();
+                else ToolbarNavigationClickListener?.OnClick(toolbar);
+            };
+        }
+        public bool DrawerIndicatorEnabled { get; set; } = true;
+        public View.IOnClickListener ToolbarNavigationClickListener { get; set; }
+        public void SyncState() { }
+        private void Toggle()
+        {
+            if (_drawer.IsDrawerOpen((int)GravityFlags.Start)) _drawer.CloseDrawer((int)GravityFlags.Start);
+            else _drawer.OpenDrawer((int)GravityFlags.Start);
+        }
+        public bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item?.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled) return false;
+            Toggle();
+            return true;
+        }
+        public virtual void OnDrawerOpened(View drawerView) { }
+        public virtual void OnDrawerClosed(View drawerView) { }
+        public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
+        public virtual void OnDrawerStateChanged(int newState) { }
+    }
+}
+
+namespace AndroidX.AppCompat.Widget
+{
+    public class Toolbar : ViewGroup
+    {
+        internal AndroidX.AppCompat.App.AppCompatActivity Host;
+        internal Action ToggleNavigation;
+        internal bool ShowsUp;
+        private View.IOnClickListener _navigation;
+        public Toolbar(Context context) : base(context) { }
+        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public string Title { get; set; }
+        public string Subtitle { get; set; }
+        public void SetTitleTextColor(Android.Graphics.Color color) { }
+        public void SetNavigationIcon(int resId) => ShowsUp = resId != 0;
+        public void SetNavigationIcon(Drawable icon) => ShowsUp = icon != null;
+        public void SetNavigationOnClickListener(View.IOnClickListener listener) => _navigation = listener;
+        public event EventHandler<NavigationClickEventArgs> NavigationClick;
+        public class NavigationClickEventArgs : EventArgs { }
+        internal void PerformNavigationClick()
+        {
+            if (NavigationClick != null) NavigationClick(this, new NavigationClickEventArgs());
+            else if (_navigation != null) _navigation.OnClick(this);
+            else if (ToggleNavigation != null) ToggleNavigation();
+            else Host?.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, "home"));
+        }
+        internal override void ApplyAttributes(XmlAttrs a) { base.ApplyAttributes(a); if (a["title"] != null) Title = Context.Resources.Text(a["title"]); }
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public static class ActivityCompat
+    {
+        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.P.RequestPermissions(activity, permissions, requestCode);
+        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
+    }
+}
+
+namespace AndroidX.Core.Content
+{
+    public static class ContextCompat
+    {
+        public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+        public static Drawable GetDrawable(Context context, int id)
+        {
+            context.Resources.GetResourceEntryName(id);
+            return new Drawable { ResId = id };
+        }
+    }
+}
+
+namespace AndroidX.Core.View
+{
+    public static class GravityCompat { public const int Start = 0x800003, End = 0x800005; }
+}
+
+namespace AndroidX.CardView.Widget
+{
+    public class CardView : FrameLayout
+    {
+        public CardView(Context context) : base(context) { }
+        public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+    }
+}
+
+namespace AndroidX.Preference
+{
+    public static class PreferenceManager
+    {
+        public static ISharedPreferences GetDefaultSharedPreferences(Context context) => context.GetSharedPreferences(context.PackageName + "_preferences", FileCreationMode.Private);
+    }
+}
+
+namespace AndroidX.LocalBroadcastManager.Content
+{
+    public class LocalBroadcastManager : Java.Lang.Object
+    {
+        private readonly Proc _p;
+        private readonly List<(BroadcastReceiver r, IntentFilter f)> _receivers = new List<(BroadcastReceiver, IntentFilter)>();
+        private LocalBroadcastManager(Proc p) { _p = p; }
+        public static LocalBroadcastManager GetInstance(Context context) => context.P.Broadcasts ??= new LocalBroadcastManager(context.P);
+        public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { lock (_receivers) _receivers.Add((receiver, filter)); }
+        public void UnregisterReceiver(BroadcastReceiver receiver) { lock (_receivers) _receivers.RemoveAll(x => x.r == receiver); }
+        public bool SendBroadcast(Intent intent)
+        {
+            List<BroadcastReceiver> targets;
+            lock (_receivers) targets = _receivers.Where(x => x.f.HasAction(intent.Action)).Select(x => x.r).ToList();
+            foreach (var r in targets) _p.Post(() => { lock (_receivers) if (!_receivers.Any(x => x.r == r)) return; r.OnReceive(_p.App, intent); });
+            return targets.Count > 0;
+        }
+    }
+}
+
+namespace AndroidX.DrawerLayout.Widget
+{
+    public class DrawerLayout : ViewGroup
+    {
+        public const int LockModeUnlocked = 0, LockModeLockedClosed = 1, LockModeLockedOpen = 2;
+        private readonly HashSet<View> _open = new HashSet<View>();
+        private readonly List<IDrawerListener> _listeners = new List<IDrawerListener>();
+        public DrawerLayout(Context context) : base(context) { }
+        public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public interface IDrawerListener
+        {
+            void OnDrawerClosed(View drawerView);
+            void OnDrawerOpened(View drawerView);
+            void OnDrawerSlide(View drawerView, float slideOffset);
+            void OnDrawerStateChanged(int newState);
+        }
+        public void AddDrawerListener(IDrawerListener listener) => _listeners.Add(listener);
+        public void RemoveDrawerListener(IDrawerListener listener) => _listeners.Remove(listener);
+        public int DrawerLockMode { get; private set; }
+        public void SetDrawerLockMode(int lockMode) => DrawerLockMode = lockMode;
+        private static int Side(string g) => g == null ? 0 : g.Contains("start") || g.Contains("left") ? 3 : g.Contains("end") || g.Contains("right") ? 5 : 0;
+        private static int Side(View v) => v.LayoutParameters is DrawerLayout.LayoutParams lp && lp.Gravity != 0 ? (int)lp.Gravity & 7
+            : Side(v.XmlAttributes.TryGetValue("layout_gravity", out var g) ? g : null);
+        private IEnumerable<View> Drawers => Enumerable.Range(0, ChildCount).Select(GetChildAt).Where(c => Side(c) != 0);
+        private View DrawerFor(int gravity) => Drawers.FirstOrDefault(d => Side(d) == (gravity & 7)) ?? Drawers.FirstOrDefault();
+        public void OpenDrawer(int gravity) => OpenDrawer(DrawerFor(gravity));
+        public void OpenDrawer(View drawerView)
+        {
+            if (drawerView == null || !_open.Add(drawerView)) return;
+            foreach (var l in _listeners.ToList()) l.OnDrawerOpened(drawerView);
+        }
+        public void CloseDrawer(int gravity) => CloseDrawer(DrawerFor(gravity));
+        public void CloseDrawer(View drawerView)
+        {
+            if (drawerView == null || !_open.Remove(drawerView)) return;
+            foreach (var l in _listeners.ToList()) l.OnDrawerClosed(drawerView);
+        }
+        public void CloseDrawers() { foreach (var d in _open.ToList()) CloseDrawer(d); }
+        public bool IsDrawerOpen(int gravity) => DrawerFor(gravity) is View d && _open.Contains(d);
+        public bool IsDrawerOpen(View drawer) => _open.Contains(drawer);
+        public bool IsDrawerVisible(int gravity) => IsDrawerOpen(gravity);
+        internal override IEnumerable<View> ShownChildren => Enumerable.Range(0, ChildCount).Select(GetChildAt).Where(c => Side(c) == 0 || _open.Contains(c));
+        internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
+        public new class LayoutParams : MarginLayoutParams
+        {
+            public LayoutParams(int width, int height) : base(width, height) { }
+            public GravityFlags Gravity { get; set; }
+        }
+    }
+}
+
+namespace AndroidX.ViewPager.Widget
+{
+    public abstract class PagerAdapter : Java.Lang.Object
+    {
+        public const int PositionUnchanged = -1, PositionNone = -2;
+        internal ViewPager Owner;
+        public abstract int Count { get; }
+        public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => throw new Java.Lang.RuntimeException("Required method instantiateItem was not overridden");
+        public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => throw new Java.Lang.RuntimeException("Required method destroyItem was not overridden");
+        public abstract bool IsViewFromObject(View view, Java.Lang.Object @object);
+        public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
+        public virtual void StartUpdate(ViewGroup container) { }
+        public virtual void FinishUpdate(ViewGroup container) { }
+        public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
+        public void NotifyDataSetChanged() => Owner?.DataSetChanged();
+    }
+
+    public class ViewPager : ViewGroup
+    {
+        public const int ScrollStateIdle = 0, ScrollStateDragging = 1, ScrollStateSettling = 2;
+        private readonly SortedDictionary<int, Java.Lang.Object> _pages = new SortedDictionary<int, Java.Lang.Object>();
+        private readonly List<IOnPageChangeListener> _listeners = new List<IOnPageChangeListener>();
+        private PagerAdapter _adapter;
+        private IPageTransformer _transformer;
+        private int _current, _limit = 1;
+        public ViewPager(Context context) : base(context) { }
+        public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public interface IOnPageChangeListener
+        {
+            void OnPageScrollStateChanged(int state);
+            void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
+            void OnPageSelected(int position);
+        }
+        public interface IPageTransformer { void TransformPage(View page, float position); }
+        public class PageSelectedEventArgs : EventArgs { public PageSelectedEventArgs(int position) { Position = position; } public int Position { get; } }
+        public class PageScrollStateChangedEventArgs : EventArgs { public PageScrollStateChangedEventArgs(int state) { State = state; } public int State { get; } }
+        public class PageScrolledEventArgs : EventArgs
+        {
+            public PageScrolledEventArgs(int position, float offset, int pixels) { Position = position; PositionOffset = offset; PositionOffsetPixels = pixels; }
+            public int Position { get; }
+            public float PositionOffset { get; }
+            public int PositionOffsetPixels { get; }
+        }
+        public event EventHandler<PageSelectedEventArgs> PageSelected;
+        public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
+        public event EventHandler<PageScrolledEventArgs> PageScrolled;
+        public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
+        public void RemoveOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Remove(listener);
+        public void ClearOnPageChangeListeners() => _listeners.Clear();
+        public void SetPageTransformer(bool reverseDrawingOrder, IPageTransformer transformer) { _transformer = transformer; Transform(); }
+        public int OffscreenPageLimit { get => _limit; set { _limit = Math.Max(1, value); if (_adapter != null) Populate(); } }
+        public PagerAdapter Adapter
+        {
+            get => _adapter;
+            set
+            {
+                if (_adapter != null) { foreach (var kv in _pages.ToList()) _adapter.DestroyItem(this, kv.Key, kv.Value); _pages.Clear(); _adapter.Owner = null; }
+                _adapter = value;
+                _current = 0;
+                if (value != null) { value.Owner = this; Populate(); }
+            }
+        }
+        public int CurrentItem { get => _current; set => SetCurrentItem(value, true); }
+        public void SetCurrentItem(int item, bool smoothScroll)
+        {
+            if (_adapter == null || _adapter.Count == 0) return;
+            item = Math.Clamp(item, 0, _adapter.Count - 1);
+            var changed = item != _current;
+            if (changed && smoothScroll) State(ScrollStateSettling);
+            Move(item, changed);
+            if (changed && smoothScroll) State(ScrollStateIdle);
+        }
+        internal void Swipe(int delta)
+        {
+            if (_adapter == null || _adapter.Count == 0) return;
+            State(ScrollStateDragging);
+            State(ScrollStateSettling);
+            var item = Math.Clamp(_current + delta, 0, _adapter.Count - 1);
+            Move(item, item != _current);
+            State(ScrollStateIdle);
+        }
+        private void Move(int item, bool changed)
+        {
+            _current = item;
+            Populate();
+            if (changed)
+            {
+                foreach (var l in _listeners.ToList()) l.OnPageSelected(item);
+                PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
+            }
+            foreach (var l in _listeners.ToList()) l.OnPageScrolled(item, 0, 0);
+            PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
+        }
+        private void State(int s)
+        {
+            foreach (var l in _listeners.ToList()) l.OnPageScrollStateChanged(s);
+            PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(s));
+        }
+        internal void DataSetChanged()
+        {
+            foreach (var kv in _pages.ToList())
+                if (kv.Key >= _adapter.Count || _adapter.GetItemPosition(kv.Value) == PagerAdapter.PositionNone)
+                {
+                    _adapter.DestroyItem(this, kv.Key, kv.Value);
+                    _pages.Remove(kv.Key);
+                }
+            _current = Math.Max(0, Math.Min(_current, _adapter.Count - 1));
+            Populate();
+        }
+        private void Populate()
+        {
+            var n = _adapter.Count;
+            _adapter.StartUpdate(this);
+            foreach (var kv in _pages.ToList())
+                if (kv.Key < _current - _limit || kv.Key > _current + _limit || kv.Key >= n) { _adapter.DestroyItem(this, kv.Key, kv.Value); _pages.Remove(kv.Key); }
+            for (var i = Math.Max(0, _current - _limit); i <= Math.Min(n - 1, _current + _limit); i++)
+                if (!_pages.ContainsKey(i)) _pages[i] = _adapter.InstantiateItem(this, i);
+            if (_pages.TryGetValue(_current, out var cur)) _adapter.SetPrimaryItem(this, _current, cur);
+            _adapter.FinishUpdate(this);
+            Transform();
+        }
+        private View PageView(Java.Lang.Object o) => Enumerable.Range(0, ChildCount).Select(GetChildAt).FirstOrDefault(c => _adapter.IsViewFromObject(c, o));
+        private void Transform()
+        {
+            if (_transformer == null || _adapter == null) return;
+            foreach (var kv in _pages.ToList()) if (PageView(kv.Value) is View v) _transformer.TransformPage(v, kv.Key - _current);
+        }
+        internal override IEnumerable<View> ShownChildren =>
+            _adapter != null && _pages.TryGetValue(_current, out var o) && PageView(o) is View v ? new[] { v } : Enumerable.Empty<View>();
+    }
+}
+
+namespace AndroidX.RecyclerView.Widget
+{
+    public class RecyclerView : ViewGroup
+    {
+        private Adapter _adapter;
+        private LayoutManager _layout;
+        private List<ViewHolder> _holders = new List<ViewHolder>();
+        public RecyclerView(Context context) : base(context) { }
+        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public void SetAdapter(Adapter adapter)
+        {
+            if (_adapter != null) _adapter.Owner = null;
+            _adapter = adapter;
+            RemoveAllViews();
+            _holders.Clear();
+            if (adapter != null) { adapter.Owner = this; Refresh(); }
+        }
+        public Adapter GetAdapter() => _adapter;
+        public void SetLayoutManager(LayoutManager layout) => _layout = layout;
+        public LayoutManager GetLayoutManager() => _layout;
+        public void SetHasFixedSize(bool hasFixedSize) { }
+        public int ScrolledToPosition { get; private set; }
+        public void ScrollToPosition(int position) => ScrolledToPosition = position;
+        public void SmoothScrollToPosition(int position) => ScrolledToPosition = position;
+        internal IReadOnlyList<ViewHolder> Holders => _holders;
+        internal void Refresh()
+        {
+            var next = new List<ViewHolder>();
+            RemoveAllViews();
+            for (var i = 0; i < _adapter.ItemCount; i++)
+            {
+                var type = _adapter.GetItemViewType(i);
+                var h = i < _holders.Count && _holders[i].ItemViewType == type ? _holders[i] : _adapter.OnCreateViewHolder(this, type);
+                h.ItemViewType = type;
+                h.AdapterPosition = h.LayoutPosition = i;
+                _adapter.OnBindViewHolder(h, i);
+                next.Add(h);
+                AddView(h.ItemView);
+            }
+            _holders = next;
+        }
+        internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
+        public new class LayoutParams : MarginLayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
+
+        public abstract class Adapter : Java.Lang.Object
+        {
+            internal RecyclerView Owner;
+            public abstract int ItemCount { get; }
+            public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
+            public abstract void OnBindViewHolder(ViewHolder holder, int position);
+            public virtual int GetItemViewType(int position) => 0;
+            public virtual long GetItemId(int position) => -1;
+            public void NotifyDataSetChanged() => Owner?.Refresh();
+            public void NotifyItemChanged(int position) => Owner?.Refresh();
+            public void NotifyItemInserted(int position) => Owner?.Refresh();
+            public void NotifyItemRemoved(int position) => Owner?.Refresh();
+            public void NotifyItemMoved(int fromPosition, int toPosition) => Owner?.Refresh();
+            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Owner?.Refresh();
+            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Owner?.Refresh();
+            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Owner?.Refresh();
+        }
+        public abstract class ViewHolder : Java.Lang.Object
+        {
+            protected ViewHolder(View itemView) { ItemView = itemView ?? throw new Java.Lang.IllegalArgumentException("itemView may not be null"); }
+            public View ItemView { get; }
+            public int AdapterPosition { get; internal set; } = -1;
+            public int LayoutPosition { get; internal set; } = -1;
+            public int ItemViewType { get; internal set; }
+        }
+        public abstract class LayoutManager : Java.Lang.Object { }
+    }
+    public class LinearLayoutManager : RecyclerView.LayoutManager
+    {
+        public const int Horizontal = 0, Vertical = 1;
+        public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
+        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
+        public int Orientation { get; set; }
+        public bool ReverseLayout { get; set; }
+    }
+}

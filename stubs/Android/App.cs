@@ -1,0 +1,279 @@
+// Stands in for Android.App (Activity, Application, Service, dialogs, manifest attributes); the device runtime drives their lifecycles.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using AndroidStandIn;
+
+namespace Android.App
+{
+    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public bool MainLauncher, NoHistory, Exported, ExcludeFromRecents, ClearTaskOnLaunch, AlwaysRetainTaskState;
+        public string Label, Icon, RoundIcon, Theme, Name, TaskAffinity;
+        public ScreenOrientation ScreenOrientation;
+        public ConfigChanges ConfigurationChanges;
+        public LaunchMode LaunchMode;
+        public SoftInput WindowSoftInputMode;
+    }
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public string Label, Icon, RoundIcon, Theme, Name;
+        public bool AllowBackup, UsesCleartextTraffic, Debuggable, LargeHeap;
+    }
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute { public string Name, Label, Permission; public bool Exported, Enabled; }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+        public string[] Actions { get; }
+        public string[] Categories;
+        public string DataScheme, DataHost, DataPath, Label, Icon;
+        public int Priority;
+    }
+
+    public class Application : ContextWrapper
+    {
+        internal readonly List<IActivityLifecycleCallbacks> Callbacks = new List<IActivityLifecycleCallbacks>();
+        public Application() { }
+        public Application(IntPtr javaReference, JniHandleOwnership transfer) { }
+        public override Context ApplicationContext => this;
+        public static Context Context => Proc.Current?.App;
+        public virtual void OnCreate() { }
+        public virtual void OnTerminate() { }
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Add(callback);
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Remove(callback);
+        public interface IActivityLifecycleCallbacks
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+            void OnActivityStarted(Activity activity);
+            void OnActivityResumed(Activity activity);
+            void OnActivityPaused(Activity activity);
+            void OnActivityStopped(Activity activity);
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+            void OnActivityDestroyed(Activity activity);
+        }
+    }
+
+    public class Activity : ContextWrapper
+    {
+        internal enum St { New, Created, Started, Resumed, Paused, Stopped, Destroyed }
+        internal St State;
+        internal Activity Caller;
+        internal int RequestCode = -1;
+        internal Result ResultCode = Result.Canceled;
+        internal Intent ResultData;
+        internal readonly DecorView Decor;
+        internal Menu OptionsMenu;
+        private string _title;
+
+        public Activity()
+        {
+            Decor = new DecorView(this, this) { Id = Android.Resource.Id.Content };
+            Window = new Window(Decor);
+        }
+        public Intent Intent { get; set; }
+        public string Title
+        {
+            get => _title ?? P.Res.Text(GetType().GetCustomAttribute<ActivityAttribute>()?.Label) ?? P.Res.Label;
+            set { _title = value; TitleChanged(); }
+        }
+        internal virtual void TitleChanged() { }
+        public bool IsFinishing { get; private set; }
+        public bool IsDestroyed => State == St.Destroyed;
+        public Application Application => P.App;
+        public LayoutInflater LayoutInflater => new LayoutInflater(this);
+        public Window Window { get; }
+        public ViewGroup ContentView => Decor;
+        public virtual void SetContentView(int layoutResID) { Decor.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, Decor, true); }
+        public virtual void SetContentView(View view) { Decor.RemoveAllViews(); Decor.AddView(view); }
+        public T FindViewById<T>(int id) where T : View => Decor.FindViewById<T>(id);
+        public View FindViewById(int id) => Decor.FindViewById(id);
+        public void RunOnUiThread(Action action) { if (P.Looper.IsCurrentThread) action(); else P.Looper.Post(action, 0, null); }
+        public virtual void Finish() { if (IsFinishing) return; IsFinishing = true; P.Post(() => P.FinishNow(this)); }
+        public void StartActivityForResult(Intent intent, int requestCode) => P.StartActivity(this, intent, requestCode);
+        public void SetResult(Result resultCode) => ResultCode = resultCode;
+        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
+        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
+        public virtual void OnBackPressed() => Finish();
+        public virtual void InvalidateOptionsMenu() { if (State != St.New) CreateMenu(); }
+        internal void CreateMenu() { var m = new Menu(); OptionsMenu = OnCreateOptionsMenu(m) ? m : null; }
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
+        protected internal virtual void OnCreate(Bundle savedInstanceState) => P.Notify(c => c.OnActivityCreated(this, savedInstanceState));
+        protected internal virtual void OnPostCreate(Bundle savedInstanceState) { }
+        protected internal virtual void OnStart() => P.Notify(c => c.OnActivityStarted(this));
+        protected internal virtual void OnRestart() { }
+        protected internal virtual void OnResume() => P.Notify(c => c.OnActivityResumed(this));
+        protected internal virtual void OnPause() => P.Notify(c => c.OnActivityPaused(this));
+        protected internal virtual void OnStop() => P.Notify(c => c.OnActivityStopped(this));
+        protected internal virtual void OnDestroy() => P.Notify(c => c.OnActivityDestroyed(this));
+        protected internal virtual void OnNewIntent(Intent intent) { }
+        protected internal virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+    }
+
+    public abstract class Service : ContextWrapper
+    {
+        protected Service() { }
+        protected Service(IntPtr javaReference, JniHandleOwnership transfer) { }
+        public Application Application => P.App;
+        public virtual void OnCreate() { }
+        public virtual StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+        public abstract IBinder OnBind(Intent intent);
+        public virtual void OnDestroy() { }
+        public void StopSelf() => P.StopService(GetType());
+    }
+
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        internal readonly DecorView Content;
+        internal bool Cancelable = true, IsSystem;
+        internal string Title;
+        private bool _created, _shown, _hidden;
+        public Dialog(Context context)
+        {
+            Context = context;
+            Content = new DecorView(context, this);
+            Window = new Window(Content);
+        }
+        public Context Context { get; }
+        public Window Window { get; }
+        public bool IsShowing => _shown && !_hidden;
+        internal Activity Owner => Context as Activity ?? (Context as ContextWrapper)?.BaseContext as Activity;
+        public event EventHandler DismissEvent, CancelEvent, ShowEvent;
+        public void SetCancelable(bool flag) => Cancelable = flag;
+        public void SetCanceledOnTouchOutside(bool cancel) { }
+        public bool RequestWindowFeature(int featureId) => true;
+        public virtual void SetTitle(string title) => Title = title;
+        public virtual void SetContentView(int layoutResID) { Content.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, Content, true); }
+        public virtual void SetContentView(View view) { Content.RemoveAllViews(); Content.AddView(view); }
+        public T FindViewById<T>(int id) where T : View => Content.FindViewById<T>(id);
+        public View FindViewById(int id) => Content.FindViewById(id);
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        public virtual void Show()
+        {
+            if (Looper.MyLooper() == null) throw new Java.Lang.RuntimeException("Can't create handler inside thread that has not called Looper.prepare()");
+            var owner = Owner;
+            if (owner == null || owner.IsDestroyed) throw new WindowManagerBadTokenException("Unable to add window -- token null is not valid; is your activity running?");
+            if (!_created) { _created = true; OnCreate(null); }
+            _hidden = false;
+            if (_shown) return;
+            _shown = true;
+            Content.Attached = true;
+            Context.P.Dialogs.Add(this);
+            ShowEvent?.Invoke(this, EventArgs.Empty);
+        }
+        public void Hide() => _hidden = true;
+        public void Dismiss()
+        {
+            if (!Context.P.Looper.IsCurrentThread) { Context.P.Post(Dismiss); return; }
+            if (!_shown) return;
+            _shown = false;
+            Context.P.Dialogs.Remove(this);
+            DismissEvent?.Invoke(this, EventArgs.Empty);
+        }
+        public void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        internal void Drop() { _shown = false; Context.P.Dialogs.Remove(this); }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        internal string Message;
+        internal readonly (string text, EventHandler<DialogClickEventArgs> handler)[] Buttons = new (string, EventHandler<DialogClickEventArgs>)[3];
+        internal string[] Items;
+        internal EventHandler<DialogClickEventArgs> ItemsHandler;
+        public AlertDialog(Context context) : base(context) { }
+        public void SetMessage(string message) => Message = message;
+        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[-whichButton - 1] = (text, handler);
+        public void SetView(View view) => SetContentView(view);
+        internal bool Press(string text, StringComparison cmp)
+        {
+            for (var k = 0; k < 3; k++)
+                if (Buttons[k].text != null && string.Equals(Buttons[k].text, text, cmp))
+                {
+                    Buttons[k].handler?.Invoke(this, new DialogClickEventArgs(-k - 1));
+                    Dismiss();
+                    return true;
+                }
+            var i = Items == null ? -1 : Array.FindIndex(Items, x => string.Equals(x, text, cmp));
+            if (i < 0) return false;
+            ItemsHandler?.Invoke(this, new DialogClickEventArgs(i));
+            Dismiss();
+            return true;
+        }
+        public class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(context, () => new AlertDialog(context)) { } }
+    }
+
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context) { }
+        public bool Indeterminate { get; set; } = true;
+        public int Max { get; set; } = 100;
+        public int Progress { get; set; }
+        public void SetProgressStyle(ProgressDialogStyle style) { }
+        public static ProgressDialog Show(Context context, string title, string message)
+        {
+            var d = new ProgressDialog(context);
+            d.SetTitle(title);
+            d.SetMessage(message);
+            d.Show();
+            return d;
+        }
+    }
+}
+
+namespace AndroidStandIn
+{
+    using Android.App;
+    public abstract class AlertBuilder<TB, TD> : Java.Lang.Object where TB : AlertBuilder<TB, TD> where TD : AlertDialog
+    {
+        private readonly Func<TD> _make;
+        private string _title, _message;
+        private bool _cancelable = true;
+        private View _view;
+        private int _viewId;
+        private readonly (string, EventHandler<DialogClickEventArgs>)[] _buttons = new (string, EventHandler<DialogClickEventArgs>)[3];
+        private string[] _items;
+        private EventHandler<DialogClickEventArgs> _itemsHandler;
+        protected AlertBuilder(Context context, Func<TD> make) { Context = context; _make = make; }
+        public Context Context { get; }
+        private TB Me => (TB)this;
+        public TB SetTitle(string title) { _title = title; return Me; }
+        public TB SetMessage(string message) { _message = message; return Me; }
+        public TB SetCancelable(bool cancelable) { _cancelable = cancelable; return Me; }
+        public TB SetIcon(int iconId) => Me;
+        public TB SetView(View view) { _view = view; return Me; }
+        public TB SetView(int layoutResId) { _viewId = layoutResId; return Me; }
+        public TB SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons[0] = (text, handler); return Me; }
+        public TB SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons[1] = (text, handler); return Me; }
+        public TB SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons[2] = (text, handler); return Me; }
+        public TB SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _items = items; _itemsHandler = handler; return Me; }
+        public TD Create()
+        {
+            var d = _make();
+            d.SetTitle(_title);
+            d.Message = _message;
+            d.SetCancelable(_cancelable);
+            Array.Copy(_buttons, d.Buttons, 3);
+            d.Items = _items;
+            d.ItemsHandler = _itemsHandler;
+            if (_view != null) d.SetContentView(_view);
+            else if (_viewId != 0) d.SetContentView(_viewId);
+            return d;
+        }
+        public TD Show() { var d = Create(); d.Show(); return d; }
+    }
+}
