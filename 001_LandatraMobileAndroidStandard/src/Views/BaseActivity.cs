@@ -1,13 +1,18 @@
 using System.Linq;
+using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using AndroidX.DrawerLayout.Widget;
 using AndroidX.LocalBroadcastManager.Content;
+using AndroidX.Preference;
 using MvvmCross;
 using MvvmCross.Commands;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.Platforms.Android.Views;
+using Landatra.Mobile.Android.Standard.Helper;
 using Landatra.Mobile.Core.Standard.Interface.Service;
 using Landatra.Mobile.Core.Standard.ViewModel;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
@@ -43,6 +48,31 @@ namespace Landatra.Mobile.Android.Standard.Views
         {
             LocalBroadcastManager.GetInstance(this).UnregisterReceiver(_demoLogOutReceiver);
             base.OnDestroy();
+        }
+
+        /// <summary>
+        /// The system location prompt answers the activity on top: the question counts as answered,
+        /// location updates start when granted, and the permission step finishes.
+        /// </summary>
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
+        {
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            var editor = PreferenceManager.GetDefaultSharedPreferences(this).Edit();
+            editor.PutBoolean("is_location_permission_checked", true);
+            editor.Apply();
+            if (grantResults.Any(x => x == Permission.Granted))
+                LocationWatcher.Start(this);
+            (ViewModel as AuthenticationBaseViewModel)?.OnLocationPermissionFinish();
+        }
+
+        /// <summary>
+        /// Request code 100 is the location settings prompt that CallBack waits for.
+        /// </summary>
+        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            if (requestCode == 100)
+                Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new LocationCallBack(this, resultCode == Result.Ok));
         }
 
         /// <summary>

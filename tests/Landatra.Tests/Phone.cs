@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using Landatra.Device;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Stubs.Server;
+
+namespace Landatra.Tests
+{
+    /// <summary>The replacement server on this machine, started once for the test run, with the app's two address settings pointed at it.</summary>
+    public static class Backend
+    {
+        private static WebApplication _server;
+
+        public static string Url { get; private set; }
+
+        [ModuleInitializer]
+        internal static void Start()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            Environment.SetEnvironmentVariable("LANDATRA_API_BASE_ADDRESS", Url);
+            Environment.SetEnvironmentVariable("LANDATRA_FILES_BASE_ADDRESS", Url + "files/");
+            _server = ServerHost.Start(Url);
+        }
+
+        public static Store Store => _server.Services.GetRequiredService<Store>();
+
+        /// <summary>A new server from the seed, on the same address.</summary>
+        public static void Reset()
+        {
+            _server.StopAsync().GetAwaiter().GetResult();
+            _server = ServerHost.Start(Url);
+        }
+    }
+
+    /// <summary>The app on the device stand-in, in a new data folder, against a server fresh from its seed.</summary>
+    public abstract class PhoneTest : IDisposable
+    {
+        protected PhoneTest()
+        {
+            Backend.Reset();
+            DataFolder = Path.Combine(Path.GetTempPath(), "landatra-tests", Guid.NewGuid().ToString("N"));
+        }
+
+        protected string DataFolder { get; }
+
+        protected AndroidStandIn.Device Phone { get; private set; }
+
+        protected AndroidStandIn.Device Boot()
+        {
+            Phone = AppDevice.Boot(DataFolder);
+            Phone.Output = null;
+            return Phone;
+        }
+
+        public void Dispose() => Phone?.Quit();
+    }
+}

@@ -1,0 +1,40 @@
+using System.IO;
+using System.Linq;
+using Landatra.Mobile.Database.Standard.Repository;
+using Xunit;
+
+namespace Landatra.Tests
+{
+    public class StartTests : PhoneTest
+    {
+        [Fact]
+        public void SplashDownloadsTheLinksAndLandsOnTheWelcomeSlides()
+        {
+            var phone = Boot();
+            Assert.StartsWith("SplashScreen", phone.Render());
+
+            phone.WaitForActivity("WelcomeView");
+            var screen = phone.Render();
+            Assert.Contains("ViewPager vpWelcome page 1 of 6", screen);
+            Assert.Contains("Welcome to EnCue!", screen);
+            Assert.Contains("Have an account? Log in", screen);
+            Assert.DoesNotContain(phone.Activities, a => a.GetType().Name == "SplashScreen");
+            phone.WaitFor(() => new StaticLinksRepository().GetStaticLinks().AboutUsLink == Backend.Store.StaticLinks.AboutUsLink);
+            Assert.Equal(Backend.Store.StaticLinks.FeedbackLink, new StaticLinksRepository().GetStaticLinks().FeedbackLink);
+        }
+
+        [Fact]
+        public void AStoredLoginPutsThePermissionStepFirst()
+        {
+            System.Environment.SetEnvironmentVariable("HOME", DataFolder);
+            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
+            new AuthenticationRepository().AddAuth("stored-token", "Audience").Wait();
+            Realms.Realm.CloseAllInstances();
+
+            var phone = Boot();
+            phone.WaitForActivity("WelcomeView");
+            Assert.Equal(new[] { "PermissionView", "WelcomeView" }, phone.Activities.Select(a => a.GetType().Name));
+            phone.WaitForText("Location Permission");
+        }
+    }
+}
