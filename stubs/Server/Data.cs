@@ -111,6 +111,7 @@ public class Store
         var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGNwSJjwHwAERAIwF2U/hgAAAABJRU5ErkJggg==");
         var files = new Dictionary<string, byte[]>();
         foreach (var c in Cities.Where(c => !string.IsNullOrEmpty(c.ImageName))) files[$"cityimage/{c.ImageName}"] = png;
+        files["cityimage/city_2"] = png; // the app's own demo entry (AllLocationViewModel)
         foreach (var p in Performances)
         {
             files[$"performance/{p.Id}"] = png;

@@ -12,5 +12,7 @@ namespace Landatra.Mobile.Core.Standard.Model
         public string Country { get; set; }
 
         public string ImageName { get; set; }
+
+        public string ImageUrl => Helper.ImageUrlBuilder.CityImage(ImageName);
     }
 }
