@@ -15,6 +15,8 @@ using MvvmCross.Platforms.Android.Views;
 using Landatra.Mobile.Android.Standard.Helper;
 using Landatra.Mobile.Core.Standard.Interface.Service;
 using Landatra.Mobile.Core.Standard.ViewModel;
+using Xamarin.Facebook;
+using Xamarin.Facebook.Login;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace Landatra.Mobile.Android.Standard.Views
@@ -32,6 +34,7 @@ namespace Landatra.Mobile.Android.Standard.Views
 
         private DrawerLayout _drawerLayout;
         private DemoLogOutReceiver _demoLogOutReceiver;
+        private ICallbackManager _callbackManager;
 
         public bool IsShowBack { get; set; }
 
@@ -73,6 +76,19 @@ namespace Landatra.Mobile.Android.Standard.Views
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == 100)
                 Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new LocationCallBack(this, resultCode == Result.Ok));
+            _callbackManager?.OnActivityResult(requestCode, (int)resultCode, data);
+        }
+
+        /// <summary>
+        /// Facebook sign-in for the screens of an AuthenticationBaseViewModel; the answer comes back
+        /// through OnActivityResult.
+        /// </summary>
+        public void LoginWithFacebook()
+        {
+            _callbackManager = CallbackManagerFactory.Create();
+            LoginManager.Instance.RegisterCallback(_callbackManager, new FacebookLoginCallback<LoginResult>(() =>
+                (ViewModel as AuthenticationBaseViewModel)?.FacebookLogin(AccessToken.CurrentAccessToken.Token)));
+            LoginManager.Instance.LogInWithReadPermissions(this, new[] { "public_profile", "email" });
         }
 
         /// <summary>
