@@ -190,6 +190,7 @@ namespace AndroidStandIn
             if (!Enabled(tv)) { Print("(" + idName + " is disabled)"); return; }
             tv.RequestFocus();
             tv.Text = text;
+            tv.Error = null;
         });
         public void PickItem(string idName, int index) => Act(() =>
         {
