@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -13,8 +12,6 @@ using Landatra.Mobile.Core.Standard.AppData;
 using Landatra.Mobile.Core.Standard.Interface.UiService;
 using Landatra.Mobile.Core.Standard.Model;
 using Landatra.Mobile.Core.Standard.ViewModel;
-using Xamarin.Facebook;
-using Xamarin.Facebook.Login;
 
 namespace Landatra.Mobile.Android.Standard.Views
 {
@@ -26,7 +23,6 @@ namespace Landatra.Mobile.Android.Standard.Views
     public class PerformanceView : BaseActivity<PerformanceViewModel>
     {
         WaitIndicator _waitIndicator;
-        ICallbackManager _callbackManager;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -41,7 +37,11 @@ namespace Landatra.Mobile.Android.Standard.Views
             InitSideDrawer();
             FindViewById<Button>(Resource.Id.btnSignup).Click += (s, e) => ViewModel.RequestSignupWIthBack();
             FindViewById<Button>(Resource.Id.btnLogin).Click += (s, e) => ViewModel.RequestLoginWIthBack();
-            FindViewById<Button>(Resource.Id.btnFacebook).Click += (s, e) => FacebookLogin();
+            FindViewById<Button>(Resource.Id.btnFacebook).Click += (s, e) =>
+            {
+                ViewModel.SetFacebookLoginParams();
+                LoginWithFacebook();
+            };
             ViewModel.OnPerformanceLoaded += (s, e) => RunOnUiThread(ShowPerformances);
             // The push service reads the stored id to know which download a "PU" message outdates.
             ViewModel.OnPerformanceDownloaded += (s, e) => RunOnUiThread(() =>
@@ -61,12 +61,6 @@ namespace Landatra.Mobile.Android.Standard.Views
             if (!ViewModel.NeedReload) return;
             ViewModel.NeedReload = false;
             ViewModel.GetPerformance();
-        }
-
-        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
-        {
-            base.OnActivityResult(requestCode, resultCode, data);
-            _callbackManager?.OnActivityResult(requestCode, (int)resultCode, data);
         }
 
         private void ManualBindings()
@@ -114,15 +108,6 @@ namespace Landatra.Mobile.Android.Standard.Views
                 await ViewModel.Download(performance, index);
             else
                 ViewModel.ShowSlide(performance);
-        }
-
-        private void FacebookLogin()
-        {
-            ViewModel.SetFacebookLoginParams();
-            _callbackManager = CallbackManagerFactory.Create();
-            LoginManager.Instance.RegisterCallback(_callbackManager,
-                new FacebookLoginCallback<LoginResult>(() => ViewModel.FacebookLogin(AccessToken.CurrentAccessToken.Token)));
-            LoginManager.Instance.LogInWithReadPermissions(this, new List<string> { "public_profile", "email" });
         }
 
         private class PerformanceAdapter : BaseAdapter
