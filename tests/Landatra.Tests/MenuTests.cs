@@ -1,9 +1,4 @@
-using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
-using Landatra.Mobile.Core.Standard.Model;
 using Landatra.Mobile.Database.Standard.Repository;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Landatra.Tests
@@ -13,19 +8,7 @@ namespace Landatra.Tests
     {
         private AndroidStandIn.Device Start(bool loggedIn)
         {
-            if (loggedIn)
-            {
-                System.Environment.SetEnvironmentVariable("HOME", DataFolder);
-                Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
-                using var http = new HttpClient();
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["Username"] = "user@example.com", ["Password"] = "Passw0rd!" });
-                var token = JObject.Parse(http.PostAsync(Backend.Url + "token", form).Result.Content.ReadAsStringAsync().Result);
-                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token["access_token"]);
-                var profile = JObject.Parse(http.GetStringAsync(Backend.Url + "api/User/GetProfile").Result).ToObject<UserProfile>();
-                new AuthenticationRepository().AddAuth((string)token["access_token"], (string)token["Role"]).Wait();
-                new UserProfileRepository().AddProfile(profile).Wait();
-                Realms.Realm.CloseAllInstances();
-            }
+            if (loggedIn) StoreLogin("user@example.com", withProfile: true);
             var phone = Boot();
             if (!loggedIn)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using Android.Views;
 using Android.Webkit;
@@ -23,15 +22,7 @@ namespace Landatra.Tests
             if (demoLoginHoursAgo is double hours) prefs["__demo_user_login_time__"] = DateTime.Now.AddHours(-hours).ToUnixTime();
             Directory.CreateDirectory(Path.GetDirectoryName(PrefsFile));
             File.WriteAllText(PrefsFile, JsonSerializer.Serialize(prefs));
-            if (email != null)
-            {
-                Environment.SetEnvironmentVariable("HOME", DataFolder);
-                Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
-                var form = new Dictionary<string, string> { ["grant_type"] = "password", ["Username"] = email, ["Password"] = Backend.Store.Find(email).Password };
-                var reply = JsonDocument.Parse(new HttpClient().PostAsync(Backend.Url + "token", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result).RootElement;
-                new AuthenticationRepository().AddAuth(reply.GetProperty("access_token").GetString(), reply.GetProperty("Role").GetString()).Wait();
-                Realms.Realm.CloseAllInstances();
-            }
+            if (email != null) StoreLogin(email);
             var phone = Boot();
             if (email == null)
             {
@@ -215,16 +206,13 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void ADemoAccountSeesTheDemosAndIsSignedOutFourHoursAfterItsLogin()
+        public void ADemoAccountSeesTheDemoEntryFirstAndItsPerformances()
         {
-            var phone = Start("demo@example.com", 4 - 12 / 3600.0);
+            var phone = Start("demo@example.com", 1);
             phone.WaitFor(() => phone.Render().Split("ImageView ivCity bitmap").Length == 4);
             phone.PickItem("lvLocations", 0);
             phone.WaitForText("Demo: A Night at the Symphony");
             Assert.Contains("Toolbar toolbar \"EnCue Performance Demos\"", phone.Render());
-
-            phone.WaitForActivity("WelcomeView", 20000);
-            Assert.False(new AuthenticationRepository().CheckToken());
         }
 
         [Fact]

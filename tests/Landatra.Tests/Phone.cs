@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using Landatra.Device;
+using Landatra.Mobile.Core.Standard.Model;
+using Landatra.Mobile.Database.Standard.Repository;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using Stubs.Server;
 
 namespace Landatra.Tests
@@ -57,6 +62,23 @@ namespace Landatra.Tests
             Phone = AppDevice.Boot(DataFolder);
             Phone.Output = null;
             return Phone;
+        }
+
+        /// <summary>Stores, before the app starts, the login the server gives the account, with its profile when asked.</summary>
+        protected void StoreLogin(string email, bool withProfile = false)
+        {
+            Environment.SetEnvironmentVariable("HOME", DataFolder);
+            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
+            using var http = new HttpClient();
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["Username"] = email, ["Password"] = Backend.Store.Find(email).Password });
+            var token = JObject.Parse(http.PostAsync(Backend.Url + "token", form).Result.Content.ReadAsStringAsync().Result);
+            new AuthenticationRepository().AddAuth((string)token["access_token"], (string)token["Role"]).Wait();
+            if (withProfile)
+            {
+                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token["access_token"]);
+                new UserProfileRepository().AddProfile(JObject.Parse(http.GetStringAsync(Backend.Url + "api/User/GetProfile").Result).ToObject<UserProfile>()).Wait();
+            }
+            Realms.Realm.CloseAllInstances();
         }
 
         public void Dispose() => Phone?.Quit();
