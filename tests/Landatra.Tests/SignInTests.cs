@@ -6,11 +6,6 @@ using Landatra.Mobile.Android.Standard;
 using Landatra.Mobile.Android.Standard.Helper;
 using Landatra.Mobile.Core.Standard.AppData;
 using Landatra.Mobile.Core.Standard.Helper;
-using Landatra.Mobile.Core.Standard.Interface;
-using Landatra.Mobile.Core.Standard.Model;
-using Landatra.Mobile.Core.Standard.ViewModel;
-using MvvmCross;
-using MvvmCross.Navigation;
 using Xunit;
 
 namespace Landatra.Tests
@@ -56,6 +51,10 @@ namespace Landatra.Tests
             phone.WaitForText("Spring Symphony Gala");
             Assert.Contains("ImageView ivLive @drawable/home3CardLive", phone.Render());
             Assert.True(phone.Run(() => Prefs(phone).GetBoolean("is_location_permission_checked", false)));
+            phone.Tap("llNearby");
+            phone.WaitForText("Toolbar toolbar \"Nearby Performances\"");
+            phone.WaitForText("Spring Symphony Gala");
+            phone.Back();
 
             phone.Tap("home");
             phone.PickItem("lvMenu", 5);
@@ -214,17 +213,22 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void ALogInAskedForByAnotherScreenOpensItInsteadOfHome()
+        public void ALogInAskedForByTheGuestLibraryReturnsToTheLibrary()
         {
             var phone = Welcome();
             phone.Run(() => Prefs(phone).Edit().PutBoolean("is_location_permission_checked", true).Apply());
-            phone.Run(() => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<LoginViewModel, IParam>(
-                new PresentationParams { SuccessViewModelName = typeof(AppSettingsViewModel).FullName }));
+            phone.Tap("tvSkip");
+            phone.WaitFor(() => phone.Render() is var screen && screen.StartsWith("HomeView") && !screen.Contains("[progress]"));
+            phone.Tap("home");
+            phone.PickItem("lvMenu", 1);
+            phone.WaitForText("btnLogin");
+            phone.Tap("btnLogin");
             phone.WaitForActivity("LoginView");
             phone.Type("txtEmail", "user@example.com");
             phone.Type("txtPassword", "Passw0rd!");
             phone.Tap("btnLogin");
-            phone.WaitFor(() => Stack(phone).SequenceEqual(new[] { "WelcomeView", "AppSettingsView" }));
+            phone.WaitFor(() => Stack(phone).Last() == "PerformanceView" && Stack(phone).Length == 4);
+            phone.WaitForText("Autumn Serenade");
         }
     }
 }
