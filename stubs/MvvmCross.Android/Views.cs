@@ -78,7 +78,6 @@ namespace MvvmCross.Platforms.Android.Views
             if (ViewModelType == null) return;
             ViewModel = MvxViewModelHandOver.Take(Intent?.GetStringExtra(MvxViewModelHandOver.ExtraKey))
                         ?? (IMvxViewModel)Mvx.IoCProvider.IoCConstruct(ViewModelType);
-            ViewModel.ViewCreated();
         }
 
         public override void SetContentView(int layoutResId)
@@ -91,20 +90,10 @@ namespace MvvmCross.Platforms.Android.Views
         {
             base.OnResume();
             MvxAndroidCurrentTopActivity.Instance.OnActivityShown(this);
-            ViewModel?.ViewAppearing();
-            ViewModel?.ViewAppeared();
-        }
-
-        protected override void OnPause()
-        {
-            ViewModel?.ViewDisappearing();
-            base.OnPause();
-            ViewModel?.ViewDisappeared();
         }
 
         protected override void OnDestroy()
         {
-            ViewModel?.ViewDestroy(IsFinishing);
             BindingContext.ClearAllBindings();
             MvxAndroidCurrentTopActivity.Instance.OnActivityDestroyed(this);
             base.OnDestroy();

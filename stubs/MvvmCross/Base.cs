@@ -73,18 +73,11 @@ namespace MvvmCross.Logging
     public interface IMvxLog
     {
         void Error(string format, params object[] args);
-        void Warn(string format, params object[] args);
-        void Info(string format, params object[] args);
-        void Trace(string format, params object[] args);
     }
 
     public class MvxConsoleLog : IMvxLog
     {
-        public void Error(string format, params object[] args) => Write("Error", format, args);
-        public void Warn(string format, params object[] args) => Write("Warn", format, args);
-        public void Info(string format, params object[] args) => Write("Info", format, args);
-        public void Trace(string format, params object[] args) => Write("Trace", format, args);
-        private static void Write(string level, string format, object[] args)
-            => Console.WriteLine(level + ": " + format + (args.Length > 0 ? " " + string.Join(" ", args) : ""));
+        public void Error(string format, params object[] args)
+            => Console.WriteLine("Error: " + format + (args.Length > 0 ? " " + string.Join(" ", args) : ""));
     }
 }

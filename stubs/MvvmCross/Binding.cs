@@ -345,8 +345,6 @@ namespace MvvmCross.Binding.BindingContext
         public MvxFluentBindingDescription<TTarget, TSource> For(Expression<Func<TTarget, object>> target) => For(Path(target.Body));
         public MvxFluentBindingDescription<TTarget, TSource> To(string sourcePath) { _sourcePath = sourcePath; return this; }
         public MvxFluentBindingDescription<TTarget, TSource> To(Expression<Func<TSource, object>> source) => To(Path(source.Body));
-        public MvxFluentBindingDescription<TTarget, TSource> OneWay() { _mode = MvxBindingMode.OneWay; return this; }
-        public MvxFluentBindingDescription<TTarget, TSource> TwoWay() { _mode = MvxBindingMode.TwoWay; return this; }
 
         internal MvxBinding Create() => new MvxBinding(_target, _targetName, _sourcePath, _mode);
 

@@ -50,7 +50,6 @@ namespace MvvmCross.Commands
     {
         private readonly Func<Task> _execute;
         public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : _ => canExecute()) { _execute = execute; }
-        public Task ExecuteAsync(object parameter = null) => CanExecute(parameter) ? _execute() : Task.CompletedTask;
         protected override async void Run(object parameter)
         {
             try { await _execute(); }
@@ -62,7 +61,6 @@ namespace MvvmCross.Commands
     {
         private readonly Func<T, Task> _execute;
         public MvxAsyncCommand(Func<T, Task> execute, Func<T, bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : p => canExecute((T)p)) { _execute = execute; }
-        public Task ExecuteAsync(T parameter) => CanExecute(parameter) ? _execute(parameter) : Task.CompletedTask;
         protected override async void Run(object parameter)
         {
             try { await _execute((T)parameter); }

@@ -24,7 +24,6 @@ namespace MvvmCross.Plugin.Messenger
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
         void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
-        bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
     }
 
     public class MvxMessengerHub : IMvxMessenger
@@ -51,11 +50,6 @@ namespace MvvmCross.Plugin.Messenger
             lock (_subscriptions)
                 targets = _subscriptions.Values.Where(s => s.Key.IsInstanceOfType(message)).Select(s => s.Value).ToList();
             foreach (var target in targets) target(message);
-        }
-
-        public bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage
-        {
-            lock (_subscriptions) return _subscriptions.Values.Any(s => s.Key == typeof(TMessage));
         }
     }
 }

@@ -44,26 +44,12 @@ namespace MvvmCross.Navigation
 
         public Task<bool> Close(IMvxViewModel viewModel, CancellationToken cancellationToken = default) => Presenter.Close(viewModel);
 
-        /// <summary>Constructs the view model with injection, prepares it, then starts its initialisation.</summary>
+        /// <summary>Constructs the view model with injection, then prepares it with the parameter.</summary>
         private static IMvxViewModel Create(Type viewModelType, Action<IMvxViewModel> prepare = null)
         {
             var viewModel = (IMvxViewModel)Mvx.IoCProvider.IoCConstruct(viewModelType);
-            viewModel.Prepare();
             prepare?.Invoke(viewModel);
-            Initialize(viewModel);
             return viewModel;
-        }
-
-        private static async void Initialize(IMvxViewModel viewModel)
-        {
-            try
-            {
-                await viewModel.Initialize();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine(e);
-            }
         }
 
         private Task<bool> Show(IMvxViewModel viewModel, IMvxBundle presentationBundle)

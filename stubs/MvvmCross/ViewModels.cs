@@ -25,26 +25,10 @@ namespace MvvmCross.ViewModels
         }
 
         public void RaiseAllPropertiesChanged() => RaisePropertyChanged(string.Empty);
-
-        protected bool SetProperty<T>(ref T storage, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
-        {
-            if (Equals(storage, value)) return false;
-            storage = value;
-            RaisePropertyChanged(propertyName);
-            return true;
-        }
     }
 
     public interface IMvxViewModel : INotifyPropertyChanged
     {
-        void ViewCreated();
-        void ViewAppearing();
-        void ViewAppeared();
-        void ViewDisappearing();
-        void ViewDisappeared();
-        void ViewDestroy(bool viewFinishing = true);
-        void Prepare();
-        Task Initialize();
     }
 
     public interface IMvxViewModel<in TParameter> : IMvxViewModel
@@ -54,14 +38,6 @@ namespace MvvmCross.ViewModels
 
     public abstract class MvxViewModel : MvxNotifyPropertyChanged, IMvxViewModel
     {
-        public virtual void ViewCreated() { }
-        public virtual void ViewAppearing() { }
-        public virtual void ViewAppeared() { }
-        public virtual void ViewDisappearing() { }
-        public virtual void ViewDisappeared() { }
-        public virtual void ViewDestroy(bool viewFinishing = true) { }
-        public virtual void Prepare() { }
-        public virtual Task Initialize() => Task.CompletedTask;
     }
 
     public abstract class MvxViewModel<TParameter> : MvxViewModel, IMvxViewModel<TParameter>
@@ -118,17 +94,11 @@ namespace MvvmCross.ViewModels
 
         protected void RegisterCustomAppStart<TMvxAppStart>() where TMvxAppStart : class, IMvxAppStart
             => Mvx.IoCProvider.LazyConstructAndRegisterSingleton(typeof(IMvxAppStart), typeof(TMvxAppStart));
-
-        protected void RegisterAppStart<TViewModel>() where TViewModel : IMvxViewModel
-            => Mvx.IoCProvider.LazyConstructAndRegisterSingleton(typeof(IMvxAppStart),
-                () => new MvxAppStart<TViewModel>(this, Mvx.IoCProvider.Resolve<IMvxNavigationService>()));
     }
 
     public interface IMvxAppStart
     {
         void Start(object hint = null);
-        Task StartAsync(object hint = null);
-        bool IsStarted { get; }
     }
 
     public abstract class MvxAppStart : IMvxAppStart
@@ -141,23 +111,9 @@ namespace MvvmCross.ViewModels
 
         protected IMvxApplication Application { get; }
         protected IMvxNavigationService NavigationService { get; }
-        public bool IsStarted { get; private set; }
 
-        public void Start(object hint = null) => StartAsync(hint).GetAwaiter().GetResult();
-
-        public async Task StartAsync(object hint = null)
-        {
-            IsStarted = true;
-            await NavigateToFirstViewModel(hint);
-        }
+        public void Start(object hint = null) => NavigateToFirstViewModel(hint).GetAwaiter().GetResult();
 
         protected abstract Task NavigateToFirstViewModel(object hint = null);
-    }
-
-    public class MvxAppStart<TViewModel> : MvxAppStart where TViewModel : IMvxViewModel
-    {
-        public MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService) : base(application, navigationService) { }
-
-        protected override Task NavigateToFirstViewModel(object hint = null) => NavigationService.Navigate(typeof(TViewModel));
     }
 }
