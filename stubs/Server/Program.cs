@@ -194,9 +194,6 @@ public static class ServerHost
         app.MapGet("/api/Performances/GetPerformanceState", (long id) =>
             store.Performance(id) is { } p ? Results.Json(new { p.Id, p.Status, p.PerformanceState }) : Error(404, "Performance not found."));
 
-        app.MapGet("/api/Performances/GetPerformanceModifiedDate", (long id) =>
-            store.Performance(id) is { } p ? Results.Json(new { p.Id, p.ModifiedDate }) : Error(404, "Performance not found."));
-
         app.MapGet("/Api/Broadcast/GetPerformanceBroadcast", (long performanceId) =>
         {
             var p = store.Performance(performanceId);
