@@ -111,6 +111,9 @@ namespace Landatra.Tests
             (broadcast.CurrentPieceId, broadcast.CurrentSectionId, broadcast.CurrentSlideId) = (12, 121, 1006);
             phone.WaitForText("page 5 of 6", 10000);
             Assert.Contains("ivSync @drawable/iconSyncedAgua", phone.Render());
+            web = (WebView)phone.Run(() => ((ViewGroup)phone.Find("ll_content")).GetChildAt(0));
+            web.CallJavascriptInterface("Android", "signup", "Sign up");
+            phone.WaitForActivity("SignupView");
         }
 
         [Fact]
