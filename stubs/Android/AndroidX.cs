@@ -28,53 +28,12 @@ namespace AndroidX.AppCompat.App
         internal readonly AndroidX.AppCompat.Widget.Toolbar Toolbar;
         internal ActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { Toolbar = toolbar; }
         public string Title { get => Toolbar.Title; set => Toolbar.Title = value; }
-        public string Subtitle { get => Toolbar.Subtitle; set => Toolbar.Subtitle = value; }
-        public bool IsShowing => Toolbar.Visibility == ViewStates.Visible;
-        public void Show() => Toolbar.Visibility = ViewStates.Visible;
-        public void Hide() => Toolbar.Visibility = ViewStates.Gone;
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => Toolbar.ShowsUp = showHomeAsUp;
-        public void SetHomeButtonEnabled(bool enabled) { }
-        public void SetDisplayShowHomeEnabled(bool showHome) { }
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
-        public void SetHomeAsUpIndicator(int resId) { }
-        public void SetHomeAsUpIndicator(Drawable indicator) { }
     }
     public class AlertDialog : Android.App.AlertDialog
     {
         public AlertDialog(Context context) : base(context) { }
         public new class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(context, () => new AlertDialog(context)) { } }
-    }
-    public class ActionBarDrawerToggle : Java.Lang.Object, AndroidX.DrawerLayout.Widget.DrawerLayout.IDrawerListener
-    {
-        private readonly AndroidX.DrawerLayout.Widget.DrawerLayout _drawer;
-        public ActionBarDrawerToggle(Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, int openRes, int closeRes) { _drawer = drawerLayout; }
-        public ActionBarDrawerToggle(Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, AndroidX.AppCompat.Widget.Toolbar toolbar, int openRes, int closeRes)
-        {
-            _drawer = drawerLayout;
-            if (toolbar != null) toolbar.ToggleNavigation = () =>
-            {
-                if (DrawerIndicatorEnabled) Toggle();
-                else ToolbarNavigationClickListener?.OnClick(toolbar);
-            };
-        }
-        public bool DrawerIndicatorEnabled { get; set; } = true;
-        public View.IOnClickListener ToolbarNavigationClickListener { get; set; }
-        public void SyncState() { }
-        private void Toggle()
-        {
-            if (_drawer.IsDrawerOpen((int)GravityFlags.Start)) _drawer.CloseDrawer((int)GravityFlags.Start);
-            else _drawer.OpenDrawer((int)GravityFlags.Start);
-        }
-        public bool OnOptionsItemSelected(IMenuItem item)
-        {
-            if (item?.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled) return false;
-            Toggle();
-            return true;
-        }
-        public virtual void OnDrawerOpened(View drawerView) { }
-        public virtual void OnDrawerClosed(View drawerView) { }
-        public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
-        public virtual void OnDrawerStateChanged(int newState) { }
     }
 }
 
@@ -89,11 +48,6 @@ namespace AndroidX.AppCompat.Widget
         public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public void SetTitleTextColor(Android.Graphics.Color color) { }
-        public void SetNavigationIcon(int resId) => ShowsUp = resId != 0;
-        public void SetNavigationIcon(Drawable icon) => ShowsUp = icon != null;
-        public void SetNavigationOnClickListener(View.IOnClickListener listener) => _navigation = listener;
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
         public class NavigationClickEventArgs : EventArgs { }
         internal void PerformNavigationClick()
@@ -103,7 +57,6 @@ namespace AndroidX.AppCompat.Widget
             else if (ToggleNavigation != null) ToggleNavigation();
             else Host?.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, "home"));
         }
-        internal override void ApplyAttributes(XmlAttrs a) { base.ApplyAttributes(a); if (a["title"] != null) Title = Context.Resources.Text(a["title"]); }
     }
 }
 
@@ -112,7 +65,6 @@ namespace AndroidX.Core.App
     public static class ActivityCompat
     {
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.P.RequestPermissions(activity, permissions, requestCode);
-        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
     }
 }
 
@@ -121,26 +73,15 @@ namespace AndroidX.Core.Content
     public static class ContextCompat
     {
         public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
-        public static Drawable GetDrawable(Context context, int id)
-        {
-            context.Resources.GetResourceEntryName(id);
-            return new Drawable { ResId = id };
-        }
     }
 }
 
 namespace AndroidX.Core.View
 {
-    public static class GravityCompat { public const int Start = 0x800003, End = 0x800005; }
 }
 
 namespace AndroidX.CardView.Widget
 {
-    public class CardView : FrameLayout
-    {
-        public CardView(Context context) : base(context) { }
-        public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 }
 
 namespace AndroidX.Preference
@@ -175,7 +116,6 @@ namespace AndroidX.DrawerLayout.Widget
 {
     public class DrawerLayout : ViewGroup
     {
-        public const int LockModeUnlocked = 0, LockModeLockedClosed = 1, LockModeLockedOpen = 2;
         private readonly HashSet<View> _open = new HashSet<View>();
         private readonly List<IDrawerListener> _listeners = new List<IDrawerListener>();
         public DrawerLayout(Context context) : base(context) { }
@@ -184,13 +124,7 @@ namespace AndroidX.DrawerLayout.Widget
         {
             void OnDrawerClosed(View drawerView);
             void OnDrawerOpened(View drawerView);
-            void OnDrawerSlide(View drawerView, float slideOffset);
-            void OnDrawerStateChanged(int newState);
         }
-        public void AddDrawerListener(IDrawerListener listener) => _listeners.Add(listener);
-        public void RemoveDrawerListener(IDrawerListener listener) => _listeners.Remove(listener);
-        public int DrawerLockMode { get; private set; }
-        public void SetDrawerLockMode(int lockMode) => DrawerLockMode = lockMode;
         private static int Side(string g) => g == null ? 0 : g.Contains("start") || g.Contains("left") ? 3 : g.Contains("end") || g.Contains("right") ? 5 : 0;
         private static int Side(View v) => v.LayoutParameters is DrawerLayout.LayoutParams lp && lp.Gravity != 0 ? (int)lp.Gravity & 7
             : Side(v.XmlAttributes.TryGetValue("layout_gravity", out var g) ? g : null);
@@ -202,16 +136,12 @@ namespace AndroidX.DrawerLayout.Widget
             if (drawerView == null || !_open.Add(drawerView)) return;
             foreach (var l in _listeners.ToList()) l.OnDrawerOpened(drawerView);
         }
-        public void CloseDrawer(int gravity) => CloseDrawer(DrawerFor(gravity));
         public void CloseDrawer(View drawerView)
         {
             if (drawerView == null || !_open.Remove(drawerView)) return;
             foreach (var l in _listeners.ToList()) l.OnDrawerClosed(drawerView);
         }
         public void CloseDrawers() { foreach (var d in _open.ToList()) CloseDrawer(d); }
-        public bool IsDrawerOpen(int gravity) => DrawerFor(gravity) is View d && _open.Contains(d);
-        public bool IsDrawerOpen(View drawer) => _open.Contains(drawer);
-        public bool IsDrawerVisible(int gravity) => IsDrawerOpen(gravity);
         internal override IEnumerable<View> ShownChildren => Enumerable.Range(0, ChildCount).Select(GetChildAt).Where(c => Side(c) == 0 || _open.Contains(c));
         internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
         public new class LayoutParams : MarginLayoutParams
@@ -269,10 +199,7 @@ namespace AndroidX.ViewPager.Widget
         public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
-        public void RemoveOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Remove(listener);
-        public void ClearOnPageChangeListeners() => _listeners.Clear();
         public void SetPageTransformer(bool reverseDrawingOrder, IPageTransformer transformer) { _transformer = transformer; Transform(); }
-        public int OffscreenPageLimit { get => _limit; set { _limit = Math.Max(1, value); if (_adapter != null) Populate(); } }
         public PagerAdapter Adapter
         {
             get => _adapter;
@@ -371,14 +298,7 @@ namespace AndroidX.RecyclerView.Widget
             _holders.Clear();
             if (adapter != null) { adapter.Owner = this; Refresh(); }
         }
-        public Adapter GetAdapter() => _adapter;
         public void SetLayoutManager(LayoutManager layout) => _layout = layout;
-        public LayoutManager GetLayoutManager() => _layout;
-        public void SetHasFixedSize(bool hasFixedSize) { }
-        public int ScrolledToPosition { get; private set; }
-        public void ScrollToPosition(int position) => ScrolledToPosition = position;
-        public void SmoothScrollToPosition(int position) => ScrolledToPosition = position;
-        internal IReadOnlyList<ViewHolder> Holders => _holders;
         internal void Refresh()
         {
             var next = new List<ViewHolder>();
@@ -405,15 +325,6 @@ namespace AndroidX.RecyclerView.Widget
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => -1;
-            public void NotifyDataSetChanged() => Owner?.Refresh();
-            public void NotifyItemChanged(int position) => Owner?.Refresh();
-            public void NotifyItemInserted(int position) => Owner?.Refresh();
-            public void NotifyItemRemoved(int position) => Owner?.Refresh();
-            public void NotifyItemMoved(int fromPosition, int toPosition) => Owner?.Refresh();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Owner?.Refresh();
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Owner?.Refresh();
-            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Owner?.Refresh();
         }
         public abstract class ViewHolder : Java.Lang.Object
         {
@@ -427,8 +338,7 @@ namespace AndroidX.RecyclerView.Widget
     }
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public const int Horizontal = 0, Vertical = 1;
-        public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
+        public const int Horizontal = 0;
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }

@@ -15,8 +15,7 @@ using AndroidStandIn;
 
 namespace Android.Widget
 {
-    public enum ToastLength { Short = 0, Long = 1 }
-    public enum Orientation { Horizontal = 0, Vertical = 1 }
+    public enum Orientation { Vertical = 1 }
 
     public class TextView : View
     {
@@ -41,20 +40,11 @@ namespace Android.Widget
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
-        public void SetText(string text) => Text = text;
-        public void Append(string text) => Text += text;
         public string Hint { get; set; }
         public string Error { get; set; }
-        public void SetError(string error, Drawable icon = null) => Error = error;
-        public int CurrentTextColor { get; private set; } = Color.Black.ToArgb();
-        public void SetTextColor(Color color) => CurrentTextColor = color.ToArgb();
-        public float TextSize { get; set; } = 14;
-        public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; }
         public int[] CompoundDrawableIds { get; private set; } = new int[4];
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) => CompoundDrawableIds = new[] { left, top, right, bottom };
-        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) =>
-            CompoundDrawableIds = new[] { left?.ResId ?? 0, top?.ResId ?? 0, right?.ResId ?? 0, bottom?.ResId ?? 0 };
         internal override void ApplyAttributes(XmlAttrs a)
         {
             base.ApplyAttributes(a);
@@ -77,8 +67,6 @@ namespace Android.Widget
     {
         public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int SelectionStart { get; private set; }
-        public void SetSelection(int index) => SelectionStart = index;
     }
     public class Button : TextView
     {
@@ -99,12 +87,10 @@ namespace Android.Widget
         public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; } public bool IsChecked { get; } }
         public virtual void Toggle() => Checked = !Checked;
         public override bool PerformClick() { Toggle(); return base.PerformClick(); }
-        internal override void ApplyAttributes(XmlAttrs a) { base.ApplyAttributes(a); _checked = a["checked"] == "true"; }
     }
     public class CheckBox : CompoundButton
     {
         public CheckBox(Context context) : base(context) { }
-        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
     public class Switch : CompoundButton
     {
@@ -120,26 +106,12 @@ namespace Android.Widget
         public void SetImageDrawable(Drawable drawable) { UiCheck(); Drawable = drawable; }
         public void SetImageResource(int resId) => SetImageDrawable(resId == 0 ? null : new Drawable { ResId = resId });
         public void SetImageBitmap(Bitmap bm) => SetImageDrawable(bm == null ? null : new BitmapDrawable(bm));
-        public ScaleType GetScaleType() => _scale;
-        public void SetScaleType(ScaleType scaleType) => _scale = scaleType;
-        private ScaleType _scale;
-        public sealed class ScaleType : Java.Lang.Object
-        {
-            private ScaleType() { }
-            public static readonly ScaleType Center = new ScaleType(), CenterCrop = new ScaleType(), CenterInside = new ScaleType(),
-                FitCenter = new ScaleType(), FitXy = new ScaleType(), Matrix = new ScaleType();
-        }
         internal override void ApplyAttributes(XmlAttrs a)
         {
             base.ApplyAttributes(a);
-            var src = a["src"] ?? a["srcCompat"];
+            var src = a["src"];
             if (src != null && src.StartsWith("@drawable/")) Drawable = new Drawable { ResId = Context.Resources.Ref(src) };
         }
-    }
-    public class ImageButton : ImageView
-    {
-        public ImageButton(Context context) : base(context) { }
-        public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ProgressBar : View
@@ -159,14 +131,12 @@ namespace Android.Widget
         {
             base.ApplyAttributes(a);
             if (a["max"] != null) _max = int.Parse(a["max"]);
-            if (a["progress"] != null) _progress = int.Parse(a["progress"]);
-            Indeterminate = a["indeterminate"] == "true" || (a["style"] ?? "").IndexOf("Horizontal", StringComparison.Ordinal) < 0 && a["max"] == null;
+            Indeterminate = (a["style"] ?? "").IndexOf("Horizontal", StringComparison.Ordinal) < 0 && a["max"] == null;
         }
     }
     public class SeekBar : ProgressBar
     {
         public SeekBar(Context context) : base(context) { }
-        public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
         internal override void OnProgress(int p) => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, p, false));
         public class ProgressChangedEventArgs : EventArgs
@@ -188,9 +158,7 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
             public float Weight { get; set; }
-            public GravityFlags Gravity { get; set; }
         }
     }
     public class RelativeLayout : ViewGroup
@@ -208,15 +176,12 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public GravityFlags Gravity { get; set; }
         }
     }
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void ScrollTo(int x, int y) { }
-        public void SmoothScrollTo(int x, int y) { }
     }
 
     public interface IListAdapter
@@ -233,12 +198,7 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual int ViewTypeCount => 1;
-        public virtual int GetItemViewType(int position) => 0;
-        public void NotifyDataSetChanged() { foreach (var o in Owners.ToList()) o.Refresh(); }
-        public void NotifyDataSetInvalidated() => NotifyDataSetChanged();
     }
-    public abstract class BaseAdapter<T> : BaseAdapter { public abstract T this[int position] { get; } }
 
     public abstract class AdapterView : ViewGroup
     {
@@ -257,7 +217,6 @@ namespace Android.Widget
             }
         }
         public int Count => _adapter?.Count ?? 0;
-        public Java.Lang.Object GetItemAtPosition(int position) => _adapter?.GetItem(position);
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public IOnItemClickListener OnItemClickListener { get; set; }
         public interface IOnItemClickListener { void OnItemClick(AdapterView parent, View view, int position, long id); }
@@ -291,21 +250,6 @@ namespace Android.Widget
         public void SetSelection(int position) => SelectedItemPosition = position;
     }
 
-    public class Toast : Java.Lang.Object
-    {
-        private readonly Context _context;
-        private Toast(Context context, string text, ToastLength duration) { _context = context; Text = text; Duration = duration; }
-        public string Text { get; private set; }
-        public ToastLength Duration { get; set; }
-        public void SetText(string text) => Text = text;
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
-        public void Show()
-        {
-            if (Android.OS.Looper.MyLooper() == null) throw new Java.Lang.RuntimeException("Can't toast on a thread that has not called Looper.prepare()");
-            _context.P.ShowToast(Text);
-        }
-        public void Cancel() { }
-    }
 }
 
 namespace Android.Webkit
@@ -315,16 +259,10 @@ namespace Android.Webkit
     public class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
-        public bool DomStorageEnabled { get; set; }
-        public bool LoadWithOverviewMode { get; set; }
-        public bool UseWideViewPort { get; set; }
-        public bool BuiltInZoomControls { get; set; }
-        public bool DisplayZoomControls { get; set; }
         public int TextZoom { get; set; } = 100;
     }
     public class WebViewClient : Java.Lang.Object
     {
-        public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
         public virtual void OnPageStarted(WebView view, string url, Bitmap favicon) { }
         public virtual void OnPageFinished(WebView view, string url) { }
     }
@@ -335,18 +273,13 @@ namespace Android.Webkit
         private readonly Dictionary<string, Java.Lang.Object> _js = new Dictionary<string, Java.Lang.Object>();
         private WebViewClient _client;
         public WebView(Context context) : base(context) { }
-        public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
         public string Html { get; private set; }
         public bool IsDestroyed { get; private set; }
-        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces => _js;
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => _js[interfaceName] = obj;
-        public void RemoveJavascriptInterface(string interfaceName) => _js.Remove(interfaceName);
         public void SetWebViewClient(WebViewClient client) => _client = client;
         public void SetWebChromeClient(WebChromeClient client) { }
-        public void LoadUrl(string url) { Url = url; Html = null; Loaded(url); }
-        public void LoadData(string data, string mimeType, string encoding) { Html = data; Url = "data:" + mimeType; Loaded(Url); }
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
         {
             Html = data;
@@ -359,13 +292,10 @@ namespace Android.Webkit
             if (c != null) Post(() => { c.OnPageStarted(this, url, null); c.OnPageFinished(this, url); });
         }
         public void StopLoading() { }
-        public void Reload() { }
         public void ClearCache(bool includeDiskFiles) { }
         public void ClearHistory() { }
         public void ClearFormData() { }
         public void ClearSslPreferences() { }
-        public bool CanGoBack() => false;
-        public void GoBack() { }
         public void Destroy() { IsDestroyed = true; _js.Clear(); }
         public object CallJavascriptInterface(string interfaceName, string method, params object[] args)
         {
@@ -388,15 +318,14 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationEmailAddress = 0x20,
-        TextVariationPassword = 0x80, TextVariationVisiblePassword = 0x90, NumberVariationPassword = 0x10
+        ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationEmailAddress = 0x20,
+        TextVariationPassword = 0x80, NumberVariationPassword = 0x10
     }
-    public interface IEditable { int Length(); string ToString(); }
+    public interface IEditable { }
     internal sealed class Editable : IEditable
     {
         private readonly string _s;
         public Editable(string s) { _s = s; }
-        public int Length() => _s.Length;
         public override string ToString() => _s;
     }
     public class TextChangedEventArgs : EventArgs
@@ -422,8 +351,6 @@ namespace Android.Graphics
         public Color(int r, int g, int b, int a = 255) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
         public Color(int argb) : this((argb >> 16) & 255, (argb >> 8) & 255, argb & 255, (argb >> 24) & 255) { }
         public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
-        public static int Argb(int a, int r, int g, int b) => new Color(r, g, b, a).ToArgb();
-        public static int Rgb(int r, int g, int b) => new Color(r, g, b).ToArgb();
         public static readonly Color Transparent = new Color(0, 0, 0, 0), Black = new Color(0, 0, 0), White = new Color(255, 255, 255),
             Red = new Color(255, 0, 0), Green = new Color(0, 255, 0), Blue = new Color(0, 0, 255), Gray = new Color(0x88, 0x88, 0x88);
         public static Color ParseColor(string colorString)
@@ -437,13 +364,6 @@ namespace Android.Graphics
         public override string ToString() => "#" + ((uint)ToArgb()).ToString("X8");
     }
     public class Paint : Java.Lang.Object { }
-    public class Canvas : Java.Lang.Object
-    {
-        public int Save() => 0;
-        public void Restore() { }
-        public void Translate(float dx, float dy) { }
-        public void Rotate(float degrees) { }
-    }
     public class Bitmap : Java.Lang.Object
     {
         internal readonly byte[] Data;
@@ -459,8 +379,6 @@ namespace Android.Graphics
         public int Width { get; }
         public int Height { get; }
         public int ByteCount => Data.Length;
-        public bool IsRecycled { get; private set; }
-        public void Recycle() => IsRecycled = true;
     }
     public static class BitmapFactory
     {
@@ -480,7 +398,6 @@ namespace Android.Graphics.Drawables
     public class Drawable : Java.Lang.Object
     {
         public int ResId { get; internal set; }
-        public int Alpha { get; set; } = 255;
     }
     public class ColorDrawable : Drawable
     {
@@ -490,7 +407,6 @@ namespace Android.Graphics.Drawables
     public class BitmapDrawable : Drawable
     {
         public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
-        public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap) : this(bitmap) { }
         public Bitmap Bitmap { get; }
     }
 }
