@@ -11,37 +11,28 @@ using AndroidStandIn;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
-    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
-    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
+    public enum StartCommandResult { Sticky = 1 }
+    [Flags] public enum StartCommandFlags { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
     {
-        public bool MainLauncher, NoHistory, Exported, ExcludeFromRecents, ClearTaskOnLaunch, AlwaysRetainTaskState;
-        public string Label, Icon, RoundIcon, Theme, Name, TaskAffinity;
+        public bool MainLauncher, NoHistory;
+        public string Label, Icon;
         public ScreenOrientation ScreenOrientation;
-        public ConfigChanges ConfigurationChanges;
-        public LaunchMode LaunchMode;
-        public SoftInput WindowSoftInputMode;
     }
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
     public sealed class ApplicationAttribute : Attribute
     {
-        public string Label, Icon, RoundIcon, Theme, Name;
-        public bool AllowBackup, UsesCleartextTraffic, Debuggable, LargeHeap;
     }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ServiceAttribute : Attribute { public string Name, Label, Permission; public bool Exported, Enabled; }
+    public sealed class ServiceAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
-        public string[] Categories;
-        public string DataScheme, DataHost, DataPath, Label, Icon;
-        public int Priority;
     }
 
     public class Application : ContextWrapper
@@ -52,9 +43,6 @@ namespace Android.App
         public override Context ApplicationContext => this;
         public static Context Context => Proc.Current?.App;
         public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
-        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Add(callback);
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Remove(callback);
         public interface IActivityLifecycleCallbacks
         {
             void OnActivityCreated(Activity activity, Bundle savedInstanceState);
@@ -62,7 +50,6 @@ namespace Android.App
             void OnActivityResumed(Activity activity);
             void OnActivityPaused(Activity activity);
             void OnActivityStopped(Activity activity);
-            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
             void OnActivityDestroyed(Activity activity);
         }
     }
@@ -93,20 +80,14 @@ namespace Android.App
         internal virtual void TitleChanged() { }
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => State == St.Destroyed;
-        public Application Application => P.App;
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public Window Window { get; }
         public ViewGroup ContentView => Decor;
         public virtual void SetContentView(int layoutResID) { Decor.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, Decor, true); }
-        public virtual void SetContentView(View view) { Decor.RemoveAllViews(); Decor.AddView(view); }
         public T FindViewById<T>(int id) where T : View => Decor.FindViewById<T>(id);
         public View FindViewById(int id) => Decor.FindViewById(id);
         public void RunOnUiThread(Action action) { if (P.Looper.IsCurrentThread) action(); else P.Looper.Post(action, 0, null); }
         public virtual void Finish() { if (IsFinishing) return; IsFinishing = true; P.Post(() => P.FinishNow(this)); }
-        public void StartActivityForResult(Intent intent, int requestCode) => P.StartActivity(this, intent, requestCode);
-        public void SetResult(Result resultCode) => ResultCode = resultCode;
-        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
-        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public virtual void OnBackPressed() => Finish();
         public virtual void InvalidateOptionsMenu() { if (State != St.New) CreateMenu(); }
         internal void CreateMenu() { var m = new Menu(); OptionsMenu = OnCreateOptionsMenu(m) ? m : null; }
@@ -128,13 +109,10 @@ namespace Android.App
     public abstract class Service : ContextWrapper
     {
         protected Service() { }
-        protected Service(IntPtr javaReference, JniHandleOwnership transfer) { }
-        public Application Application => P.App;
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public abstract IBinder OnBind(Intent intent);
         public virtual void OnDestroy() { }
-        public void StopSelf() => P.StopService(GetType());
     }
 
     public class Dialog : Java.Lang.Object, IDialogInterface
@@ -155,13 +133,9 @@ namespace Android.App
         internal Activity Owner => Context as Activity ?? (Context as ContextWrapper)?.BaseContext as Activity;
         public event EventHandler DismissEvent, CancelEvent, ShowEvent;
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) { }
-        public bool RequestWindowFeature(int featureId) => true;
         public virtual void SetTitle(string title) => Title = title;
         public virtual void SetContentView(int layoutResID) { Content.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, Content, true); }
         public virtual void SetContentView(View view) { Content.RemoveAllViews(); Content.AddView(view); }
-        public T FindViewById<T>(int id) where T : View => Content.FindViewById<T>(id);
-        public View FindViewById(int id) => Content.FindViewById(id);
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual void Show()
         {
@@ -198,7 +172,6 @@ namespace Android.App
         public AlertDialog(Context context) : base(context) { }
         public void SetMessage(string message) => Message = message;
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[-whichButton - 1] = (text, handler);
-        public void SetView(View view) => SetContentView(view);
         internal bool Press(string text, StringComparison cmp)
         {
             for (var k = 0; k < 3; k++)
@@ -214,24 +187,12 @@ namespace Android.App
             Dismiss();
             return true;
         }
-        public class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(context, () => new AlertDialog(context)) { } }
     }
 
     public class ProgressDialog : AlertDialog
     {
         public ProgressDialog(Context context) : base(context) { }
-        public bool Indeterminate { get; set; } = true;
-        public int Max { get; set; } = 100;
         public int Progress { get; set; }
-        public void SetProgressStyle(ProgressDialogStyle style) { }
-        public static ProgressDialog Show(Context context, string title, string message)
-        {
-            var d = new ProgressDialog(context);
-            d.SetTitle(title);
-            d.SetMessage(message);
-            d.Show();
-            return d;
-        }
     }
 }
 
@@ -254,13 +215,8 @@ namespace AndroidStandIn
         public TB SetTitle(string title) { _title = title; return Me; }
         public TB SetMessage(string message) { _message = message; return Me; }
         public TB SetCancelable(bool cancelable) { _cancelable = cancelable; return Me; }
-        public TB SetIcon(int iconId) => Me;
-        public TB SetView(View view) { _view = view; return Me; }
-        public TB SetView(int layoutResId) { _viewId = layoutResId; return Me; }
         public TB SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons[0] = (text, handler); return Me; }
         public TB SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons[1] = (text, handler); return Me; }
-        public TB SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons[2] = (text, handler); return Me; }
-        public TB SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _items = items; _itemsHandler = handler; return Me; }
         public TD Create()
         {
             var d = _make();
@@ -274,6 +230,5 @@ namespace AndroidStandIn
             else if (_viewId != 0) d.SetContentView(_viewId);
             return d;
         }
-        public TD Show() { var d = Create(); d.Show(); return d; }
     }
 }

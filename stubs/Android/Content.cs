@@ -12,34 +12,30 @@ using AndroidStandIn;
 
 namespace Android.Content
 {
-    public enum FileCreationMode { Private = 0, Append = 0x8000 }
+    public enum FileCreationMode { Private = 0 }
     [Flags]
     public enum ActivityFlags
     {
-        GrantReadUriPermission = 1, NoAnimation = 0x10000, ReorderToFront = 0x20000, ClearTask = 0x8000,
-        ClearTop = 0x4000000, NewTask = 0x10000000, SingleTop = 0x20000000, NoHistory = 0x40000000
+        ClearTask = 0x8000,
+        ClearTop = 0x4000000, NewTask = 0x10000000, SingleTop = 0x20000000
     }
 
     public abstract class Context : Java.Lang.Object
     {
         public const string LayoutInflaterService = "layout_inflater", LocationService = "location", ConnectivityService = "connectivity",
-            TelephonyService = "phone", InputMethodService = "input_method", NotificationService = "notification", WindowService = "window";
+            TelephonyService = "phone", InputMethodService = "input_method";
         internal Proc P;
         protected Context() { P = Proc.Current; }
         public virtual Context ApplicationContext => P.App;
         public virtual string PackageName => P.Res.Package;
         public virtual Resources Resources => P.Res;
         public virtual ContentResolver ContentResolver => P.Resolver;
-        public virtual Java.IO.File FilesDir => P.Dir("files");
-        public virtual Java.IO.File CacheDir => P.Dir("cache");
         public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => P.Dir("app_" + name);
         public virtual Java.Lang.Object GetSystemService(string name) => P.SystemService(this, name);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => P.Prefs(name);
         public virtual void StartActivity(Intent intent) => P.StartActivity(this, intent, -1);
         public virtual ComponentName StartService(Intent service) => P.StartService(service);
-        public virtual bool StopService(Intent service) => P.StopService(service.ComponentType);
         public virtual Permission CheckSelfPermission(string permission) => P.Dev.IsGranted(permission) ? Permission.Granted : Permission.Denied;
-        public string GetString(int resId) => Resources.GetString(resId);
     }
 
     public class ContextWrapper : Context
@@ -63,7 +59,7 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN", ActionView = "android.intent.action.VIEW",
             ActionSend = "android.intent.action.SEND", ActionChooser = "android.intent.action.CHOOSER", ActionDial = "android.intent.action.DIAL",
             CategoryLauncher = "android.intent.category.LAUNCHER", CategoryBrowsable = "android.intent.category.BROWSABLE",
-            CategoryDefault = "android.intent.category.DEFAULT", ExtraText = "android.intent.extra.TEXT",
+            ExtraText = "android.intent.extra.TEXT",
             ExtraSubject = "android.intent.extra.SUBJECT", ExtraIntent = "android.intent.extra.INTENT", ExtraTitle = "android.intent.extra.TITLE";
         private Bundle _extras;
         private readonly List<string> _categories = new List<string>();
@@ -82,33 +78,15 @@ namespace Android.Content
         public string Type { get; set; }
         public System.Type ComponentType { get; set; }
         public ActivityFlags Flags { get; set; }
-        public ICollection<string> Categories => _categories;
-        public Bundle Extras => _extras;
-        public Intent SetClass(Context c, System.Type t) { ComponentType = t; return this; }
         public Intent SetAction(string a) { Action = a; return this; }
-        public Intent SetData(Android.Net.Uri u) { Data = u; return this; }
-        public Intent SetType(string t) { Type = t; return this; }
         public Intent SetDataAndType(Android.Net.Uri u, string t) { Data = u; Type = t; return this; }
         public Intent SetFlags(ActivityFlags f) { Flags = f; return this; }
         public Intent AddFlags(ActivityFlags f) { Flags |= f; return this; }
         public Intent AddCategory(string c) { _categories.Add(c); return this; }
         private Intent Put(string k, object v) { (_extras ??= new Bundle()).Put(k, v); return this; }
         public Intent PutExtra(string name, string v) => Put(name, v);
-        public Intent PutExtra(string name, int v) => Put(name, v);
-        public Intent PutExtra(string name, long v) => Put(name, v);
-        public Intent PutExtra(string name, bool v) => Put(name, v);
-        public Intent PutExtra(string name, double v) => Put(name, v);
-        public Intent PutExtra(string name, Bundle v) => Put(name, v);
         public Intent PutExtra(string name, Intent v) => Put(name, v);
-        public Intent PutExtras(Bundle b) { (_extras ??= new Bundle()).PutAll(b); return this; }
-        public void RemoveExtra(string name) => _extras?.Remove(name);
-        public bool HasExtra(string name) => _extras?.ContainsKey(name) == true;
         public string GetStringExtra(string name) => _extras?.GetString(name);
-        public int GetIntExtra(string name, int def) => _extras?.GetInt(name, def) ?? def;
-        public long GetLongExtra(string name, long def) => _extras?.GetLong(name, def) ?? def;
-        public bool GetBooleanExtra(string name, bool def) => _extras?.GetBoolean(name, def) ?? def;
-        public double GetDoubleExtra(string name, double def) => _extras?.GetDouble(name, def) ?? def;
-        public Bundle GetBundleExtra(string name) => _extras?.GetBundle(name);
         public object GetParcelableExtra(string name) => _extras?.Get(name);
         public static Intent CreateChooser(Intent target, string title) =>
             new Intent(ActionChooser).PutExtra(ExtraIntent, target).PutExtra(ExtraTitle, title);
@@ -128,27 +106,16 @@ namespace Android.Content
     public class IntentFilter : Java.Lang.Object
     {
         private readonly List<string> _actions = new List<string>();
-        public IntentFilter() { }
         public IntentFilter(string action) { _actions.Add(action); }
-        public void AddAction(string action) => _actions.Add(action);
         public bool HasAction(string action) => _actions.Contains(action);
-        public int CountActions() => _actions.Count;
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         public abstract void OnReceive(Context context, Intent intent);
     }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class BroadcastReceiverAttribute : Attribute
-    {
-        public bool Enabled { get; set; }
-        public bool Exported { get; set; }
-        public string Name { get; set; }
-        public string Label { get; set; }
-    }
 
-    public interface IDialogInterface { void Cancel(); void Dismiss(); }
+    public interface IDialogInterface { }
     public class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which) { Which = which; }
@@ -157,25 +124,16 @@ namespace Android.Content
 
     public interface ISharedPreferences
     {
-        bool Contains(string key);
-        IDictionary<string, object> All { get; }
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
-        int GetInt(string key, int defValue);
         long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         ISharedPreferencesEditor Edit();
     }
     public interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutInt(string key, int value);
         ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
-        bool Commit();
         void Apply();
     }
 }
@@ -183,10 +141,7 @@ namespace Android.Content
 namespace Android.Content.PM
 {
     public enum Permission { Granted = 0, Denied = -1 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, SensorLandscape = 6, SensorPortrait = 7, FullSensor = 10, Locked = 14 }
-    [Flags]
-    public enum ConfigChanges { Locale = 4, Keyboard = 0x10, KeyboardHidden = 0x20, Orientation = 0x80, ScreenLayout = 0x100, UiMode = 0x200, ScreenSize = 0x400, SmallestScreenSize = 0x800, Density = 0x1000 }
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum ScreenOrientation { Portrait = 1 }
 }
 
 namespace Android.Content.Res
@@ -230,14 +185,6 @@ namespace Android.Content.Res
             i = name.IndexOf('/');
             if (i >= 0) { defType = name.Substring(0, i); name = name.Substring(i + 1); }
             return _byName.TryGetValue((defType, name), out var id) ? id : 0;
-        }
-        public string GetResourceEntryName(int resid) => _byId.TryGetValue(resid, out var e) ? e.name : throw NotFound(resid);
-        public string GetResourceTypeName(int resid) => _byId.TryGetValue(resid, out var e) ? e.type : throw NotFound(resid);
-        public string GetResourceName(int resid) => Package + ":" + GetResourceTypeName(resid) + "/" + GetResourceEntryName(resid);
-        public string GetString(int resid)
-        {
-            var n = GetResourceEntryName(resid);
-            return Strings.TryGetValue(n, out var s) ? s : throw NotFound(resid);
         }
         internal string NameOf(int id) => _byId.TryGetValue(id, out var e) ? e.name : null;
         internal string FilePath(int id, string type)

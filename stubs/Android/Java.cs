@@ -10,14 +10,11 @@ namespace Java.Lang
     public class Object : IDisposable
     {
         public Object() { }
-        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { Handle = handle; }
-        public IntPtr Handle { get; }
         public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
         protected virtual void Dispose(bool disposing) { }
     }
     public class Exception : System.Exception
     {
-        public Exception() { }
         public Exception(string message, System.Exception inner = null) : base(message, inner) { }
     }
     public class RuntimeException : Exception { public RuntimeException(string m = null, System.Exception inner = null) : base(m, inner) { } }
@@ -36,11 +33,8 @@ namespace Java.Lang
     public sealed class StringBuilder : Object
     {
         private readonly System.Text.StringBuilder _b;
-        public StringBuilder() { _b = new System.Text.StringBuilder(); }
         public StringBuilder(string s) { _b = new System.Text.StringBuilder(s); }
         public StringBuilder Append(string s) { _b.Append(s); return this; }
-        public StringBuilder Append(object o) { _b.Append(String.ValueOf(o)); return this; }
-        public int Length() => _b.Length;
         public override string ToString() => _b.ToString();
     }
     public static class JavaSystem
@@ -59,19 +53,12 @@ namespace Java.IO
         private readonly string _p;
         public File(string path) { _p = path; }
         public File(File dir, string name) : this(System.IO.Path.Combine(dir._p, name)) { }
-        public File(string dir, string name) : this(System.IO.Path.Combine(dir, name)) { }
         public string Path => _p;
         public string AbsolutePath => System.IO.Path.GetFullPath(_p);
-        public string Name => System.IO.Path.GetFileName(_p);
-        public string Parent => System.IO.Path.GetDirectoryName(_p);
         public bool IsDirectory => Directory.Exists(_p);
         public bool IsFile => System.IO.File.Exists(_p);
-        public bool Exists() => IsDirectory || IsFile;
-        public long Length() => IsFile ? new FileInfo(_p).Length : 0;
         public string[] List() => IsDirectory
             ? Directory.GetFileSystemEntries(_p).Select(System.IO.Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal).ToArray() : null;
-        public File[] ListFiles() => List()?.Select(n => new File(this, n)).ToArray();
-        public bool Mkdirs() { if (Exists()) return false; Directory.CreateDirectory(_p); return true; }
         public bool Delete()
         {
             if (IsFile) { System.IO.File.Delete(_p); return true; }
@@ -90,7 +77,6 @@ namespace Java.IO
             try { _s = new FileStream(path, append ? FileMode.Append : FileMode.Create); }
             catch (System.Exception e) when (e is DirectoryNotFoundException || e is UnauthorizedAccessException) { throw new FileNotFoundException(path); }
         }
-        public void Write(byte[] b) => _s.Write(b, 0, b.Length);
         public void Write(byte[] b, int off, int len) => _s.Write(b, off, len);
         public void Flush() => _s.Flush();
         public void Close() => _s.Dispose();
@@ -101,7 +87,6 @@ namespace Java.IO
     {
         private readonly Stream _s;
         public DataInputStream(Stream s) { _s = s; }
-        public void ReadFully(byte[] b) => ReadFullyAsync(b).GetAwaiter().GetResult();
         public async Task ReadFullyAsync(byte[] b)
         {
             try { await _s.ReadExactlyAsync(b); }
@@ -132,7 +117,6 @@ namespace Java.Net
         private HttpResponseMessage _r;
         private byte[] _body;
         internal URLConnection(URL url) { _url = url; }
-        public URL URL => _url;
         public void Connect()
         {
             if (_r != null) return;
@@ -145,7 +129,6 @@ namespace Java.Net
             catch (HttpRequestException e) { throw new Java.IO.IOException(e.Message, e); }
         }
         public int ContentLength { get { Connect(); return (int?)_r.Content.Headers.ContentLength ?? -1; } }
-        public int ResponseCode { get { Connect(); return (int)_r.StatusCode; } }
         public Stream InputStream
         {
             get
@@ -186,16 +169,7 @@ namespace Java.Interop
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class RegisterAttribute : Attribute
-    {
-        public RegisterAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public bool DoNotGenerateAcw { get; set; }
-    }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute { public bool AllMembers { get; set; } public bool Conditional { get; set; } }
 }

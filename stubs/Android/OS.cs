@@ -14,8 +14,6 @@ namespace Android
             public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
             public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
             public const string AccessBackgroundLocation = "android.permission.ACCESS_BACKGROUND_LOCATION";
-            public const string Internet = "android.permission.INTERNET";
-            public const string AccessNetworkState = "android.permission.ACCESS_NETWORK_STATE";
             public const string Camera = "android.permission.CAMERA";
             public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
@@ -25,7 +23,7 @@ namespace Android
     {
         public static class Id
         {
-            public const int Content = 0x01020002, List = 0x0102000a, Text1 = 0x01020014, Home = 0x0102002c;
+            public const int Content = 0x01020002, Home = 0x0102002c;
         }
     }
 }
@@ -33,13 +31,12 @@ namespace Android
 namespace Android.OS
 {
     public interface IBinder { }
-    public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30 }
+    public enum BuildVersionCodes { Q = 29 }
     public static class Build
     {
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
-            public static string Release => "10";
         }
     }
 
@@ -52,25 +49,7 @@ namespace Android.OS
         private T Get<T>(string k, T def) => _m.TryGetValue(k, out var v) && v is T t ? t : def;
         public object Get(string key) => _m.TryGetValue(key, out var v) ? v : null;
         public void PutAll(Bundle b) { foreach (var kv in b._m) _m[kv.Key] = kv.Value; }
-        public void PutString(string k, string v) => Put(k, v);
-        public void PutInt(string k, int v) => Put(k, v);
-        public void PutLong(string k, long v) => Put(k, v);
-        public void PutBoolean(string k, bool v) => Put(k, v);
-        public void PutDouble(string k, double v) => Put(k, v);
-        public void PutBundle(string k, Bundle v) => Put(k, v);
         public string GetString(string k) => Get<string>(k, null);
-        public string GetString(string k, string def) => Get(k, def);
-        public int GetInt(string k, int def = 0) => Get(k, def);
-        public long GetLong(string k, long def = 0) => Get(k, def);
-        public bool GetBoolean(string k, bool def = false) => Get(k, def);
-        public double GetDouble(string k, double def = 0) => Get(k, def);
-        public Bundle GetBundle(string k) => Get<Bundle>(k, null);
-        public bool ContainsKey(string k) => _m.ContainsKey(k);
-        public ICollection<string> KeySet() => _m.Keys.ToList();
-        public int Size() => _m.Count;
-        public bool IsEmpty => _m.Count == 0;
-        public void Remove(string k) => _m.Remove(k);
-        public void Clear() => _m.Clear();
     }
 
     public sealed class Looper : Java.Lang.Object
@@ -160,7 +139,6 @@ namespace Android.OS
         public Looper Looper { get; }
         public bool Post(Action a) => Looper.Post(a, 0, this);
         public bool PostDelayed(Action a, long delayMillis) => Looper.Post(a, delayMillis, this);
-        public void RemoveCallbacks(Action a) => Looper.Remove(this, a);
         public void RemoveCallbacksAndMessages(Java.Lang.Object token) => Looper.Remove(this, null);
     }
 }

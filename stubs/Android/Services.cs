@@ -18,8 +18,6 @@ namespace Android.Net
         private Uri(string s) { _s = s; System.Uri.TryCreate(s, UriKind.Absolute, out _u); }
         public static Uri Parse(string uriString) => new Uri(uriString ?? throw new Java.Lang.NullPointerException("uriString"));
         public string Scheme { get { var m = Regex.Match(_s, "^([a-zA-Z][a-zA-Z0-9+.-]*):"); return m.Success ? m.Groups[1].Value : null; } }
-        public string Host => _u?.Host;
-        public string Path => _u?.AbsolutePath;
         public override string ToString() => _s;
     }
     public class NetworkInfo : Java.Lang.Object
@@ -43,7 +41,6 @@ namespace Android.Locations
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public float Accuracy { get; set; } = 5;
         public long Time { get; set; }
     }
     public class Address : Java.Lang.Object
@@ -53,15 +50,13 @@ namespace Android.Locations
     public class Geocoder : Java.Lang.Object
     {
         public Geocoder(Context context, Java.Util.Locale locale) { }
-        public static bool IsPresent => false;
         public IList<Address> GetFromLocation(double latitude, double longitude, int maxResults) => new List<Address>();
     }
     public class LocationManager : Java.Lang.Object
     {
-        public const string GpsProvider = "gps", NetworkProvider = "network", PassiveProvider = "passive";
+        public const string GpsProvider = "gps", NetworkProvider = "network";
         private readonly Proc _p;
         internal LocationManager(Proc p) { _p = p; }
-        public bool IsLocationEnabled => _p.Dev.LocationEnabled;
         public bool IsProviderEnabled(string provider) => _p.Dev.LocationEnabled;
         public Location GetLastKnownLocation(string provider) { _p.RequireLocationPermission(); return _p.Fix(provider); }
     }
@@ -69,7 +64,7 @@ namespace Android.Locations
 
 namespace Android.Telephony
 {
-    public enum PhoneType { None = 0, Gsm = 1, Cdma = 2, Sip = 3 }
+    public enum PhoneType { None = 0, Cdma = 2 }
     public class TelephonyManager : Java.Lang.Object
     {
         internal TelephonyManager() { }
@@ -83,7 +78,6 @@ namespace Android.Provider
 {
     public static class Settings
     {
-        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
         public static class Secure
         {
             public const string AndroidId = "android_id";
@@ -96,10 +90,6 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-        string GetAttributeName(int index);
-        string GetAttributeValue(int index);
-        string GetAttributeValue(string namespaceUri, string name);
     }
     public class AndroidRuntimeException : Java.Lang.RuntimeException { public AndroidRuntimeException(string m) : base(m) { } }
     public static class Log
@@ -111,9 +101,6 @@ namespace Android.Util
             return msg.Length;
         }
         public static int Debug(string tag, string msg) => Write("D", tag, msg);
-        public static int Info(string tag, string msg) => Write("I", tag, msg);
-        public static int Warn(string tag, string msg) => Write("W", tag, msg);
-        public static int Error(string tag, string msg) => Write("E", tag, msg);
     }
 }
 
@@ -131,28 +118,15 @@ namespace Android.Gms.Common.Apis
 {
     public static class CommonStatusCodes
     {
-        public const int Success = 0, ResolutionRequired = 6, NetworkError = 7, InternalError = 8, Canceled = 16;
+        public const int Success = 0, ResolutionRequired = 6;
     }
     public class Statuses : Java.Lang.Object
     {
         public Statuses(int statusCode) { StatusCode = statusCode; }
         public int StatusCode { get; }
-        public bool IsSuccess => StatusCode == CommonStatusCodes.Success;
-        public bool HasResolution => StatusCode == CommonStatusCodes.ResolutionRequired;
         public void StartResolutionForResult(Activity activity, int requestCode) => activity.P.LocationPrompt(activity, requestCode);
     }
-    public class ApiException : Java.Lang.Exception
-    {
-        public ApiException(Statuses status) : base(status.StatusCode + ": ") { Status = status; }
-        public Statuses Status { get; }
-        public int StatusCode => Status.StatusCode;
-    }
-    public class ResolvableApiException : ApiException
-    {
-        public ResolvableApiException(Statuses status) : base(status) { }
-        public void StartResolutionForResult(Activity activity, int requestCode) => Status.StartResolutionForResult(activity, requestCode);
-    }
-    public interface IResult { Statuses Status { get; } }
+    public interface IResult { }
     public interface IResultCallback { void OnResult(Java.Lang.Object result); }
     public class PendingResult : Java.Lang.Object
     {
@@ -170,7 +144,6 @@ namespace Android.Gms.Common.Apis
         private GoogleApiClient(Context c, Action connected) { _c = c; _connected = connected; }
         public bool IsConnected { get; private set; }
         public void Connect() => _c.P.Post(() => { IsConnected = true; _connected?.Invoke(); });
-        public void Disconnect() => IsConnected = false;
         public class Builder : Java.Lang.Object
         {
             private readonly Context _c;
@@ -187,10 +160,10 @@ namespace Android.Gms.Location
 {
     using Android.Gms.Common.Apis;
     using Location = Android.Locations.Location;
-    public static class LocationSettingsStatusCodes { public const int Success = 0, ResolutionRequired = 6, SettingsChangeUnavailable = 8502; }
+    public static class LocationSettingsStatusCodes { public const int SettingsChangeUnavailable = 8502; }
     public class LocationRequest : Java.Lang.Object
     {
-        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102, PriorityLowPower = 104, PriorityNoPower = 105;
+        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102;
         public static LocationRequest Create() => new LocationRequest();
         public int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
         public long Interval { get; private set; } = 3600000;
@@ -214,14 +187,12 @@ namespace Android.Gms.Location
         internal LocationSettingsResult(Statuses status) { Status = status; }
         public Statuses Status { get; }
     }
-    public class LocationSettingsResponse : Java.Lang.Object { internal LocationSettingsResponse() { } }
     public interface ISettingsApi { PendingResult CheckLocationSettings(GoogleApiClient client, LocationSettingsRequest request); }
     public static class LocationServices
     {
         public static readonly Api API = new Api();
         public static ISettingsApi SettingsApi { get; } = new SettingsApiImpl();
         public static FusedLocationProviderClient GetFusedLocationProviderClient(Context context) => new FusedLocationProviderClient(context);
-        public static SettingsClient GetSettingsClient(Context context) => new SettingsClient(context);
         private sealed class SettingsApiImpl : ISettingsApi
         {
             public PendingResult CheckLocationSettings(GoogleApiClient client, LocationSettingsRequest request)
@@ -230,14 +201,6 @@ namespace Android.Gms.Location
                 return new PendingResult(p, () => new LocationSettingsResult(new Statuses(p.Dev.LocationEnabled ? CommonStatusCodes.Success : CommonStatusCodes.ResolutionRequired)));
             }
         }
-    }
-    public class SettingsClient : Java.Lang.Object
-    {
-        private readonly Context _c;
-        internal SettingsClient(Context c) { _c = c; }
-        public Task<LocationSettingsResponse> CheckLocationSettingsAsync(LocationSettingsRequest request) =>
-            _c.P.Dev.LocationEnabled ? Task.FromResult(new LocationSettingsResponse())
-                : Task.FromException<LocationSettingsResponse>(new ResolvableApiException(new Statuses(CommonStatusCodes.ResolutionRequired)));
     }
     public class LocationResult : Java.Lang.Object
     {
@@ -262,8 +225,6 @@ namespace Android.Gms.Location
         public Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback, Looper looper = null) =>
             Guard(() => _c.P.AddLocationListener(callback, looper, l => callback.OnLocationResult(LocationResult.Create(new List<Location> { l }))));
         public Task RequestLocationUpdates(LocationRequest request, LocationCallback callback, Looper looper) => RequestLocationUpdatesAsync(request, callback, looper);
-        public Task RemoveLocationUpdatesAsync(LocationCallback callback) { _c.P.RemoveLocationListener(callback); return Task.CompletedTask; }
-        public async Task<Location> GetLastLocationAsync() { await Guard(() => { }); return _c.P.Fix("fused"); }
     }
 }
 
@@ -279,7 +240,6 @@ namespace Firebase.Messaging
     {
         public override IBinder OnBind(Intent intent) => null;
         public virtual void OnMessageReceived(RemoteMessage message) { }
-        public virtual void OnNewToken(string token) { }
     }
 }
 
@@ -294,13 +254,12 @@ namespace Firebase.Iid
     {
         public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
         public string Token => Device.Current?.PushToken;
-        public string Id => Device.Current?.AndroidId;
     }
 }
 
 namespace Xamarin.Facebook
 {
-    public class FacebookException : Java.Lang.RuntimeException { public FacebookException(string m) : base(m) { } }
+    public class FacebookException : Java.Lang.RuntimeException { }
     public interface IFacebookCallback
     {
         void OnSuccess(Java.Lang.Object result);
@@ -343,7 +302,6 @@ namespace Xamarin.Facebook.Login
         internal const int RequestCode = 64206;
         public static LoginManager Instance => Device.Current.P.FacebookLogin ??= new LoginManager();
         public void RegisterCallback(ICallbackManager callbackManager, IFacebookCallback callback) => ((CallbackManager)callbackManager).Callback = callback;
-        public void UnregisterCallback(ICallbackManager callbackManager) => ((CallbackManager)callbackManager).Callback = null;
         public void LogInWithReadPermissions(Activity activity, ICollection<string> permissions)
         {
             var token = activity.P.Dev.FacebookToken;
@@ -353,6 +311,5 @@ namespace Xamarin.Facebook.Login
                 activity.OnActivityResult(RequestCode, token != null ? Result.Ok : Result.Canceled, new Intent());
             });
         }
-        public void LogOut() => AccessToken.CurrentAccessToken = null;
     }
 }
