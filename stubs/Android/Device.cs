@@ -30,7 +30,7 @@ namespace AndroidStandIn
         private static readonly NetworkSwitch Proxy = new NetworkSwitch();
         private readonly object _lock = new object();
         private readonly List<System.Exception> _crashes = new List<System.Exception>();
-        private readonly List<string> _toasts = new List<string>(), _intents = new List<string>();
+        private readonly List<string> _intents = new List<string>();
         private HashSet<string> _granted = new HashSet<string>();
         private volatile bool _network = true, _location = true;
         internal Proc P;
@@ -44,7 +44,6 @@ namespace AndroidStandIn
         public TextWriter Output { get; set; } = Console.Out;
         public ConcurrentQueue<string> Logcat { get; } = new ConcurrentQueue<string>();
         public IReadOnlyList<System.Exception> Crashes { get { lock (_lock) return _crashes.ToList(); } }
-        public IReadOnlyList<string> Toasts { get { lock (_lock) return _toasts.ToList(); } }
         public IReadOnlyList<string> ExternalIntents { get { lock (_lock) return _intents.ToList(); } }
 
         #region device state
@@ -132,16 +131,13 @@ namespace AndroidStandIn
             lock (_lock) _crashes.Add(e);
             Print("FATAL EXCEPTION: " + e);
         }
-        internal void RecordToast(string text) { lock (_lock) _toasts.Add(text); Print("[toast] " + text); }
         internal void RecordIntent(string text) { lock (_lock) _intents.Add(text); Print("[" + text + "]"); }
         #endregion
 
         #region UI thread
         private Proc Proc => P ?? throw new InvalidOperationException("The device is not running");
-        public bool IsUiThread => P?.Looper.IsCurrentThread == true;
         public void Run(Action action) => Proc.Looper.Run(action);
         public T Run<T>(Func<T> f) { var r = default(T); Proc.Looper.Run(() => r = f()); return r; }
-        public void Post(Action action) => Proc.Post(action);
         public void WaitFor(Func<bool> condition, int timeoutMs = 15000)
         {
             var crashes = Crashes.Count;
@@ -243,7 +239,7 @@ namespace AndroidStandIn
             Run(() => s.OnDestroy());
         }
 
-        private void Act(Action a) => Run(() => { P.Toasts.Clear(); a(); });
+        private void Act(Action a) => Run(() => { a(); });
         private Dialog TopDialog => P.Dialogs.LastOrDefault(d => d.IsShowing && d.Owner == P.Top);
         private static bool Enabled(View v) { for (; v != null; v = v.Parent) if (!v.Enabled) return false; return true; }
         private static IEnumerable<View> Walk(View v)
@@ -282,7 +278,6 @@ namespace AndroidStandIn
                 }
             }
             if (P.Keyboard != null) sb.AppendLine("(keyboard shown)");
-            foreach (var t in P.Toasts) sb.AppendLine("toast: " + t);
             return sb.ToString();
         }
         private void Draw(StringBuilder sb, View v, int depth)
@@ -381,7 +376,6 @@ namespace AndroidStandIn
         internal Application App;
         internal readonly List<Activity> Stack = new List<Activity>();
         internal readonly List<Dialog> Dialogs = new List<Dialog>();
-        internal readonly List<string> Toasts = new List<string>();
         internal readonly ContentResolver Resolver = new ContentResolver();
         internal Android.Net.ConnectivityManager Connectivity;
         internal LocationManager Locations;
@@ -420,7 +414,6 @@ namespace AndroidStandIn
             Context.InputMethodService => Ime ??= new Android.Views.InputMethods.InputMethodManager(this),
             _ => null
         };
-        internal void ShowToast(string text) { Toasts.Add(text); Dev.RecordToast(text); }
 
         #region activities and services
         internal void StartActivity(Context from, Intent intent, int requestCode)
@@ -516,11 +509,6 @@ namespace AndroidStandIn
             });
             return new ComponentName(App, t);
         }
-        internal bool StopService(Type t)
-        {
-            Post(() => { if (_services.Remove(t, out var s)) s.OnDestroy(); });
-            return true;
-        }
         #endregion
 
         #region system prompts
@@ -587,7 +575,6 @@ namespace AndroidStandIn
             lock (_listeners) { _listeners.RemoveAll(x => x.key == key); _listeners.Add((key, looper ?? Looper, deliver)); }
             DeliverLocation(key);
         }
-        internal void RemoveLocationListener(object key) { lock (_listeners) _listeners.RemoveAll(x => x.key == key); }
         internal void DeliverLocation(object only = null)
         {
             var fix = Fix(LocationManager.GpsProvider);
@@ -615,13 +602,6 @@ namespace AndroidStandIn
     internal sealed class Menu : IMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
-        public IMenuItem Add(int groupId, int itemId, int order, string title) { var i = new MenuItem(itemId, title); Items.Add(i); return i; }
-        public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
-        public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
-        public void Clear() => Items.Clear();
     }
     internal sealed class MenuItem : Java.Lang.Object, IMenuItem
     {
@@ -630,11 +610,6 @@ namespace AndroidStandIn
         public string Title { get; private set; }
         public bool IsVisible { get; private set; } = true;
         public bool IsEnabled { get; private set; } = true;
-        public IMenuItem SetTitle(string title) { Title = title; return this; }
-        public IMenuItem SetIcon(int iconRes) => this;
-        public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
-        public void SetShowAsAction(ShowAsAction actionEnum) { }
     }
 
     internal sealed class Prefs : Java.Lang.Object, ISharedPreferences
@@ -653,13 +628,9 @@ namespace AndroidStandIn
                 };
         }
         private T Get<T>(string key, T def, Func<object, T> conv) { lock (_m) return _m.TryGetValue(key, out var v) && v != null ? conv(v) : def; }
-        public bool Contains(string key) { lock (_m) return _m.ContainsKey(key); }
-        public IDictionary<string, object> All { get { lock (_m) return new Dictionary<string, object>(_m); } }
         public string GetString(string key, string defValue) => Get(key, defValue, v => (string)v);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue, v => (bool)v);
-        public int GetInt(string key, int defValue) => Get(key, defValue, Convert.ToInt32);
         public long GetLong(string key, long defValue) => Get(key, defValue, Convert.ToInt64);
-        public float GetFloat(string key, float defValue) => Get(key, defValue, Convert.ToSingle);
         public ISharedPreferencesEditor Edit() => new Editor(this);
         private void Apply(bool clear, List<Action<Dictionary<string, object>>> ops)
         {
@@ -680,12 +651,8 @@ namespace AndroidStandIn
             private ISharedPreferencesEditor Put(string k, object v) { _ops.Add(m => m[k] = v); return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => value == null ? Remove(key) : Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) { _ops.Add(m => m.Remove(key)); return this; }
-            public ISharedPreferencesEditor Clear() { _clear = true; return this; }
-            public bool Commit() { _p.Apply(_clear, _ops); return true; }
             public void Apply() => _p.Apply(_clear, _ops);
         }
     }
@@ -700,11 +667,6 @@ namespace AndroidStandIn
             foreach (var x in _list) ByLocalName[x.Name.LocalName] = x.Value;
         }
         internal string this[string localName] => ByLocalName.TryGetValue(localName, out var v) ? v : null;
-        public int AttributeCount => _list.Count;
-        public string GetAttributeName(int index) => _list[index].Name.LocalName;
-        public string GetAttributeValue(int index) => _list[index].Value;
-        public string GetAttributeValue(string namespaceUri, string name) =>
-            _list.FirstOrDefault(x => x.Name.LocalName == name && (namespaceUri == null || x.Name.NamespaceName == namespaceUri))?.Value;
     }
 
     internal static class Inflater
@@ -766,14 +728,6 @@ namespace AndroidStandIn
                 : s == "match_parent" || s == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
                 : int.TryParse(Regex.Match(s, @"^-?\d+").Value, out var n) ? n : 0;
             var lp = parent.MakeLayoutParams(Dim(a["layout_width"]), Dim(a["layout_height"]));
-            if (lp is ViewGroup.MarginLayoutParams m)
-            {
-                var all = a["layout_margin"] == null ? 0 : Dim(a["layout_margin"]);
-                m.SetMargins(a["layout_marginLeft"] is string l ? Dim(l) : all, a["layout_marginTop"] is string t ? Dim(t) : all,
-                    a["layout_marginRight"] is string r ? Dim(r) : all, a["layout_marginBottom"] is string b ? Dim(b) : all);
-                m.MarginStart = a["layout_marginStart"] is string st ? Dim(st) : all;
-                m.MarginEnd = a["layout_marginEnd"] is string en ? Dim(en) : all;
-            }
             if (lp is LinearLayout.LayoutParams ll && a["layout_weight"] is string w) ll.Weight = float.Parse(w, System.Globalization.CultureInfo.InvariantCulture);
             return lp;
         }
