@@ -308,7 +308,6 @@ namespace AndroidX.RecyclerView.Widget
                 var type = _adapter.GetItemViewType(i);
                 var h = i < _holders.Count && _holders[i].ItemViewType == type ? _holders[i] : _adapter.OnCreateViewHolder(this, type);
                 h.ItemViewType = type;
-                h.AdapterPosition = h.LayoutPosition = i;
                 _adapter.OnBindViewHolder(h, i);
                 next.Add(h);
                 AddView(h.ItemView);
@@ -330,8 +329,6 @@ namespace AndroidX.RecyclerView.Widget
         {
             protected ViewHolder(View itemView) { ItemView = itemView ?? throw new Java.Lang.IllegalArgumentException("itemView may not be null"); }
             public View ItemView { get; }
-            public int AdapterPosition { get; internal set; } = -1;
-            public int LayoutPosition { get; internal set; } = -1;
             public int ItemViewType { get; internal set; }
         }
         public abstract class LayoutManager : Java.Lang.Object { }
@@ -339,8 +336,6 @@ namespace AndroidX.RecyclerView.Widget
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Horizontal = 0;
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
-        public int Orientation { get; set; }
-        public bool ReverseLayout { get; set; }
+        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
     }
 }

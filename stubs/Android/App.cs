@@ -31,8 +31,7 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
-        public IntentFilterAttribute(string[] actions) { Actions = actions; }
-        public string[] Actions { get; }
+        public IntentFilterAttribute(string[] actions) { }
     }
 
     public class Application : ContextWrapper
@@ -192,7 +191,6 @@ namespace Android.App
     public class ProgressDialog : AlertDialog
     {
         public ProgressDialog(Context context) : base(context) { }
-        public int Progress { get; set; }
     }
 }
 

@@ -47,9 +47,7 @@ namespace Android.Content
 
     public class ComponentName : Java.Lang.Object
     {
-        public ComponentName(Context context, Type type) { PackageName = context?.PackageName; ClassName = type.FullName; }
-        public string PackageName { get; }
-        public string ClassName { get; }
+        public ComponentName(Context context, Type type) { }
     }
     public class ContentResolver : Java.Lang.Object { internal ContentResolver() { } }
     public class ActivityNotFoundException : Java.Lang.RuntimeException { public ActivityNotFoundException(string m) : base(m) { } }

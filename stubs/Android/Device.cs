@@ -605,8 +605,7 @@ namespace AndroidStandIn
     }
     internal sealed class MenuItem : Java.Lang.Object, IMenuItem
     {
-        internal MenuItem(int id, string title) { ItemId = id; Title = title; }
-        public int ItemId { get; }
+        internal MenuItem(int id, string title) { Title = title; }
         public string Title { get; private set; }
         public bool IsVisible { get; private set; } = true;
         public bool IsEnabled { get; private set; } = true;
@@ -728,7 +727,6 @@ namespace AndroidStandIn
                 : s == "match_parent" || s == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
                 : int.TryParse(Regex.Match(s, @"^-?\d+").Value, out var n) ? n : 0;
             var lp = parent.MakeLayoutParams(Dim(a["layout_width"]), Dim(a["layout_height"]));
-            if (lp is LinearLayout.LayoutParams ll && a["layout_weight"] is string w) ll.Weight = float.Parse(w, System.Globalization.CultureInfo.InvariantCulture);
             return lp;
         }
         private static Type Resolve(string name)

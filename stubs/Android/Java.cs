@@ -37,10 +37,6 @@ namespace Java.Lang
         public StringBuilder Append(string s) { _b.Append(s); return this; }
         public override string ToString() => _b.ToString();
     }
-    public static class JavaSystem
-    {
-        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-    }
 }
 
 namespace Java.IO
@@ -164,7 +160,7 @@ namespace Java.Util
 namespace Java.Interop
 {
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
-    public sealed class ExportAttribute : Attribute { public ExportAttribute(string name = null) { Name = name; } public string Name { get; } }
+    public sealed class ExportAttribute : Attribute { public ExportAttribute(string name = null) { } }
 }
 
 namespace Android.Runtime

@@ -37,11 +37,10 @@ namespace Android.Locations
 {
     public class Location : Java.Lang.Object
     {
-        public Location(string provider) { Provider = provider; Time = Java.Lang.JavaSystem.CurrentTimeMillis(); }
+        public Location(string provider) { Provider = provider; }
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public long Time { get; set; }
     }
     public class Address : Java.Lang.Object
     {
@@ -106,7 +105,7 @@ namespace Android.Util
 
 namespace Android.Animation
 {
-    public abstract class Animator : Java.Lang.Object { public virtual long Duration { get; set; } }
+    public abstract class Animator : Java.Lang.Object { }
 }
 
 namespace Android.Icu.Util
@@ -142,8 +141,7 @@ namespace Android.Gms.Common.Apis
         private readonly Context _c;
         private readonly Action _connected;
         private GoogleApiClient(Context c, Action connected) { _c = c; _connected = connected; }
-        public bool IsConnected { get; private set; }
-        public void Connect() => _c.P.Post(() => { IsConnected = true; _connected?.Invoke(); });
+        public void Connect() => _c.P.Post(() => { _connected?.Invoke(); });
         public class Builder : Java.Lang.Object
         {
             private readonly Context _c;
@@ -163,14 +161,11 @@ namespace Android.Gms.Location
     public static class LocationSettingsStatusCodes { public const int SettingsChangeUnavailable = 8502; }
     public class LocationRequest : Java.Lang.Object
     {
-        public const int PriorityHighAccuracy = 100, PriorityBalancedPowerAccuracy = 102;
+        public const int PriorityHighAccuracy = 100;
         public static LocationRequest Create() => new LocationRequest();
-        public int Priority { get; private set; } = PriorityBalancedPowerAccuracy;
-        public long Interval { get; private set; } = 3600000;
-        public long FastestInterval { get; private set; } = 600000;
-        public LocationRequest SetPriority(int priority) { Priority = priority; return this; }
-        public LocationRequest SetInterval(long millis) { Interval = millis; return this; }
-        public LocationRequest SetFastestInterval(long millis) { FastestInterval = millis; return this; }
+        public LocationRequest SetPriority(int priority) { return this; }
+        public LocationRequest SetInterval(long millis) { return this; }
+        public LocationRequest SetFastestInterval(long millis) { return this; }
     }
     public class LocationSettingsRequest : Java.Lang.Object
     {
@@ -232,9 +227,8 @@ namespace Firebase.Messaging
 {
     public class RemoteMessage : Java.Lang.Object
     {
-        public RemoteMessage(IDictionary<string, string> data, string messageId = null) { Data = data; MessageId = messageId; }
+        public RemoteMessage(IDictionary<string, string> data, string messageId = null) { Data = data; }
         public IDictionary<string, string> Data { get; }
-        public string MessageId { get; }
     }
     public class FirebaseMessagingService : Service
     {
@@ -281,9 +275,8 @@ namespace Xamarin.Facebook.Login
 {
     public class LoginResult : Java.Lang.Object
     {
-        public LoginResult(AccessToken accessToken, ICollection<string> recentlyGrantedPermissions) { AccessToken = accessToken; RecentlyGrantedPermissions = recentlyGrantedPermissions; }
+        public LoginResult(AccessToken accessToken, ICollection<string> recentlyGrantedPermissions) { AccessToken = accessToken; }
         public AccessToken AccessToken { get; }
-        public ICollection<string> RecentlyGrantedPermissions { get; }
     }
     internal sealed class CallbackManager : ICallbackManager
     {

@@ -77,8 +77,7 @@ namespace Android.Views
         }
         public IBinder WindowToken => RootView is DecorView d && d.Attached ? d : null;
         public bool Post(Action action) => Context.P.Looper.Post(action, 0, this);
-        public Android.Views.Animations.Animation Animation { get; private set; }
-        public void StartAnimation(Android.Views.Animations.Animation animation) { Animation = animation; animation.Begin(this); }
+        public void StartAnimation(Android.Views.Animations.Animation animation) { animation.Begin(this); }
 
         public T FindViewById<T>(int id) where T : View => (T)FindView(id);
         public View FindViewById(int id) => FindView(id);
@@ -141,12 +140,10 @@ namespace Android.Views
         public class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
             public int MarginStart { get; set; }
-            public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+            public void SetMargins(int left, int top, int right, int bottom) { RightMargin = right; BottomMargin = bottom; }
         }
     }
 
@@ -174,8 +171,7 @@ namespace Android.Views
 
     public class Window : Java.Lang.Object
     {
-        internal Window(View decor) { DecorView = decor; }
-        public View DecorView { get; }
+        internal Window(View decor) { }
     }
 }
 
@@ -188,7 +184,6 @@ namespace Android.Views.Animations
         public long Duration { get; set; }
         public long StartOffset { get; set; }
         public int RepeatCount { get; set; }
-        public bool HasStarted { get; private set; }
         public bool HasEnded { get; private set; }
         public event EventHandler<AnimationStartEventArgs> AnimationStart;
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
@@ -198,7 +193,6 @@ namespace Android.Views.Animations
         {
             _looper = v.Context.P.Looper;
             _looper.Remove(this, null);
-            HasStarted = true;
             HasEnded = false;
             _looper.Post(() => { AnimationStart?.Invoke(this, new AnimationStartEventArgs(this)); }, StartOffset, this);
             if (RepeatCount != Infinite) _looper.Post(End, StartOffset + Duration * (RepeatCount + 1), this);
@@ -212,9 +206,7 @@ namespace Android.Views.Animations
     }
     public class AlphaAnimation : Animation
     {
-        public AlphaAnimation(float fromAlpha, float toAlpha) { FromAlpha = fromAlpha; ToAlpha = toAlpha; }
-        public float FromAlpha { get; }
-        public float ToAlpha { get; }
+        public AlphaAnimation(float fromAlpha, float toAlpha) { }
     }
 }
 
