@@ -12,14 +12,13 @@ using MvvmCross.Binding.Bindings.Target.Construction;
 
 namespace MvvmCross.Binding
 {
-    public enum MvxBindingMode { Default, OneWay, TwoWay, OneTime, OneWayToSource }
+    public enum MvxBindingMode { Default, OneWay, TwoWay }
 }
 
 namespace MvvmCross.Binding.Bindings.Target
 {
     public interface IMvxTargetBinding : IDisposable
     {
-        Type TargetValueType { get; }
         MvxBindingMode DefaultMode { get; }
         void SetValue(object value);
         void SubscribeToEvents();
@@ -30,7 +29,6 @@ namespace MvvmCross.Binding.Bindings.Target
     {
         protected MvxTargetBinding(object target) { Target = target; }
         public object Target { get; }
-        public abstract Type TargetValueType { get; }
         public virtual MvxBindingMode DefaultMode => MvxBindingMode.OneWay;
         public abstract void SetValue(object value);
         public virtual void SubscribeToEvents() { }
@@ -44,7 +42,6 @@ namespace MvvmCross.Binding.Bindings.Target
     {
         protected MvxTargetBinding(TTarget target) : base(target) { }
         protected new TTarget Target => (TTarget)base.Target;
-        public override Type TargetValueType => typeof(TValue);
         public override void SetValue(object value) => SetValue(value is TValue typed ? typed : default(TValue));
         protected abstract void SetValue(TValue value);
     }
@@ -62,7 +59,6 @@ namespace MvvmCross.Binding.Bindings.Target
             _changed = target.GetType().GetEvent(property.Name + "Changed") ?? target.GetType().GetEvent(property.Name + "Change");
         }
 
-        public override Type TargetValueType => _property.PropertyType;
         public override MvxBindingMode DefaultMode => _changed != null ? MvxBindingMode.TwoWay : MvxBindingMode.OneWay;
 
         public override void SetValue(object value)
@@ -102,7 +98,6 @@ namespace MvvmCross.Binding.Bindings.Target
             _event.AddEventHandler(target, _handler);
         }
 
-        public override Type TargetValueType => typeof(ICommand);
         public override void SetValue(object value) => _command = value as ICommand;
         protected override void Dispose(bool isDisposing) => _event.RemoveEventHandler(Target, _handler);
     }
