@@ -36,5 +36,29 @@ namespace Landatra.Tests
             Assert.Equal(new[] { "PermissionView", "WelcomeView" }, phone.Activities.Select(a => a.GetType().Name));
             phone.WaitForText("Location Permission");
         }
+
+        [Fact]
+        public void LocationUpdatesStartAgainWhenTheAppStartsWithThePermissionGranted()
+        {
+            var phone = Boot();
+            phone.WaitForActivity("WelcomeView");
+            phone.SetGps(39.8017, -89.6437);
+            phone.Tap("tvSkip");
+            phone.WaitForText("Location Permission");
+            phone.TapDialogButton("Allow");
+            phone.WaitForText("access this device's location?");
+            phone.TapDialogButton("Allow");
+            phone.WaitForText("Spring Symphony Gala");
+            phone.Quit();
+
+            phone = Boot();
+            phone.WaitForActivity("WelcomeView");
+            phone.SetGps(43.0247, -108.3801);
+            phone.Tap("tvSkip");
+            phone.WaitFor(() => phone.Render() is var screen && screen.StartsWith("HomeView") && !screen.Contains("[progress]"));
+            phone.Tap("llNearby");
+            phone.WaitForText("Toolbar toolbar \"Nearby Performances\"");
+            phone.WaitForText("Riverton Pops Live");
+        }
     }
 }

@@ -1,9 +1,11 @@
 using System.Linq;
+using Android;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
+using AndroidX.Core.Content;
 using AndroidX.DrawerLayout.Widget;
 using AndroidX.LocalBroadcastManager.Content;
 using AndroidX.Preference;
@@ -45,6 +47,8 @@ namespace Landatra.Mobile.Android.Standard.Views
             base.OnCreate(savedInstanceState);
             _demoLogOutReceiver = new DemoLogOutReceiver(() => ViewModel.ShowViewModelWithoutBack<WelcomeViewModel>());
             LocalBroadcastManager.GetInstance(this).RegisterReceiver(_demoLogOutReceiver, new IntentFilter("DEMO_LOG_OUT"));
+            if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessFineLocation) == Permission.Granted)
+                LocationWatcher.Start(this);
         }
 
         protected override void OnDestroy()
