@@ -223,6 +223,13 @@ namespace AndroidStandIn
             if (P.Keyboard != null) { P.Keyboard = null; return; }
             P.Top?.OnBackPressed();
         });
+        /// <summary>What the shown page's own script does on a tap: calls a method of the interface the page registered.</summary>
+        public void Page(string method, string arg)
+        {
+            var page = Run(() => P.Top?.Decor is View root ? Walk(root).OfType<Android.Webkit.WebView>().FirstOrDefault() : null)
+                       ?? throw new ArgumentException("No page is shown. Screen:\n" + Render());
+            page.CallJavascriptInterface(page.InterfaceName, method, arg);
+        }
         public void DeliverPush(IDictionary<string, string> data)
         {
             var t = App.GetTypes().FirstOrDefault(x => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(x) && x.GetCustomAttribute<ServiceAttribute>() != null)
@@ -347,10 +354,10 @@ namespace AndroidStandIn
             if (html == null) return "(blank)";
             var s = Regex.Replace(html, @"<(script|style)[^>]*>.*?</\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             var links = Regex.Matches(s, @"<a\s[^>]*href\s*=\s*[""']([^""']*)[""']", RegexOptions.IgnoreCase).Select(m => m.Groups[1].Value).ToList();
-            var images = Regex.Matches(s, @"<img\b", RegexOptions.IgnoreCase).Count;
+            var images = Regex.Matches(s, @"<img\s[^>]*src\s*=\s*[""']([^""']*)[""']", RegexOptions.IgnoreCase).Select(m => m.Groups[1].Value).ToList();
             s = Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]+>", " ")), @"\s+", " ").Trim();
             if (s.Length > 300) s = s.Substring(0, 300) + "...";
-            return "\"" + s + "\"" + (images > 0 ? " images " + images : "") + string.Concat(links.Select(l => " link " + l));
+            return "\"" + s + "\"" + string.Concat(images.Select(i => " image " + i)) + string.Concat(links.Select(l => " link " + l));
         }
         #endregion
 

@@ -277,6 +277,7 @@ namespace Android.Webkit
         public string Html { get; private set; }
         public bool IsDestroyed { get; private set; }
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => _js[interfaceName] = obj;
+        internal string InterfaceName => _js.Keys.FirstOrDefault();
         public void SetWebViewClient(WebViewClient client) => _client = client;
         public void SetWebChromeClient(WebChromeClient client) { }
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)

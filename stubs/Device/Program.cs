@@ -21,7 +21,7 @@ namespace Landatra.Device
 
     public static class Program
     {
-        private const string Help = "commands: show | tap ID [N] | type ID TEXT | pick ID INDEX | swipe ID DELTA | dialog TEXT | back | push KEY=VALUE... | " +
+        private const string Help = "commands: show | tap ID [N] | type ID TEXT | pick ID INDEX | swipe ID DELTA | dialog TEXT | page METHOD [ARG] | back | push KEY=VALUE... | " +
                                     "network on|off | location on|off | gps LAT LNG | facebook TOKEN|none | restart | quit";
 
         public static int Main(string[] args)
@@ -46,6 +46,7 @@ namespace Landatra.Device
                         case "pick": device.PickItem(parts[0], int.Parse(parts[1])); break;
                         case "swipe": device.Swipe(parts[0], int.Parse(parts[1])); break;
                         case "dialog": device.TapDialogButton(rest); break;
+                        case "page": device.Page(parts[0], rest.Length > parts[0].Length ? rest.Substring(parts[0].Length + 1) : null); break;
                         case "back": device.Back(); break;
                         case "push": device.DeliverPush(parts.Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "")); break;
                         case "network": device.NetworkConnected = rest == "on"; break;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using Android.Views;
-using Android.Webkit;
 using Landatra.Mobile.Core.Standard.Helper;
 using Landatra.Mobile.Database.Standard.Repository;
 using Xunit;
@@ -94,14 +92,12 @@ namespace Landatra.Tests
 
             phone.Swipe("vpSlides", -1);
             Assert.Contains("ivSync @drawable/iconUnsyncedWhite", phone.Render());
-            var web = (WebView)phone.Run(() => ((ViewGroup)phone.Find("ll_content")).GetChildAt(0));
-            var image = System.Text.RegularExpressions.Regex.Match(web.Html, "src=\"(data:[^\"]+)\"").Groups[1].Value;
-            web.CallJavascriptInterface("Android", "showImage", image);
+            phone.Page("showImage", System.Text.RegularExpressions.Regex.Match(phone.Render(), @" image (data:\S+)").Groups[1].Value);
             phone.WaitForActivity("PerformanceSlideImageView");
             Assert.Contains("ImageView ivSlideImage bitmap 1x1", phone.Render());
             phone.Tap("tvClose");
             phone.WaitForActivity("PerformanceSlideView");
-            web.CallJavascriptInterface("Android", "openBrowser", "https://www.example.com/composer");
+            phone.Page("openBrowser", "https://www.example.com/composer");
             phone.WaitFor(() => phone.ExternalIntents.Any(x => x.Contains("https://www.example.com/composer")));
             phone.Back();
 
@@ -111,8 +107,7 @@ namespace Landatra.Tests
             (broadcast.CurrentPieceId, broadcast.CurrentSectionId, broadcast.CurrentSlideId) = (12, 121, 1006);
             phone.WaitForText("page 5 of 6", 10000);
             Assert.Contains("ivSync @drawable/iconSyncedAgua", phone.Render());
-            web = (WebView)phone.Run(() => ((ViewGroup)phone.Find("ll_content")).GetChildAt(0));
-            web.CallJavascriptInterface("Android", "signup", "Sign up");
+            phone.Page("signup", null);
             phone.WaitForActivity("SignupView");
         }
 
