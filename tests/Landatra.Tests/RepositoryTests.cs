@@ -12,7 +12,7 @@ namespace Landatra.Tests
     public class RepositoryTests
     {
         private static SlideModel Slide(long id, long sequence, long sectionId, long pieceId, bool ending = false)
-            => new SlideModel { Id = id, Sequence = sequence, SectionId = sectionId, PieceId = pieceId, IsEndingIntermission = ending, Name = "S" + id, SlideContent = "<p>" + id + "</p>" };
+            => new SlideModel { Id = id, Sequence = sequence, SectionId = sectionId, PieceId = pieceId, IsEndingIntermission = ending, Name = "S" + id, SlideContent = "<p>" + id + (ending ? " end" : "") + "</p>" };
 
         private static PerformanceModel Performance(long id, bool library = false) => new PerformanceModel
         {
@@ -82,7 +82,7 @@ namespace Landatra.Tests
             Assert.All(sections.SelectMany(s => s.Slides), s => Assert.Equal(string.Empty, s.SlideContent));
 
             Assert.Equal("<p>102</p>", repository.GetContent(new SlideModel { Id = 102, SectionId = 10, PieceId = 1 }, 7));
-            Assert.Equal("<p>101</p>", repository.GetContent(new SlideModel { Id = 101, SectionId = 10, PieceId = 1, IsEndingIntermission = true }, 7));
+            Assert.Equal("<p>101 end</p>", repository.GetContent(new SlideModel { Id = 101, SectionId = 10, PieceId = 1, IsEndingIntermission = true }, 7));
 
             var timeline = repository.GetTimeLine(7);
             Assert.Equal(new DateTime(2026, 3, 2, 20, 30, 0), timeline.BroadcastDateTime);

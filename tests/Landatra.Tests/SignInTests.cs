@@ -6,6 +6,7 @@ using Landatra.Mobile.Android.Standard;
 using Landatra.Mobile.Android.Standard.Helper;
 using Landatra.Mobile.Core.Standard.AppData;
 using Landatra.Mobile.Core.Standard.Helper;
+using Landatra.Mobile.Database.Standard.Repository;
 using Xunit;
 
 namespace Landatra.Tests
@@ -76,7 +77,7 @@ namespace Landatra.Tests
             phone.Tap("tvSkip");
             phone.WaitForActivity("AllLocationView");
             Assert.Equal(new[] { "WelcomeView", "AllLocationView" }, Stack(phone));
-            Assert.Empty(phone.GrantedPermissions);
+            Assert.DoesNotContain("[system dialog]", phone.Render());
         }
 
         [Fact]
@@ -95,7 +96,7 @@ namespace Landatra.Tests
             phone.Type("txtPassword", "Passw0rd!");
             phone.Tap("btnLogin");
             Answer(phone, MessageConstant.NoInternetConnectionMessage, "OK");
-            Assert.Empty(Backend.Store.Tokens);
+            Assert.False(new AuthenticationRepository().CheckToken());
 
             phone.NetworkConnected = true;
             phone.Tap("btnLogin");
