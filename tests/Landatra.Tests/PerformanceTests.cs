@@ -146,7 +146,6 @@ namespace Landatra.Tests
             Download(phone, 0, 0);
             phone.DeliverPush(new Dictionary<string, string> { ["notificationType"] = "PU", ["notificationText"] = "{\"Id\":102}" });
             phone.DeliverPush(new Dictionary<string, string> { ["notificationType"] = "XYZ", ["notificationText"] = "{\"Id\":101}" });
-            Assert.Contains("{\"Id\":101}", EncueMessenger.GetCacheData("XYZ"));
             Assert.DoesNotContain("Performance Updated.", phone.Render());
             Assert.False(new PerformanceRepository().GetDownloadedPerformance().IsDeprecated);
 

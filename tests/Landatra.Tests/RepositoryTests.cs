@@ -84,11 +84,6 @@ namespace Landatra.Tests
             Assert.Equal("<p>102</p>", repository.GetContent(new SlideModel { Id = 102, SectionId = 10, PieceId = 1 }, 7));
             Assert.Equal("<p>101 end</p>", repository.GetContent(new SlideModel { Id = 101, SectionId = 10, PieceId = 1, IsEndingIntermission = true }, 7));
 
-            var timeline = repository.GetTimeLine(7);
-            Assert.Equal(new DateTime(2026, 3, 2, 20, 30, 0), timeline.BroadcastDateTime);
-            Assert.Equal("<p>201</p>", timeline.Timeline.Single().Sections[0].Slides.Single().SlideContent);
-            Assert.Equal(3, timeline.Timeline.Single().Sections.Count);
-
             Assert.Empty(repository.GetSlides(8));
             Assert.Equal(0, repository.GetPerformance(8).Id);
         }

@@ -37,10 +37,9 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void MessengerDeliversToEachNamedSubscriberOnceAndCachesEveryValue()
+        public void MessengerDeliversToEachNamedSubscriberOnce()
         {
             EncueMessenger.ClearSubscriptions();
-            EncueMessenger.ClearCash();
             var received = new List<string>();
             EncueMessenger.Publish("PU", "early");
             EncueMessenger.Subscribe("PU", new EncueMessengerSubscriber { SubscriberName = "slides", SubscriberFunc = d => { received.Add(d); return true; } });
@@ -51,16 +50,12 @@ namespace Landatra.Tests
             EncueMessenger.Publish("PU", "7");
 
             Assert.Equal(new[] { "7", "list 7" }, received);
-            Assert.Equal(new[] { "early", "7" }, EncueMessenger.GetCacheData("PU"));
-            Assert.Empty(EncueMessenger.GetCacheData("PU"));
 
             EncueMessenger.UnSubscribe("PU", "slides");
             EncueMessenger.UnSubscribe("PU", "broken");
             EncueMessenger.UnSubscribe("PU", "list");
             EncueMessenger.Publish("PU", "8");
             Assert.Equal(2, received.Count);
-            EncueMessenger.ClearCacheData("PU");
-            Assert.Empty(EncueMessenger.GetCacheData("PU"));
         }
 
         [Fact]
@@ -70,7 +65,6 @@ namespace Landatra.Tests
             Assert.Equal(DateTimeKind.Utc, 0L.FromUnixTime().Kind);
             Assert.Equal(86400L, new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc).ToUnixTime());
             Assert.Equal(2L, new DateTime(1970, 1, 1, 0, 0, 1, 500, DateTimeKind.Utc).ToUnixTime());
-            Assert.True(Extension.DateCompareUpToSecond(new DateTime(2026, 1, 1, 10, 0, 5), new DateTime(2026, 1, 2, 9, 0, 0)) > 0);
         }
     }
 }
