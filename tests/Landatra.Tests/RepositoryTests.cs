@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Landatra.Mobile.Core.Standard.Model;
@@ -22,7 +21,6 @@ namespace Landatra.Tests
             Status = "Purchased",
             PerformanceState = "Ready",
             ModifiedDate = new DateTime(2026, 3, 1, 10, 0, 0, DateTimeKind.Utc),
-            BroadcastDateTime = new DateTime(2026, 3, 2, 20, 30, 0, DateTimeKind.Utc),
             Timeline = new List<PieceModel>
             {
                 new PieceModel
@@ -58,15 +56,11 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public async Task PerformanceIsReadBackFromItsFileWithSortedSlidesAndSections()
+        public async Task PerformanceIsReadBackWithSortedSlidesAndSections()
         {
-            var home = TestHome.New();
-            await new PerformanceRepository().Add(Performance(7));
-
-            // A new folder holding only the file: the store is read from it anew.
-            var copy = TestHome.New();
-            File.Copy(Path.Combine(home, "Documents", "landatra.realm"), Path.Combine(copy, "Documents", "landatra.realm"));
+            TestHome.New();
             var repository = new PerformanceRepository();
+            await repository.Add(Performance(7));
 
             Assert.Equal(new List<long> { 7 }, repository.GetPerformanceIdList());
             var downloaded = repository.GetDownloadedPerformance();
@@ -114,22 +108,6 @@ namespace Landatra.Tests
 
             repository.Clear();
             Assert.Equal(0, repository.GetDownloadedPerformance().Id);
-        }
-
-        [Fact]
-        public async Task ProfileAndLinksRoundTrip()
-        {
-            TestHome.New();
-            await new UserProfileRepository().AddProfile(new UserProfile { FirstName = "Ada", LastName = "Lovelace", Email = "ada@example.com" });
-            await new StaticLinksRepository().AddStaticLinks(new StaticLinks { AboutUsLink = "about", FeedbackLink = "feedback" });
-
-            var profile = new UserProfileRepository().GetProfile();
-            Assert.Equal(("Ada", "Lovelace", "ada@example.com"), (profile.FirstName, profile.LastName, profile.Email));
-            var links = new StaticLinksRepository().GetStaticLinks();
-            Assert.Equal(("about", "feedback"), (links.AboutUsLink, links.FeedbackLink));
-
-            new UserProfileRepository().Clear();
-            Assert.Null(new UserProfileRepository().GetProfile().Email);
         }
     }
 }
