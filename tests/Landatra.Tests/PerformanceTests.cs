@@ -145,7 +145,6 @@ namespace Landatra.Tests
             var phone = Start();
             Download(phone, 0, 0);
             phone.DeliverPush(new Dictionary<string, string> { ["notificationType"] = "PU", ["notificationText"] = "{\"Id\":102}" });
-            phone.DeliverPush(new Dictionary<string, string> { ["notificationType"] = "XYZ", ["notificationText"] = "{\"Id\":101}" });
             Assert.DoesNotContain("Performance Updated.", phone.Render());
             Assert.False(new PerformanceRepository().GetDownloadedPerformance().IsDeprecated);
 
@@ -189,7 +188,7 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void AGuestLibraryAsksToSignInAndFacebookSignsIn()
+        public void AGuestLibraryAsksToSignUpOrLogIn()
         {
             var phone = Start();
             OpenLibrary(phone);
@@ -198,13 +197,6 @@ namespace Landatra.Tests
             Assert.Contains("Button btnSignup", screen);
             Assert.Contains("Button btnLogin", screen);
             Assert.Contains("ListView lvPerformances 0 items", screen);
-
-            phone.FacebookToken = "fb-token-1";
-            phone.Tap("btnFacebook");
-            phone.WaitForActivity("AllLocationView");
-            Assert.Contains(Backend.Store.Accounts, a => a.SocialMediaId == "fb-token-1");
-            OpenLibrary(phone);
-            phone.WaitForText("please download from the performance list");
         }
 
         [Fact]

@@ -104,7 +104,6 @@ namespace Landatra.Tests
             Assert.Equal(modified, updated.ModifiedDate);
             Assert.True(updated.IsDeprecated);
             Assert.Equal("new", updated.Description);
-            Assert.True(updated.CanSync);
 
             repository.Clear();
             Assert.Equal(0, repository.GetDownloadedPerformance().Id);

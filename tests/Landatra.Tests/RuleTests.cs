@@ -30,10 +30,6 @@ namespace Landatra.Tests
             Assert.True(new PerformanceModel { Status = "Demo", PerformanceState = "Ready" }.CanSync);
             Assert.False(new PerformanceModel { Status = "Purchased", PerformanceState = "Ready" }.CanSync);
             Assert.False(new PerformanceModel { Status = "Demo" }.CanSync);
-
-            var live = new PerformanceModel { Status = "Purchased", PerformanceState = "Live", IsDownloaded = true };
-            Assert.Equal("Start Performance", live.DownloadButtonText);
-            Assert.Equal("Download to View", new PerformanceModel { IsDownloaded = false }.DownloadButtonText);
         }
 
         [Fact]

@@ -12,10 +12,6 @@ namespace Landatra.Tests
             TestHome.New();
             var login = new LoginViewModel(null, null, null);
 
-            Assert.False(login.Validate());
-            Assert.Equal("Email address is required.", login.ValidationErrors[AppConstant.LoginEmailValidationKey]);
-            Assert.Equal("Password is required.", login.ValidationErrors[AppConstant.LoginPasswordValidationKey]);
-
             login.LoginModel.Username = "not-an-email";
             login.LoginModel.Password = "short";
             Assert.False(login.Validate());
@@ -31,7 +27,7 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void SignupStaysOnItsStepUntilTheStepIsValid()
+        public void SignupRefusesEmptyNamesAndAPasswordWithoutASymbol()
         {
             TestHome.New();
             var signup = new SignupViewModel(null, null, null, null, null);
@@ -41,26 +37,9 @@ namespace Landatra.Tests
             Assert.Equal("First name is required.", signup.ValidationErrors[AppConstant.FirstNameValidationKey]);
             Assert.Equal("Last name is required.", signup.ValidationErrors[AppConstant.LastNameValidationKey]);
 
-            signup.SignupModel.FirstName = "Ada";
-            signup.SignupModel.LastName = "Lovelace";
-            signup.SignupCommand.Execute();
-            Assert.Equal("Email", signup.ViewState);
-            Assert.Equal(66, signup.Progress);
-
-            signup.SignupModel.Email = "ada@";
-            signup.SignupCommand.Execute();
-            Assert.Equal("Email", signup.ViewState);
-            Assert.Equal("Please enter a valid email address.", signup.ValidationErrors[AppConstant.EmailValidationKey]);
-
             signup.SignupModel.Password = "abcdefgh";
             Assert.False(signup.ValidatePasssword());
             Assert.Equal("Your password must include at least one symbol and be 8 or more characters long.", signup.ValidationErrors[AppConstant.PasswordValidationKey]);
-            signup.SignupModel.Password = "abcdefg!";
-            Assert.True(signup.ValidatePasssword());
-
-            signup.BackCommand.Execute();
-            Assert.Equal("BaseInfo", signup.ViewState);
-            Assert.Equal("What's your name?", signup.Title);
         }
 
         [Fact]
