@@ -8,13 +8,10 @@ namespace Landatra.Tests
     {
         private AndroidStandIn.Device Start(bool loggedIn)
         {
-            if (loggedIn) StoreLogin("user@example.com", withProfile: true);
             var phone = Boot();
-            if (!loggedIn)
-            {
-                phone.WaitForActivity("WelcomeView");
-                phone.Tap("tvSkip");
-            }
+            phone.WaitForActivity("WelcomeView");
+            if (loggedIn) LogIn(phone, "user@example.com", "Passw0rd!");
+            else phone.Tap("tvSkip");
             phone.WaitForText("Location Permission");
             phone.TapDialogButton("Deny");
             Explore(phone);

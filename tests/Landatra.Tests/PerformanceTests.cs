@@ -19,17 +19,19 @@ namespace Landatra.Tests
         private AndroidStandIn.Device Start(string email = null, double? demoLoginHoursAgo = null)
         {
             var prefs = new Dictionary<string, object> { ["is_location_permission_checked"] = true, ["location_permission_deny"] = true };
-            if (demoLoginHoursAgo is double hours) prefs["__demo_user_login_time__"] = DateTime.Now.AddHours(-hours).ToUnixTime();
+            if (demoLoginHoursAgo is double hours)
+            {
+                prefs["__demo_user_login_time__"] = DateTime.Now.AddHours(-hours).ToUnixTime();
+                StoreLogin(email);
+            }
             Directory.CreateDirectory(Path.GetDirectoryName(PrefsFile));
             File.WriteAllText(PrefsFile, JsonSerializer.Serialize(prefs));
-            if (email != null) StoreLogin(email);
             var phone = Boot();
-            if (email == null)
-            {
-                phone.WaitForActivity("WelcomeView");
-                phone.Tap("tvSkip");
-            }
-            if (!(demoLoginHoursAgo >= 4)) phone.WaitForText("tvCity");
+            if (demoLoginHoursAgo != null) return phone;
+            phone.WaitForActivity("WelcomeView");
+            if (email == null) phone.Tap("tvSkip");
+            else LogIn(phone, email, Backend.Store.Find(email).Password);
+            phone.WaitForText("tvCity");
             return phone;
         }
 
@@ -202,7 +204,7 @@ namespace Landatra.Tests
         [Fact]
         public void ADemoAccountSeesTheDemoEntryFirstAndItsPerformances()
         {
-            var phone = Start("demo@example.com", 1);
+            var phone = Start("demo@example.com");
             phone.WaitFor(() => phone.Render().Split("ImageView ivCity bitmap").Length == 4);
             phone.PickItem("lvLocations", 0);
             phone.WaitForText("Demo: A Night at the Symphony");

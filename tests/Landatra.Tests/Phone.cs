@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using Landatra.Device;
-using Landatra.Mobile.Core.Standard.Model;
 using Landatra.Mobile.Database.Standard.Repository;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -64,8 +63,8 @@ namespace Landatra.Tests
             return Phone;
         }
 
-        /// <summary>Stores, before the app starts, the login the server gives the account, with its profile when asked.</summary>
-        protected void StoreLogin(string email, bool withProfile = false)
+        /// <summary>Stores, before the app starts, the login the server gives the account.</summary>
+        protected void StoreLogin(string email)
         {
             Environment.SetEnvironmentVariable("HOME", DataFolder);
             Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
@@ -73,12 +72,17 @@ namespace Landatra.Tests
             var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "password", ["Username"] = email, ["Password"] = Backend.Store.Find(email).Password });
             var token = JObject.Parse(http.PostAsync(Backend.Url + "token", form).Result.Content.ReadAsStringAsync().Result);
             new AuthenticationRepository().AddAuth((string)token["access_token"], (string)token["Role"]).Wait();
-            if (withProfile)
-            {
-                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token["access_token"]);
-                new UserProfileRepository().AddProfile(JObject.Parse(http.GetStringAsync(Backend.Url + "api/User/GetProfile").Result).ToObject<UserProfile>()).Wait();
-            }
             Realms.Realm.CloseAllInstances();
+        }
+
+        /// <summary>Logs in from the welcome screen through the log-in screen.</summary>
+        protected static void LogIn(AndroidStandIn.Device phone, string email, string password)
+        {
+            phone.Tap("tvLogin");
+            phone.WaitForActivity("LoginView");
+            phone.Type("txtEmail", email);
+            phone.Type("txtPassword", password);
+            phone.Tap("btnLogin");
         }
 
         public void Dispose() => Phone?.Quit();

@@ -28,15 +28,6 @@ namespace Landatra.Tests
 
         private static ISharedPreferences Prefs(AndroidStandIn.Device phone) => PreferenceManager.GetDefaultSharedPreferences(phone.CurrentActivity);
 
-        private static void LogIn(AndroidStandIn.Device phone, string email, string password)
-        {
-            phone.Tap("tvLogin");
-            phone.WaitForActivity("LoginView");
-            phone.Type("txtEmail", email);
-            phone.Type("txtPassword", password);
-            phone.Tap("btnLogin");
-        }
-
         private static string[] Stack(AndroidStandIn.Device phone) => phone.Activities.Select(a => a.GetType().Name).ToArray();
 
         [Fact]

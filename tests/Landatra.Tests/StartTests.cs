@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Landatra.Mobile.Database.Standard.Repository;
 using Xunit;
@@ -26,11 +25,7 @@ namespace Landatra.Tests
         [Fact]
         public void AStoredLoginPutsThePermissionStepFirst()
         {
-            System.Environment.SetEnvironmentVariable("HOME", DataFolder);
-            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
-            new AuthenticationRepository().AddAuth("stored-token", "Audience").Wait();
-            Realms.Realm.CloseAllInstances();
-
+            StoreLogin("user@example.com");
             var phone = Boot();
             phone.WaitForActivity("WelcomeView");
             Assert.Equal(new[] { "PermissionView", "WelcomeView" }, phone.Activities.Select(a => a.GetType().Name));
