@@ -47,6 +47,11 @@ namespace Landatra.Tests
             phone.WaitForText("Toolbar toolbar \"Nearby Performances\"");
             phone.WaitForText("Spring Symphony Gala");
             phone.Back();
+            phone.Tap("llLive");
+            phone.WaitForText("Toolbar toolbar \"Live Performances\"");
+            phone.WaitForText("Spring Symphony Gala");
+            Assert.DoesNotContain("Chamber Evening", phone.Render());
+            phone.Back();
 
             phone.Tap("home");
             phone.PickItem("lvMenu", 5);

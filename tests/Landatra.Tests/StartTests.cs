@@ -17,6 +17,11 @@ namespace Landatra.Tests
             Assert.Contains("ViewPager vpWelcome page 1 of 6", screen);
             Assert.Contains("Welcome to EnCue!", screen);
             Assert.Contains("Have an account? Log in", screen);
+            phone.Swipe("vpWelcome", -1);
+            Assert.Contains("ViewPager vpWelcome page 4 of 6", phone.Render());
+            Assert.Contains("tv_title \"Share\"", phone.Render());
+            phone.Swipe("vpWelcome", 1);
+            Assert.Contains("ViewPager vpWelcome page 1 of 6", phone.Render());
             Assert.DoesNotContain(phone.Activities, a => a.GetType().Name == "SplashScreen");
             phone.WaitFor(() => new StaticLinksRepository().GetStaticLinks().AboutUsLink == Backend.Store.StaticLinks.AboutUsLink);
             Assert.Equal(Backend.Store.StaticLinks.FeedbackLink, new StaticLinksRepository().GetStaticLinks().FeedbackLink);
