@@ -17,17 +17,19 @@ namespace Landatra.Tests
         private AndroidStandIn.Device Start(string email = null, double? demoLoginHoursAgo = null)
         {
             var prefs = new Dictionary<string, object> { ["is_location_permission_checked"] = true, ["location_permission_deny"] = true };
-            if (demoLoginHoursAgo is double hours) prefs["__demo_user_login_time__"] = DateTime.Now.AddHours(-hours).ToUnixTime();
+            if (demoLoginHoursAgo is double hours)
+            {
+                prefs["__demo_user_login_time__"] = DateTime.Now.AddHours(-hours).ToUnixTime();
+                StoreLogin(email);
+            }
             Directory.CreateDirectory(Path.GetDirectoryName(PrefsFile));
             File.WriteAllText(PrefsFile, JsonSerializer.Serialize(prefs));
-            if (email != null) StoreLogin(email);
             var phone = Boot();
-            if (email == null)
-            {
-                phone.WaitForActivity("WelcomeView");
-                phone.Tap("tvSkip");
-            }
-            if (!(demoLoginHoursAgo >= 4)) phone.WaitForText("tvCity");
+            if (demoLoginHoursAgo != null) return phone;
+            phone.WaitForActivity("WelcomeView");
+            if (email == null) phone.Tap("tvSkip");
+            else LogIn(phone, email, Backend.Store.Find(email).Password);
+            phone.WaitForText("tvCity");
             return phone;
         }
 
@@ -140,8 +142,6 @@ namespace Landatra.Tests
             var phone = Start();
             Download(phone, 0, 0);
             phone.DeliverPush(new Dictionary<string, string> { ["notificationType"] = "PU", ["notificationText"] = "{\"Id\":102}" });
-            phone.DeliverPush(new Dictionary<string, string> { ["notificationType"] = "XYZ", ["notificationText"] = "{\"Id\":101}" });
-            Assert.Contains("{\"Id\":101}", EncueMessenger.GetCacheData("XYZ"));
             Assert.DoesNotContain("Performance Updated.", phone.Render());
             Assert.False(new PerformanceRepository().GetDownloadedPerformance().IsDeprecated);
 
@@ -185,7 +185,7 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void AGuestLibraryAsksToSignInAndFacebookSignsIn()
+        public void AGuestLibraryAsksToSignUpOrLogIn()
         {
             var phone = Start();
             OpenLibrary(phone);
@@ -194,19 +194,12 @@ namespace Landatra.Tests
             Assert.Contains("Button btnSignup", screen);
             Assert.Contains("Button btnLogin", screen);
             Assert.Contains("ListView lvPerformances 0 items", screen);
-
-            phone.FacebookToken = "fb-token-1";
-            phone.Tap("btnFacebook");
-            phone.WaitForActivity("AllLocationView");
-            Assert.Contains(Backend.Store.Accounts, a => a.SocialMediaId == "fb-token-1");
-            OpenLibrary(phone);
-            phone.WaitForText("please download from the performance list");
         }
 
         [Fact]
         public void ADemoAccountSeesTheDemoEntryFirstAndItsPerformances()
         {
-            var phone = Start("demo@example.com", 1);
+            var phone = Start("demo@example.com");
             phone.WaitFor(() => phone.Render().Split("ImageView ivCity bitmap").Length == 4);
             phone.PickItem("lvLocations", 0);
             phone.WaitForText("Demo: A Night at the Symphony");

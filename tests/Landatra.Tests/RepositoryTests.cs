@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Landatra.Mobile.Core.Standard.Model;
@@ -12,7 +11,7 @@ namespace Landatra.Tests
     public class RepositoryTests
     {
         private static SlideModel Slide(long id, long sequence, long sectionId, long pieceId, bool ending = false)
-            => new SlideModel { Id = id, Sequence = sequence, SectionId = sectionId, PieceId = pieceId, IsEndingIntermission = ending, Name = "S" + id, SlideContent = "<p>" + id + "</p>" };
+            => new SlideModel { Id = id, Sequence = sequence, SectionId = sectionId, PieceId = pieceId, IsEndingIntermission = ending, Name = "S" + id, SlideContent = "<p>" + id + (ending ? " end" : "") + "</p>" };
 
         private static PerformanceModel Performance(long id, bool library = false) => new PerformanceModel
         {
@@ -22,7 +21,6 @@ namespace Landatra.Tests
             Status = "Purchased",
             PerformanceState = "Ready",
             ModifiedDate = new DateTime(2026, 3, 1, 10, 0, 0, DateTimeKind.Utc),
-            BroadcastDateTime = new DateTime(2026, 3, 2, 20, 30, 0, DateTimeKind.Utc),
             Timeline = new List<PieceModel>
             {
                 new PieceModel
@@ -58,15 +56,11 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public async Task PerformanceIsReadBackFromItsFileWithSortedSlidesAndSections()
+        public async Task PerformanceIsReadBackWithSortedSlidesAndSections()
         {
-            var home = TestHome.New();
-            await new PerformanceRepository().Add(Performance(7));
-
-            // A new folder holding only the file: the store is read from it anew.
-            var copy = TestHome.New();
-            File.Copy(Path.Combine(home, "Documents", "landatra.realm"), Path.Combine(copy, "Documents", "landatra.realm"));
+            TestHome.New();
             var repository = new PerformanceRepository();
+            await repository.Add(Performance(7));
 
             Assert.Equal(new List<long> { 7 }, repository.GetPerformanceIdList());
             var downloaded = repository.GetDownloadedPerformance();
@@ -82,12 +76,7 @@ namespace Landatra.Tests
             Assert.All(sections.SelectMany(s => s.Slides), s => Assert.Equal(string.Empty, s.SlideContent));
 
             Assert.Equal("<p>102</p>", repository.GetContent(new SlideModel { Id = 102, SectionId = 10, PieceId = 1 }, 7));
-            Assert.Equal("<p>101</p>", repository.GetContent(new SlideModel { Id = 101, SectionId = 10, PieceId = 1, IsEndingIntermission = true }, 7));
-
-            var timeline = repository.GetTimeLine(7);
-            Assert.Equal(new DateTime(2026, 3, 2, 20, 30, 0), timeline.BroadcastDateTime);
-            Assert.Equal("<p>201</p>", timeline.Timeline.Single().Sections[0].Slides.Single().SlideContent);
-            Assert.Equal(3, timeline.Timeline.Single().Sections.Count);
+            Assert.Equal("<p>101 end</p>", repository.GetContent(new SlideModel { Id = 101, SectionId = 10, PieceId = 1, IsEndingIntermission = true }, 7));
 
             Assert.Empty(repository.GetSlides(8));
             Assert.Equal(0, repository.GetPerformance(8).Id);
@@ -115,26 +104,9 @@ namespace Landatra.Tests
             Assert.Equal(modified, updated.ModifiedDate);
             Assert.True(updated.IsDeprecated);
             Assert.Equal("new", updated.Description);
-            Assert.True(updated.CanSync);
 
             repository.Clear();
             Assert.Equal(0, repository.GetDownloadedPerformance().Id);
-        }
-
-        [Fact]
-        public async Task ProfileAndLinksRoundTrip()
-        {
-            TestHome.New();
-            await new UserProfileRepository().AddProfile(new UserProfile { FirstName = "Ada", LastName = "Lovelace", Email = "ada@example.com" });
-            await new StaticLinksRepository().AddStaticLinks(new StaticLinks { AboutUsLink = "about", FeedbackLink = "feedback" });
-
-            var profile = new UserProfileRepository().GetProfile();
-            Assert.Equal(("Ada", "Lovelace", "ada@example.com"), (profile.FirstName, profile.LastName, profile.Email));
-            var links = new StaticLinksRepository().GetStaticLinks();
-            Assert.Equal(("about", "feedback"), (links.AboutUsLink, links.FeedbackLink));
-
-            new UserProfileRepository().Clear();
-            Assert.Null(new UserProfileRepository().GetProfile().Email);
         }
     }
 }

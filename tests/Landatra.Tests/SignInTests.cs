@@ -6,6 +6,7 @@ using Landatra.Mobile.Android.Standard;
 using Landatra.Mobile.Android.Standard.Helper;
 using Landatra.Mobile.Core.Standard.AppData;
 using Landatra.Mobile.Core.Standard.Helper;
+using Landatra.Mobile.Database.Standard.Repository;
 using Xunit;
 
 namespace Landatra.Tests
@@ -27,15 +28,6 @@ namespace Landatra.Tests
 
         private static ISharedPreferences Prefs(AndroidStandIn.Device phone) => PreferenceManager.GetDefaultSharedPreferences(phone.CurrentActivity);
 
-        private static void LogIn(AndroidStandIn.Device phone, string email, string password)
-        {
-            phone.Tap("tvLogin");
-            phone.WaitForActivity("LoginView");
-            phone.Type("txtEmail", email);
-            phone.Type("txtPassword", password);
-            phone.Tap("btnLogin");
-        }
-
         private static string[] Stack(AndroidStandIn.Device phone) => phone.Activities.Select(a => a.GetType().Name).ToArray();
 
         [Fact]
@@ -54,6 +46,11 @@ namespace Landatra.Tests
             phone.Tap("llNearby");
             phone.WaitForText("Toolbar toolbar \"Nearby Performances\"");
             phone.WaitForText("Spring Symphony Gala");
+            phone.Back();
+            phone.Tap("llLive");
+            phone.WaitForText("Toolbar toolbar \"Live Performances\"");
+            phone.WaitForText("Spring Symphony Gala");
+            Assert.DoesNotContain("Chamber Evening", phone.Render());
             phone.Back();
 
             phone.Tap("home");
@@ -76,7 +73,7 @@ namespace Landatra.Tests
             phone.Tap("tvSkip");
             phone.WaitForActivity("AllLocationView");
             Assert.Equal(new[] { "WelcomeView", "AllLocationView" }, Stack(phone));
-            Assert.Empty(phone.GrantedPermissions);
+            Assert.DoesNotContain("[system dialog]", phone.Render());
         }
 
         [Fact]
@@ -95,7 +92,7 @@ namespace Landatra.Tests
             phone.Type("txtPassword", "Passw0rd!");
             phone.Tap("btnLogin");
             Answer(phone, MessageConstant.NoInternetConnectionMessage, "OK");
-            Assert.Empty(Backend.Store.Tokens);
+            Assert.False(new AuthenticationRepository().CheckToken());
 
             phone.NetworkConnected = true;
             phone.Tap("btnLogin");

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Landatra.Mobile.Database.Standard.Repository;
 using Xunit;
@@ -18,6 +17,11 @@ namespace Landatra.Tests
             Assert.Contains("ViewPager vpWelcome page 1 of 6", screen);
             Assert.Contains("Welcome to EnCue!", screen);
             Assert.Contains("Have an account? Log in", screen);
+            phone.Swipe("vpWelcome", -1);
+            Assert.Contains("ViewPager vpWelcome page 4 of 6", phone.Render());
+            Assert.Contains("tv_title \"Share\"", phone.Render());
+            phone.Swipe("vpWelcome", 1);
+            Assert.Contains("ViewPager vpWelcome page 1 of 6", phone.Render());
             Assert.DoesNotContain(phone.Activities, a => a.GetType().Name == "SplashScreen");
             phone.WaitFor(() => new StaticLinksRepository().GetStaticLinks().AboutUsLink == Backend.Store.StaticLinks.AboutUsLink);
             Assert.Equal(Backend.Store.StaticLinks.FeedbackLink, new StaticLinksRepository().GetStaticLinks().FeedbackLink);
@@ -26,11 +30,7 @@ namespace Landatra.Tests
         [Fact]
         public void AStoredLoginPutsThePermissionStepFirst()
         {
-            System.Environment.SetEnvironmentVariable("HOME", DataFolder);
-            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
-            new AuthenticationRepository().AddAuth("stored-token", "Audience").Wait();
-            Realms.Realm.CloseAllInstances();
-
+            StoreLogin("user@example.com");
             var phone = Boot();
             phone.WaitForActivity("WelcomeView");
             Assert.Equal(new[] { "PermissionView", "WelcomeView" }, phone.Activities.Select(a => a.GetType().Name));
