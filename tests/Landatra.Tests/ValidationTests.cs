@@ -27,7 +27,7 @@ namespace Landatra.Tests
         }
 
         [Fact]
-        public void SignupRefusesEmptyNamesAndAPasswordWithoutASymbol()
+        public void SignupRefusesEmptyNamesAMalformedEmailAndAPasswordWithoutASymbol()
         {
             TestHome.New();
             var signup = new SignupViewModel(null, null, null, null, null);
@@ -36,6 +36,14 @@ namespace Landatra.Tests
             Assert.Equal("BaseInfo", signup.ViewState);
             Assert.Equal("First name is required.", signup.ValidationErrors[AppConstant.FirstNameValidationKey]);
             Assert.Equal("Last name is required.", signup.ValidationErrors[AppConstant.LastNameValidationKey]);
+
+            signup.SignupModel.FirstName = "Ada";
+            signup.SignupModel.LastName = "Lovelace";
+            signup.SignupCommand.Execute();
+            signup.SignupModel.Email = "ada@";
+            signup.SignupCommand.Execute();
+            Assert.Equal("Email", signup.ViewState);
+            Assert.Equal("Please enter a valid email address.", signup.ValidationErrors[AppConstant.EmailValidationKey]);
 
             signup.SignupModel.Password = "abcdefgh";
             Assert.False(signup.ValidatePasssword());
