@@ -19,7 +19,7 @@ namespace AndroidX.AppCompat.App
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
         {
             SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
-            if (toolbar != null) { toolbar.Host = this; toolbar.Title = Title; }
+            if (toolbar != null) toolbar.Title = Title;
         }
         internal override void TitleChanged() { if (SupportActionBar != null) SupportActionBar.Title = Title; }
     }
@@ -41,10 +41,7 @@ namespace AndroidX.AppCompat.Widget
 {
     public class Toolbar : ViewGroup
     {
-        internal AndroidX.AppCompat.App.AppCompatActivity Host;
-        internal Action ToggleNavigation;
         internal bool ShowsUp;
-        private View.IOnClickListener _navigation;
         public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Title { get; set; }
@@ -53,9 +50,6 @@ namespace AndroidX.AppCompat.Widget
         internal void PerformNavigationClick()
         {
             if (NavigationClick != null) NavigationClick(this, new NavigationClickEventArgs());
-            else if (_navigation != null) _navigation.OnClick(this);
-            else if (ToggleNavigation != null) ToggleNavigation();
-            else Host?.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, "home"));
         }
     }
 }

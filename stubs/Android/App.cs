@@ -57,10 +57,6 @@ namespace Android.App
     {
         internal enum St { New, Created, Started, Resumed, Paused, Stopped, Destroyed }
         internal St State;
-        internal Activity Caller;
-        internal int RequestCode = -1;
-        internal Result ResultCode = Result.Canceled;
-        internal Intent ResultData;
         internal readonly DecorView Decor;
         internal Menu OptionsMenu;
         private string _title;
@@ -133,8 +129,6 @@ namespace Android.App
         public event EventHandler DismissEvent, CancelEvent, ShowEvent;
         public void SetCancelable(bool flag) => Cancelable = flag;
         public virtual void SetTitle(string title) => Title = title;
-        public virtual void SetContentView(int layoutResID) { Content.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, Content, true); }
-        public virtual void SetContentView(View view) { Content.RemoveAllViews(); Content.AddView(view); }
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual void Show()
         {
@@ -166,8 +160,6 @@ namespace Android.App
     {
         internal string Message;
         internal readonly (string text, EventHandler<DialogClickEventArgs> handler)[] Buttons = new (string, EventHandler<DialogClickEventArgs>)[3];
-        internal string[] Items;
-        internal EventHandler<DialogClickEventArgs> ItemsHandler;
         public AlertDialog(Context context) : base(context) { }
         public void SetMessage(string message) => Message = message;
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[-whichButton - 1] = (text, handler);
@@ -180,11 +172,7 @@ namespace Android.App
                     Dismiss();
                     return true;
                 }
-            var i = Items == null ? -1 : Array.FindIndex(Items, x => string.Equals(x, text, cmp));
-            if (i < 0) return false;
-            ItemsHandler?.Invoke(this, new DialogClickEventArgs(i));
-            Dismiss();
-            return true;
+            return false;
         }
     }
 
@@ -202,11 +190,7 @@ namespace AndroidStandIn
         private readonly Func<TD> _make;
         private string _title, _message;
         private bool _cancelable = true;
-        private View _view;
-        private int _viewId;
         private readonly (string, EventHandler<DialogClickEventArgs>)[] _buttons = new (string, EventHandler<DialogClickEventArgs>)[3];
-        private string[] _items;
-        private EventHandler<DialogClickEventArgs> _itemsHandler;
         protected AlertBuilder(Context context, Func<TD> make) { Context = context; _make = make; }
         public Context Context { get; }
         private TB Me => (TB)this;
@@ -222,10 +206,6 @@ namespace AndroidStandIn
             d.Message = _message;
             d.SetCancelable(_cancelable);
             Array.Copy(_buttons, d.Buttons, 3);
-            d.Items = _items;
-            d.ItemsHandler = _itemsHandler;
-            if (_view != null) d.SetContentView(_view);
-            else if (_viewId != 0) d.SetContentView(_viewId);
             return d;
         }
     }

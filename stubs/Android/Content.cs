@@ -33,7 +33,7 @@ namespace Android.Content
         public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => P.Dir("app_" + name);
         public virtual Java.Lang.Object GetSystemService(string name) => P.SystemService(this, name);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => P.Prefs(name);
-        public virtual void StartActivity(Intent intent) => P.StartActivity(this, intent, -1);
+        public virtual void StartActivity(Intent intent) => P.StartActivity(this, intent);
         public virtual ComponentName StartService(Intent service) => P.StartService(service);
         public virtual Permission CheckSelfPermission(string permission) => P.Dev.IsGranted(permission) ? Permission.Granted : Permission.Denied;
     }

@@ -92,7 +92,7 @@ namespace AndroidStandIn
                 P.App.OnCreate();
                 var launcher = App.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                                ?? throw new InvalidOperationException("The app has no [Activity(MainLauncher = true)]");
-                P.StartActivity(P.App, new Intent(P.App, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask), -1);
+                P.StartActivity(P.App, new Intent(P.App, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask));
             });
         }
         private void End()
@@ -213,9 +213,7 @@ namespace AndroidStandIn
         {
             var d = TopDialog ?? throw new InvalidOperationException("No dialog is open. Screen:\n" + RenderNow());
             if (d is Android.App.AlertDialog a && (a.Press(text, StringComparison.Ordinal) || a.Press(text, StringComparison.OrdinalIgnoreCase))) return;
-            var b = Walk(d.Content).OfType<TextView>().FirstOrDefault(t => string.Equals(t.Text, text, StringComparison.OrdinalIgnoreCase) && t.HasOnClickListeners)
-                    ?? throw new ArgumentException("The dialog has no button '" + text + "'. Screen:\n" + RenderNow());
-            if (Enabled(b)) b.PerformClick();
+            throw new ArgumentException("The dialog has no button '" + text + "'. Screen:\n" + RenderNow());
         });
         public void Back() => Act(() =>
         {
@@ -250,7 +248,7 @@ namespace AndroidStandIn
         }
         private IEnumerable<View> Shown(string idName)
         {
-            var root = TopDialog?.Content ?? (View)P.Top?.Decor;
+            var root = TopDialog == null ? P.Top?.Decor : null;
             return root == null ? Enumerable.Empty<View>() : Walk(root).Where(v => v.Id != View.NoId && P.Res.NameOf(v.Id) == idName);
         }
 
@@ -271,8 +269,6 @@ namespace AndroidStandIn
                     var a = d as Android.App.AlertDialog;
                     sb.AppendLine((d.IsSystem ? "[system dialog]" : d is ProgressDialog ? "[progress]" : "[dialog]") + (d.Title != null ? " \"" + d.Title + "\"" : ""));
                     if (a?.Message != null) sb.AppendLine("  " + a.Message);
-                    Draw(sb, d.Content, 1);
-                    foreach (var i in a?.Items ?? Array.Empty<string>()) sb.AppendLine("  - " + i);
                     var buttons = a?.Buttons.Where(b => b.text != null).Select(b => "[" + b.text + "]").ToList();
                     if (buttons?.Count > 0) sb.AppendLine("  " + string.Join(" ", buttons));
                 }
@@ -416,7 +412,7 @@ namespace AndroidStandIn
         };
 
         #region activities and services
-        internal void StartActivity(Context from, Intent intent, int requestCode)
+        internal void StartActivity(Context from, Intent intent)
         {
             if (!(from is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
                 throw new AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag. Is this really what you want?");
@@ -424,9 +420,9 @@ namespace AndroidStandIn
             if (i.ComponentType == null ? !new[] { Intent.ActionView, Intent.ActionSend, Intent.ActionChooser, Intent.ActionDial }.Contains(i.Action)
                     : !typeof(Activity).IsAssignableFrom(i.ComponentType))
                 throw new ActivityNotFoundException("No Activity found to handle " + i);
-            Post(() => Launch(i, from as Activity, requestCode));
+            Post(() => Launch(i));
         }
-        private void Launch(Intent intent, Activity caller, int requestCode)
+        private void Launch(Intent intent)
         {
             var t = intent.ComponentType;
             if (intent.Flags.HasFlag(ActivityFlags.NewTask) && intent.Flags.HasFlag(ActivityFlags.ClearTask))
@@ -443,8 +439,6 @@ namespace AndroidStandIn
             if (t == null) { act = new ExternalActivity(Intent.Describe(intent)); Dev.RecordIntent(((ExternalActivity)act).Description); }
             else act = (Activity)Activator.CreateInstance(t);
             act.Intent = intent;
-            act.Caller = caller;
-            act.RequestCode = requestCode;
             Stack.Add(act);
             act.State = Activity.St.Created;
             act.OnCreate(null);
@@ -464,16 +458,12 @@ namespace AndroidStandIn
             var wasTop = act == Top;
             Pause(act);
             Stack.Remove(act);
-            var caller = act.Caller != null && act.RequestCode >= 0 && Stack.Contains(act.Caller) ? act.Caller : null;
-            if (wasTop && Top is Activity next)
-                Resume(next, () => { if (caller == next) next.OnActivityResult(act.RequestCode, act.ResultCode, act.ResultData); });
-            else caller?.OnActivityResult(act.RequestCode, act.ResultCode, act.ResultData);
+            if (wasTop && Top is Activity next) Resume(next);
             Destroy(act);
         }
-        private void Resume(Activity a, Action beforeResume = null)
+        private void Resume(Activity a)
         {
             if (a.State == Activity.St.Stopped) { a.OnRestart(); a.OnStart(); a.State = Activity.St.Started; }
-            beforeResume?.Invoke();
             if (a.State == Activity.St.Resumed) return;
             a.OnResume();
             a.State = Activity.St.Resumed;
@@ -631,11 +621,10 @@ namespace AndroidStandIn
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue, v => (bool)v);
         public long GetLong(string key, long defValue) => Get(key, defValue, Convert.ToInt64);
         public ISharedPreferencesEditor Edit() => new Editor(this);
-        private void Apply(bool clear, List<Action<Dictionary<string, object>>> ops)
+        private void Apply(List<Action<Dictionary<string, object>>> ops)
         {
             lock (_m)
             {
-                if (clear) _m.Clear();
                 foreach (var op in ops) op(_m);
                 Directory.CreateDirectory(Path.GetDirectoryName(_file));
                 File.WriteAllText(_file, JsonSerializer.Serialize(_m, new JsonSerializerOptions { WriteIndented = true }));
@@ -645,14 +634,13 @@ namespace AndroidStandIn
         {
             private readonly Prefs _p;
             private readonly List<Action<Dictionary<string, object>>> _ops = new List<Action<Dictionary<string, object>>>();
-            private bool _clear;
             public Editor(Prefs p) { _p = p; }
             private ISharedPreferencesEditor Put(string k, object v) { _ops.Add(m => m[k] = v); return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => value == null ? Remove(key) : Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) { _ops.Add(m => m.Remove(key)); return this; }
-            public void Apply() => _p.Apply(_clear, _ops);
+            public void Apply() => _p.Apply(_ops);
         }
     }
 

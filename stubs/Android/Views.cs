@@ -31,7 +31,6 @@ namespace Android.Views
         public const int NoId = -1;
         private ViewStates _visibility;
         private bool _inflated;
-        private IOnClickListener _onClick;
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { if (attrs is XmlAttrs x) InitFromXml(x); }
 
@@ -55,12 +54,10 @@ namespace Android.Views
 
         public event EventHandler Click;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
-        public interface IOnClickListener { void OnClick(View v); }
-        public bool HasOnClickListeners => Click != null || _onClick != null;
+        public bool HasOnClickListeners => Click != null;
         public virtual bool PerformClick()
         {
             var handled = HasOnClickListeners;
-            _onClick?.OnClick(this);
             Click?.Invoke(this, EventArgs.Empty);
             return handled;
         }

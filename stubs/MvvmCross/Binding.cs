@@ -12,7 +12,7 @@ using MvvmCross.Binding.Bindings.Target.Construction;
 
 namespace MvvmCross.Binding
 {
-    public enum MvxBindingMode { Default, OneWay, TwoWay }
+    public enum MvxBindingMode { OneWay, TwoWay }
 }
 
 namespace MvvmCross.Binding.Bindings.Target
@@ -210,8 +210,7 @@ namespace MvvmCross.Binding.BindingContext
             foreach (var part in description.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var words = part.Split(',')[0].Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-                var mode = part.Contains("Mode=OneWay") ? MvxBindingMode.OneWay : MvxBindingMode.Default;
-                Add(new MvxBinding(target, words[0], words.Length > 1 ? words[1].Trim() : "", mode));
+                Add(new MvxBinding(target, words[0], words.Length > 1 ? words[1].Trim() : ""));
             }
         }
     }
@@ -221,18 +220,16 @@ namespace MvvmCross.Binding.BindingContext
     {
         private readonly IMvxTargetBinding _target;
         private readonly string[] _path;
-        private readonly MvxBindingMode _mode;
         private readonly List<Tuple<INotifyPropertyChanged, PropertyChangedEventHandler>> _listeners = new List<Tuple<INotifyPropertyChanged, PropertyChangedEventHandler>>();
         private object _source;
 
-        public MvxBinding(object target, string targetName, string sourcePath, MvxBindingMode mode = MvxBindingMode.Default)
+        public MvxBinding(object target, string targetName, string sourcePath)
         {
             var registry = Mvx.IoCProvider.CanResolve<IMvxTargetBindingFactoryRegistry>()
                 ? Mvx.IoCProvider.Resolve<IMvxTargetBindingFactoryRegistry>() : new MvxTargetBindingFactoryRegistry();
             _target = registry.Create(target, targetName);
             _path = sourcePath.Length == 0 ? new string[0] : sourcePath.Split('.');
-            _mode = mode == MvxBindingMode.Default ? _target.DefaultMode : mode;
-            if (_mode == MvxBindingMode.TwoWay)
+            if (_target.DefaultMode == MvxBindingMode.TwoWay)
             {
                 _target.SubscribeToEvents();
                 _target.ValueChanged += (s, value) => WriteSource(value);
@@ -332,7 +329,6 @@ namespace MvvmCross.Binding.BindingContext
         private readonly TTarget _target;
         private string _targetName;
         private string _sourcePath = "";
-        private MvxBindingMode _mode;
 
         public MvxFluentBindingDescription(TTarget target) { _target = target; }
 
@@ -341,7 +337,7 @@ namespace MvvmCross.Binding.BindingContext
         public MvxFluentBindingDescription<TTarget, TSource> To(string sourcePath) { _sourcePath = sourcePath; return this; }
         public MvxFluentBindingDescription<TTarget, TSource> To(Expression<Func<TSource, object>> source) => To(Path(source.Body));
 
-        internal MvxBinding Create() => new MvxBinding(_target, _targetName, _sourcePath, _mode);
+        internal MvxBinding Create() => new MvxBinding(_target, _targetName, _sourcePath);
 
         private static string Path(Expression body)
         {
