@@ -42,7 +42,6 @@ namespace AndroidX.AppCompat.Widget
     public class Toolbar : ViewGroup
     {
         internal bool ShowsUp;
-        public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Title { get; set; }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
@@ -68,14 +67,6 @@ namespace AndroidX.Core.Content
     {
         public static Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
     }
-}
-
-namespace AndroidX.Core.View
-{
-}
-
-namespace AndroidX.CardView.Widget
-{
 }
 
 namespace AndroidX.Preference
@@ -112,7 +103,6 @@ namespace AndroidX.DrawerLayout.Widget
     {
         private readonly HashSet<View> _open = new HashSet<View>();
         private readonly List<IDrawerListener> _listeners = new List<IDrawerListener>();
-        public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public interface IDrawerListener
         {
@@ -171,7 +161,6 @@ namespace AndroidX.ViewPager.Widget
         private PagerAdapter _adapter;
         private IPageTransformer _transformer;
         private int _current, _limit = 1;
-        public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public interface IOnPageChangeListener
         {
@@ -282,7 +271,6 @@ namespace AndroidX.RecyclerView.Widget
         private Adapter _adapter;
         private LayoutManager _layout;
         private List<ViewHolder> _holders = new List<ViewHolder>();
-        public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SetAdapter(Adapter adapter)
         {

@@ -20,7 +20,6 @@ namespace Android.Widget
     public class TextView : View
     {
         private string _text = "";
-        public TextView(Context context) : base(context) { }
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Text
         {
@@ -65,18 +64,15 @@ namespace Android.Widget
     }
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
     public class Button : TextView
     {
-        public Button(Context context) : base(context) { }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
     public class CompoundButton : Button
     {
         private bool _checked;
-        public CompoundButton(Context context) : base(context) { }
         public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public bool Checked
         {
@@ -90,11 +86,10 @@ namespace Android.Widget
     }
     public class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context) { }
+        public CheckBox(Context context) : base(context, null) { }
     }
     public class Switch : CompoundButton
     {
-        public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -117,7 +112,6 @@ namespace Android.Widget
     public class ProgressBar : View
     {
         private int _progress, _max = 100;
-        public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public bool Indeterminate { get; set; }
         public int Max { get => _max; set { _max = Math.Max(0, value); if (_progress > _max) Progress = _max; } }
@@ -136,7 +130,7 @@ namespace Android.Widget
     }
     public class SeekBar : ProgressBar
     {
-        public SeekBar(Context context) : base(context) { }
+        public SeekBar(Context context) : base(context, null) { }
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
         internal override void OnProgress(int p) => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, p, false));
         public class ProgressChangedEventArgs : EventArgs
@@ -150,7 +144,6 @@ namespace Android.Widget
 
     public class LinearLayout : ViewGroup
     {
-        public LinearLayout(Context context) : base(context) { }
         public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Orientation Orientation { get; set; }
         internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
@@ -162,7 +155,6 @@ namespace Android.Widget
     }
     public class RelativeLayout : ViewGroup
     {
-        public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
         public new class LayoutParams : MarginLayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
@@ -179,7 +171,6 @@ namespace Android.Widget
     }
     public class ScrollView : FrameLayout
     {
-        public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -202,7 +193,6 @@ namespace Android.Widget
     public abstract class AdapterView : ViewGroup
     {
         private IListAdapter _adapter;
-        protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public virtual IListAdapter Adapter
         {
@@ -243,7 +233,6 @@ namespace Android.Widget
     }
     public class ListView : AdapterView
     {
-        public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int SelectedItemPosition { get; private set; } = -1;
         public void SetSelection(int position) => SelectedItemPosition = position;
@@ -350,15 +339,13 @@ namespace Android.Graphics
         public Color(int r, int g, int b, int a = 255) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
         public Color(int argb) : this((argb >> 16) & 255, (argb >> 8) & 255, argb & 255, (argb >> 24) & 255) { }
         public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
-        public static readonly Color Transparent = new Color(0, 0, 0, 0), Black = new Color(0, 0, 0), White = new Color(255, 255, 255),
-            Red = new Color(255, 0, 0), Green = new Color(0, 255, 0), Blue = new Color(0, 0, 255), Gray = new Color(0x88, 0x88, 0x88);
+        public static readonly Color Transparent = new Color(0, 0, 0, 0);
         public static Color ParseColor(string colorString)
         {
             var s = colorString?.TrimStart('#') ?? "";
             if (colorString?.StartsWith("#") == true && (s.Length == 6 || s.Length == 8) && uint.TryParse(s, System.Globalization.NumberStyles.HexNumber, null, out var v))
                 return new Color((int)(s.Length == 6 ? v | 0xFF000000 : v));
-            var f = typeof(Color).GetField(s, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
-            return f != null ? (Color)f.GetValue(null) : throw new Java.Lang.IllegalArgumentException("Unknown color");
+            throw new Java.Lang.IllegalArgumentException("Unknown color");
         }
         public override string ToString() => "#" + ((uint)ToArgb()).ToString("X8");
     }

@@ -6,7 +6,6 @@ namespace MvvmCross.Exceptions
 {
     public class MvxException : Exception
     {
-        public MvxException() { }
         public MvxException(string message, Exception inner = null) : base(message, inner) { }
     }
 }

@@ -7,26 +7,15 @@ namespace MvvmCross.Commands
 {
     public interface IMvxCommand : ICommand
     {
-        void RaiseCanExecuteChanged();
         void Execute();
     }
 
     public abstract class MvxCommandBase : IMvxCommand
     {
-        private readonly Func<object, bool> _canExecute;
-
-        protected MvxCommandBase(Func<object, bool> canExecute) { _canExecute = canExecute; }
-
-        public event EventHandler CanExecuteChanged;
-        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
-        public bool CanExecute() => CanExecute(null);
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public bool CanExecute(object parameter) => true;
         public void Execute() => Execute(null);
-
-        public void Execute(object parameter)
-        {
-            if (CanExecute(parameter)) Run(parameter);
-        }
+        public void Execute(object parameter) => Run(parameter);
 
         protected abstract void Run(object parameter);
     }
@@ -34,14 +23,14 @@ namespace MvvmCross.Commands
     public class MvxCommand : MvxCommandBase
     {
         private readonly Action _execute;
-        public MvxCommand(Action execute, Func<bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : _ => canExecute()) { _execute = execute; }
+        public MvxCommand(Action execute) { _execute = execute; }
         protected override void Run(object parameter) => _execute();
     }
 
     public class MvxCommand<T> : MvxCommandBase
     {
         private readonly Action<T> _execute;
-        public MvxCommand(Action<T> execute, Func<T, bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : p => canExecute((T)p)) { _execute = execute; }
+        public MvxCommand(Action<T> execute) { _execute = execute; }
         public void Execute(T parameter) => Execute((object)parameter);
         protected override void Run(object parameter) => _execute((T)parameter);
     }
@@ -49,7 +38,7 @@ namespace MvvmCross.Commands
     public class MvxAsyncCommand : MvxCommandBase
     {
         private readonly Func<Task> _execute;
-        public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : _ => canExecute()) { _execute = execute; }
+        public MvxAsyncCommand(Func<Task> execute) { _execute = execute; }
         protected override async void Run(object parameter)
         {
             try { await _execute(); }
@@ -60,7 +49,7 @@ namespace MvvmCross.Commands
     public class MvxAsyncCommand<T> : MvxCommandBase
     {
         private readonly Func<T, Task> _execute;
-        public MvxAsyncCommand(Func<T, Task> execute, Func<T, bool> canExecute = null) : base(canExecute == null ? (Func<object, bool>)null : p => canExecute((T)p)) { _execute = execute; }
+        public MvxAsyncCommand(Func<T, Task> execute) { _execute = execute; }
         protected override async void Run(object parameter)
         {
             try { await _execute((T)parameter); }

@@ -28,14 +28,12 @@ namespace MvvmCross.IoC
         void RegisterType(Type interfaceType, Type type);
         void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class;
         void RegisterSingleton(Type interfaceType, object instance);
-        void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class;
         void LazyConstructAndRegisterSingleton(Type interfaceType, Type type);
         void LazyConstructAndRegisterSingleton(Type interfaceType, Func<object> constructor);
         bool CanResolve<T>() where T : class;
         bool CanResolve(Type type);
         T Resolve<T>() where T : class;
         object Resolve(Type type);
-        T IoCConstruct<T>() where T : class;
         object IoCConstruct(Type type);
     }
 
@@ -53,9 +51,6 @@ namespace MvvmCross.IoC
             => RegisterSingleton(typeof(TInterface), instance);
 
         public void RegisterSingleton(Type interfaceType, object instance) => Set(interfaceType, () => instance);
-
-        public void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class
-            => Set(typeof(TInterface), Lazy(() => constructor()));
 
         public void LazyConstructAndRegisterSingleton(Type interfaceType, Type type)
             => Set(interfaceType, Lazy(() => IoCConstruct(type)));
@@ -99,8 +94,6 @@ namespace MvvmCross.IoC
             }
             return resolver();
         }
-
-        public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
 
         /// <summary>Builds the type through its constructor with the most parameters that can all be resolved.</summary>
         public object IoCConstruct(Type type)

@@ -54,12 +54,6 @@ namespace MvvmCross.Core
             Mvx.IoCProvider.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(registry);
         }
 
-        public void Initialize()
-        {
-            InitializePrimary();
-            InitializeSecondary();
-        }
-
         protected abstract IMvxApplication CreateApp();
         protected abstract IMvxViewPresenter CreatePresenter();
         protected virtual MvxMainThreadAsyncDispatcher CreateMainThreadDispatcher() => new MvxMainThreadAsyncDispatcher();
@@ -85,11 +79,6 @@ namespace MvvmCross.Core
         public static MvxSetupSingleton Instance { get; protected set; }
 
         protected MvxSetupSingleton(Func<IMvxSetup> createSetup) { _createSetup = createSetup; }
-
-        protected static MvxSetupSingleton EnsureSingletonAvailable(Func<IMvxSetup> createSetup)
-        {
-            lock (Gate) return Instance ?? (Instance = new MvxSetupSingleton(createSetup));
-        }
 
         /// <summary>Forgets the setup, so the next start runs a new one.</summary>
         public static void Reset()
