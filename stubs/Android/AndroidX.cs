@@ -33,7 +33,7 @@ namespace AndroidX.AppCompat.App
     public class AlertDialog : Android.App.AlertDialog
     {
         public AlertDialog(Context context) : base(context) { }
-        public new class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(context, () => new AlertDialog(context)) { } }
+        public new class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(() => new AlertDialog(context)) { } }
     }
 }
 
@@ -102,36 +102,20 @@ namespace AndroidX.DrawerLayout.Widget
     public class DrawerLayout : ViewGroup
     {
         private readonly HashSet<View> _open = new HashSet<View>();
-        private readonly List<IDrawerListener> _listeners = new List<IDrawerListener>();
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public interface IDrawerListener
-        {
-            void OnDrawerClosed(View drawerView);
-            void OnDrawerOpened(View drawerView);
-        }
         private static int Side(string g) => g == null ? 0 : g.Contains("start") || g.Contains("left") ? 3 : g.Contains("end") || g.Contains("right") ? 5 : 0;
-        private static int Side(View v) => v.LayoutParameters is DrawerLayout.LayoutParams lp && lp.Gravity != 0 ? (int)lp.Gravity & 7
-            : Side(v.XmlAttributes.TryGetValue("layout_gravity", out var g) ? g : null);
+        private static int Side(View v) => Side(v.XmlAttributes.TryGetValue("layout_gravity", out var g) ? g : null);
         private IEnumerable<View> Drawers => Enumerable.Range(0, ChildCount).Select(GetChildAt).Where(c => Side(c) != 0);
         private View DrawerFor(int gravity) => Drawers.FirstOrDefault(d => Side(d) == (gravity & 7)) ?? Drawers.FirstOrDefault();
         public void OpenDrawer(int gravity) => OpenDrawer(DrawerFor(gravity));
-        public void OpenDrawer(View drawerView)
-        {
-            if (drawerView == null || !_open.Add(drawerView)) return;
-            foreach (var l in _listeners.ToList()) l.OnDrawerOpened(drawerView);
-        }
-        public void CloseDrawer(View drawerView)
-        {
-            if (drawerView == null || !_open.Remove(drawerView)) return;
-            foreach (var l in _listeners.ToList()) l.OnDrawerClosed(drawerView);
-        }
+        public void OpenDrawer(View drawerView) { if (drawerView != null) _open.Add(drawerView); }
+        public void CloseDrawer(View drawerView) => _open.Remove(drawerView);
         public void CloseDrawers() { foreach (var d in _open.ToList()) CloseDrawer(d); }
         internal override IEnumerable<View> ShownChildren => Enumerable.Range(0, ChildCount).Select(GetChildAt).Where(c => Side(c) == 0 || _open.Contains(c));
         internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public GravityFlags Gravity { get; set; }
         }
     }
 }
@@ -170,17 +154,7 @@ namespace AndroidX.ViewPager.Widget
         }
         public interface IPageTransformer { void TransformPage(View page, float position); }
         public class PageSelectedEventArgs : EventArgs { public PageSelectedEventArgs(int position) { Position = position; } public int Position { get; } }
-        public class PageScrollStateChangedEventArgs : EventArgs { public PageScrollStateChangedEventArgs(int state) { State = state; } public int State { get; } }
-        public class PageScrolledEventArgs : EventArgs
-        {
-            public PageScrolledEventArgs(int position, float offset, int pixels) { Position = position; PositionOffset = offset; PositionOffsetPixels = pixels; }
-            public int Position { get; }
-            public float PositionOffset { get; }
-            public int PositionOffsetPixels { get; }
-        }
         public event EventHandler<PageSelectedEventArgs> PageSelected;
-        public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
-        public event EventHandler<PageScrolledEventArgs> PageScrolled;
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
         public void SetPageTransformer(bool reverseDrawingOrder, IPageTransformer transformer) { _transformer = transformer; Transform(); }
         public PagerAdapter Adapter
@@ -223,12 +197,10 @@ namespace AndroidX.ViewPager.Widget
                 PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
             }
             foreach (var l in _listeners.ToList()) l.OnPageScrolled(item, 0, 0);
-            PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
         }
         private void State(int s)
         {
             foreach (var l in _listeners.ToList()) l.OnPageScrollStateChanged(s);
-            PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(s));
         }
         internal void DataSetChanged()
         {
@@ -269,18 +241,16 @@ namespace AndroidX.RecyclerView.Widget
     public class RecyclerView : ViewGroup
     {
         private Adapter _adapter;
-        private LayoutManager _layout;
         private List<ViewHolder> _holders = new List<ViewHolder>();
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SetAdapter(Adapter adapter)
         {
-            if (_adapter != null) _adapter.Owner = null;
             _adapter = adapter;
             RemoveAllViews();
             _holders.Clear();
-            if (adapter != null) { adapter.Owner = this; Refresh(); }
+            if (adapter != null) Refresh();
         }
-        public void SetLayoutManager(LayoutManager layout) => _layout = layout;
+        public void SetLayoutManager(LayoutManager layout) { }
         internal void Refresh()
         {
             var next = new List<ViewHolder>();
@@ -301,7 +271,6 @@ namespace AndroidX.RecyclerView.Widget
 
         public abstract class Adapter : Java.Lang.Object
         {
-            internal RecyclerView Owner;
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);

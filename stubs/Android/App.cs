@@ -1,6 +1,5 @@
 // Stands in for Android.App (Activity, Application, Service, dialogs, manifest attributes); the device runtime drives their lifecycles.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using Android.Content;
 using Android.Content.PM;
@@ -36,21 +35,11 @@ namespace Android.App
 
     public class Application : ContextWrapper
     {
-        internal readonly List<IActivityLifecycleCallbacks> Callbacks = new List<IActivityLifecycleCallbacks>();
         public Application() { }
         public Application(IntPtr javaReference, JniHandleOwnership transfer) { }
         public override Context ApplicationContext => this;
         public static Context Context => Proc.Current?.App;
         public virtual void OnCreate() { }
-        public interface IActivityLifecycleCallbacks
-        {
-            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
-            void OnActivityStarted(Activity activity);
-            void OnActivityResumed(Activity activity);
-            void OnActivityPaused(Activity activity);
-            void OnActivityStopped(Activity activity);
-            void OnActivityDestroyed(Activity activity);
-        }
     }
 
     public class Activity : ContextWrapper
@@ -58,13 +47,11 @@ namespace Android.App
         internal enum St { New, Created, Started, Resumed, Paused, Stopped, Destroyed }
         internal St State;
         internal readonly DecorView Decor;
-        internal Menu OptionsMenu;
         private string _title;
 
         public Activity()
         {
-            Decor = new DecorView(this, this) { Id = Android.Resource.Id.Content };
-            Window = new Window(Decor);
+            Decor = new DecorView(this) { Id = Android.Resource.Id.Content };
         }
         public Intent Intent { get; set; }
         public string Title
@@ -76,7 +63,6 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => State == St.Destroyed;
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
-        public Window Window { get; }
         public ViewGroup ContentView => Decor;
         public virtual void SetContentView(int layoutResID) { Decor.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, Decor, true); }
         public T FindViewById<T>(int id) where T : View => Decor.FindViewById<T>(id);
@@ -84,19 +70,16 @@ namespace Android.App
         public void RunOnUiThread(Action action) { if (P.Looper.IsCurrentThread) action(); else P.Looper.Post(action, 0, null); }
         public virtual void Finish() { if (IsFinishing) return; IsFinishing = true; P.Post(() => P.FinishNow(this)); }
         public virtual void OnBackPressed() => Finish();
-        public virtual void InvalidateOptionsMenu() { if (State != St.New) CreateMenu(); }
-        internal void CreateMenu() { var m = new Menu(); OptionsMenu = OnCreateOptionsMenu(m) ? m : null; }
-        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual void InvalidateOptionsMenu() { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
-        protected internal virtual void OnCreate(Bundle savedInstanceState) => P.Notify(c => c.OnActivityCreated(this, savedInstanceState));
+        protected internal virtual void OnCreate(Bundle savedInstanceState) { }
         protected internal virtual void OnPostCreate(Bundle savedInstanceState) { }
-        protected internal virtual void OnStart() => P.Notify(c => c.OnActivityStarted(this));
+        protected internal virtual void OnStart() { }
         protected internal virtual void OnRestart() { }
-        protected internal virtual void OnResume() => P.Notify(c => c.OnActivityResumed(this));
-        protected internal virtual void OnPause() => P.Notify(c => c.OnActivityPaused(this));
-        protected internal virtual void OnStop() => P.Notify(c => c.OnActivityStopped(this));
-        protected internal virtual void OnDestroy() => P.Notify(c => c.OnActivityDestroyed(this));
+        protected internal virtual void OnResume() { }
+        protected internal virtual void OnPause() { }
+        protected internal virtual void OnStop() { }
+        protected internal virtual void OnDestroy() { }
         protected internal virtual void OnNewIntent(Intent intent) { }
         protected internal virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
     }
@@ -112,21 +95,17 @@ namespace Android.App
 
     public class Dialog : Java.Lang.Object, IDialogInterface
     {
-        internal readonly DecorView Content;
         internal bool Cancelable = true, IsSystem;
         internal string Title;
         private bool _created, _shown, _hidden;
         public Dialog(Context context)
         {
             Context = context;
-            Content = new DecorView(context, this);
-            Window = new Window(Content);
         }
         public Context Context { get; }
-        public Window Window { get; }
         public bool IsShowing => _shown && !_hidden;
         internal Activity Owner => Context as Activity ?? (Context as ContextWrapper)?.BaseContext as Activity;
-        public event EventHandler DismissEvent, CancelEvent, ShowEvent;
+        public event EventHandler CancelEvent;
         public void SetCancelable(bool flag) => Cancelable = flag;
         public virtual void SetTitle(string title) => Title = title;
         protected virtual void OnCreate(Bundle savedInstanceState) { }
@@ -139,9 +118,7 @@ namespace Android.App
             _hidden = false;
             if (_shown) return;
             _shown = true;
-            Content.Attached = true;
             Context.P.Dialogs.Add(this);
-            ShowEvent?.Invoke(this, EventArgs.Empty);
         }
         public void Hide() => _hidden = true;
         public void Dismiss()
@@ -150,7 +127,6 @@ namespace Android.App
             if (!_shown) return;
             _shown = false;
             Context.P.Dialogs.Remove(this);
-            DismissEvent?.Invoke(this, EventArgs.Empty);
         }
         public void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
         internal void Drop() { _shown = false; Context.P.Dialogs.Remove(this); }
@@ -191,8 +167,7 @@ namespace AndroidStandIn
         private string _title, _message;
         private bool _cancelable = true;
         private readonly (string, EventHandler<DialogClickEventArgs>)[] _buttons = new (string, EventHandler<DialogClickEventArgs>)[3];
-        protected AlertBuilder(Context context, Func<TD> make) { Context = context; _make = make; }
-        public Context Context { get; }
+        protected AlertBuilder(Func<TD> make) { _make = make; }
         private TB Me => (TB)this;
         public TB SetTitle(string title) { _title = title; return Me; }
         public TB SetMessage(string message) { _message = message; return Me; }

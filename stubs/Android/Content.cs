@@ -60,7 +60,6 @@ namespace Android.Content
             ExtraText = "android.intent.extra.TEXT",
             ExtraSubject = "android.intent.extra.SUBJECT", ExtraIntent = "android.intent.extra.INTENT", ExtraTitle = "android.intent.extra.TITLE";
         private Bundle _extras;
-        private readonly List<string> _categories = new List<string>();
         public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
@@ -68,7 +67,6 @@ namespace Android.Content
         public Intent(Intent o)
         {
             Action = o.Action; Data = o.Data; Type = o.Type; ComponentType = o.ComponentType; Flags = o.Flags;
-            _categories.AddRange(o._categories);
             if (o._extras != null) _extras = new Bundle(o._extras);
         }
         public string Action { get; set; }
@@ -80,7 +78,7 @@ namespace Android.Content
         public Intent SetDataAndType(Android.Net.Uri u, string t) { Data = u; Type = t; return this; }
         public Intent SetFlags(ActivityFlags f) { Flags = f; return this; }
         public Intent AddFlags(ActivityFlags f) { Flags |= f; return this; }
-        public Intent AddCategory(string c) { _categories.Add(c); return this; }
+        public Intent AddCategory(string c) => this;
         private Intent Put(string k, object v) { (_extras ??= new Bundle()).Put(k, v); return this; }
         public Intent PutExtra(string name, string v) => Put(name, v);
         public Intent PutExtra(string name, Intent v) => Put(name, v);

@@ -42,7 +42,6 @@ namespace AndroidStandIn
         public Assembly App { get; }
         public string DataFolder { get; }
         public TextWriter Output { get; set; } = Console.Out;
-        public ConcurrentQueue<string> Logcat { get; } = new ConcurrentQueue<string>();
         public IReadOnlyList<System.Exception> Crashes { get { lock (_lock) return _crashes.ToList(); } }
         public IReadOnlyList<string> ExternalIntents { get { lock (_lock) return _intents.ToList(); } }
 
@@ -159,7 +158,7 @@ namespace AndroidStandIn
         public Activity CurrentActivity => P?.Top;
         public IReadOnlyList<Activity> Activities => Run(() => P.Stack.ToList());
         public string Render() => Run(RenderNow);
-        public View Find(string idName, int nth = 0) => Run(() => Shown(idName).Skip(nth).FirstOrDefault());
+        public View Find(string idName) => Run(() => Shown(idName).FirstOrDefault());
         public void Tap(string idName, int nth = 0) => Act(() =>
         {
             var v = Shown(idName).Skip(nth).FirstOrDefault();
@@ -173,12 +172,9 @@ namespace AndroidStandIn
             if (idName == "home" && TopDialog == null && top != null)
             {
                 if (Walk(top.Decor).OfType<AndroidX.AppCompat.Widget.Toolbar>().FirstOrDefault() is AndroidX.AppCompat.Widget.Toolbar tb) tb.PerformNavigationClick();
-                else top.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home, "home"));
                 return;
             }
-            var item = TopDialog == null ? top?.OptionsMenu?.Items.FirstOrDefault(i => i.IsVisible && i.Title == idName) : null;
-            if (item == null) throw new ArgumentException("Nothing shown is named '" + idName + "'. Screen:\n" + RenderNow());
-            if (item.IsEnabled) top.OnOptionsItemSelected(item);
+            throw new ArgumentException("Nothing shown is named '" + idName + "'. Screen:\n" + RenderNow());
         });
         public void Type(string idName, string text) => Act(() =>
         {
@@ -262,8 +258,6 @@ namespace AndroidStandIn
             {
                 sb.AppendLine(top.GetType().Name + " \"" + top.Title + "\"");
                 Draw(sb, top.Decor, 1);
-                var items = top.OptionsMenu?.Items.Where(i => i.IsVisible).ToList();
-                if (items?.Count > 0) sb.AppendLine("  menu: " + string.Join(" ", items.Select(i => "[" + i.Title + "]" + (i.IsEnabled ? "" : " disabled"))));
                 foreach (var d in P.Dialogs.Where(d => d.IsShowing && d.Owner == top).ToList())
                 {
                     var a = d as Android.App.AlertDialog;
@@ -394,7 +388,6 @@ namespace AndroidStandIn
         }
         internal Activity Top => Stack.LastOrDefault();
         internal void Post(Action a) => Looper.Post(a, 0, null);
-        internal void Notify(Action<Application.IActivityLifecycleCallbacks> f) { foreach (var c in App?.Callbacks.ToList() ?? new List<Application.IActivityLifecycleCallbacks>()) f(c); }
         internal Java.IO.File Dir(string name) { var p = Path.Combine(Dev.DataFolder, name); Directory.CreateDirectory(p); return new Java.IO.File(p); }
         internal ISharedPreferences Prefs(string name)
         {
@@ -447,7 +440,6 @@ namespace AndroidStandIn
             act.State = Activity.St.Started;
             act.OnPostCreate(null);
             Resume(act);
-            act.CreateMenu();
             if (prev == null || prev.IsDestroyed) return;
             Stop(prev);
             if (prev.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true && !prev.IsFinishing) Destroy(prev);
@@ -578,27 +570,14 @@ namespace AndroidStandIn
 
     internal sealed class DecorView : FrameLayout, IBinder
     {
-        internal readonly object Owner;
         internal bool Attached;
-        internal DecorView(Context context, object owner) : base(context) { Owner = owner; }
+        internal DecorView(Context context) : base(context) { }
     }
 
     internal sealed class ExternalActivity : Activity
     {
         internal readonly string Description;
         internal ExternalActivity(string description) { Description = description; }
-    }
-
-    internal sealed class Menu : IMenu
-    {
-        internal readonly List<MenuItem> Items = new List<MenuItem>();
-    }
-    internal sealed class MenuItem : Java.Lang.Object, IMenuItem
-    {
-        internal MenuItem(int id, string title) { Title = title; }
-        public string Title { get; private set; }
-        public bool IsVisible { get; private set; } = true;
-        public bool IsEnabled { get; private set; } = true;
     }
 
     internal sealed class Prefs : Java.Lang.Object, ISharedPreferences
@@ -719,7 +698,6 @@ namespace AndroidStandIn
         }
         private static Type Resolve(string name)
         {
-            foreach (var r in LayoutInflater.ViewTypeResolvers.ToList()) if (r(name) is Type t) return t;
             return Types.GetOrAdd(name, n =>
             {
                 if (!n.Contains('.'))

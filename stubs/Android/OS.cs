@@ -82,9 +82,9 @@ namespace Android.OS
                 return true;
             }
         }
-        internal void Remove(object owner, Action a)
+        internal void Remove(object owner)
         {
-            lock (_lock) _q.RemoveAll(x => x.owner == owner && (a == null || x.a == a));
+            lock (_lock) _q.RemoveAll(x => x.owner == owner);
         }
         internal void Quit() { lock (_lock) { _quit = true; _q.Clear(); Monitor.PulseAll(_lock); } }
         internal void Run(Action a, int timeoutMs = 30000)
@@ -139,6 +139,6 @@ namespace Android.OS
         public Looper Looper { get; }
         public bool Post(Action a) => Looper.Post(a, 0, this);
         public bool PostDelayed(Action a, long delayMillis) => Looper.Post(a, delayMillis, this);
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => Looper.Remove(this, null);
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => Looper.Remove(this);
     }
 }

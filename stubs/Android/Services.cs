@@ -37,8 +37,7 @@ namespace Android.Locations
 {
     public class Location : Java.Lang.Object
     {
-        public Location(string provider) { Provider = provider; }
-        public string Provider { get; }
+        public Location(string provider) { }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
     }
@@ -93,13 +92,12 @@ namespace Android.Util
     public class AndroidRuntimeException : Java.Lang.RuntimeException { public AndroidRuntimeException(string m) : base(m) { } }
     public static class Log
     {
-        private static int Write(string level, string tag, string msg)
+        private static int Write(string msg)
         {
             if (msg == null) throw new Java.Lang.NullPointerException("println needs a message");
-            Device.Current?.Logcat.Enqueue(level + "/" + tag + ": " + msg);
             return msg.Length;
         }
-        public static int Debug(string tag, string msg) => Write("D", tag, msg);
+        public static int Debug(string tag, string msg) => Write(msg);
     }
 }
 
@@ -275,8 +273,7 @@ namespace Xamarin.Facebook.Login
 {
     public class LoginResult : Java.Lang.Object
     {
-        public LoginResult(AccessToken accessToken, ICollection<string> recentlyGrantedPermissions) { AccessToken = accessToken; }
-        public AccessToken AccessToken { get; }
+        public LoginResult(AccessToken accessToken, ICollection<string> recentlyGrantedPermissions) { }
     }
     internal sealed class CallbackManager : ICallbackManager
     {

@@ -53,7 +53,6 @@ namespace Android.Views
         public void SetLayerType(LayerType layerType, Paint paint) => LayerType = layerType;
 
         public event EventHandler Click;
-        public event EventHandler<FocusChangeEventArgs> FocusChange;
         public bool HasOnClickListeners => Click != null;
         public virtual bool PerformClick()
         {
@@ -61,15 +60,9 @@ namespace Android.Views
             Click?.Invoke(this, EventArgs.Empty);
             return handled;
         }
-        public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
         public bool RequestFocus()
         {
-            var p = Context.P;
-            if (p.Focus == this) return true;
-            var old = p.Focus;
-            p.Focus = this;
-            old?.FocusChange?.Invoke(old, new FocusChangeEventArgs(false));
-            FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
+            Context.P.Focus = this;
             return true;
         }
         public IBinder WindowToken => RootView is DecorView d && d.Attached ? d : null;
@@ -146,29 +139,14 @@ namespace Android.Views
 
     public class LayoutInflater : Java.Lang.Object
     {
-        public static event Action<View> Inflated;
-        public static readonly List<Func<string, Type>> ViewTypeResolvers = new List<Func<string, Type>>();
         public LayoutInflater(Context context) { Context = context; }
         public Context Context { get; }
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
             var v = Inflater.Inflate(Context, resource, root, attachToRoot);
-            Inflated?.Invoke(v);
             return attachToRoot && root != null ? root : v;
         }
-    }
-
-    public interface IMenu
-    {
-    }
-    public interface IMenuItem
-    {
-    }
-
-    public class Window : Java.Lang.Object
-    {
-        internal Window(View decor) { }
     }
 }
 
@@ -176,23 +154,17 @@ namespace Android.Views.Animations
 {
     public abstract class Animation : Java.Lang.Object
     {
-        public const int Infinite = -1;
         private Looper _looper;
         public long Duration { get; set; }
-        public long StartOffset { get; set; }
-        public int RepeatCount { get; set; }
         public bool HasEnded { get; private set; }
-        public event EventHandler<AnimationStartEventArgs> AnimationStart;
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-        public class AnimationStartEventArgs : EventArgs { public AnimationStartEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
         internal void Begin(View v)
         {
             _looper = v.Context.P.Looper;
-            _looper.Remove(this, null);
+            _looper.Remove(this);
             HasEnded = false;
-            _looper.Post(() => { AnimationStart?.Invoke(this, new AnimationStartEventArgs(this)); }, StartOffset, this);
-            if (RepeatCount != Infinite) _looper.Post(End, StartOffset + Duration * (RepeatCount + 1), this);
+            _looper.Post(End, Duration, this);
         }
         private void End()
         {

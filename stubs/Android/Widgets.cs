@@ -15,8 +15,6 @@ using AndroidStandIn;
 
 namespace Android.Widget
 {
-    public enum Orientation { Vertical = 1 }
-
     public class TextView : View
     {
         private string _text = "";
@@ -30,13 +28,11 @@ namespace Android.Widget
                 if (value == _text) return;
                 UiCheck();
                 var old = _text;
-                BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old, 0, old.Length, value.Length));
                 _text = value;
                 TextChanged?.Invoke(this, new TextChangedEventArgs(value, 0, old.Length, value.Length));
                 AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new Editable(value)));
             }
         }
-        public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
         public string Hint { get; set; }
@@ -145,9 +141,7 @@ namespace Android.Widget
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Orientation Orientation { get; set; }
         internal override ViewGroup.LayoutParams MakeLayoutParams(int w, int h) => new LayoutParams(w, h);
-        internal override void ApplyAttributes(XmlAttrs a) { base.ApplyAttributes(a); if (a["orientation"] == "vertical") Orientation = Orientation.Vertical; }
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -183,7 +177,6 @@ namespace Android.Widget
     }
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
     {
-        internal readonly List<AdapterView> Owners = new List<AdapterView>();
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
@@ -199,16 +192,12 @@ namespace Android.Widget
             get => _adapter;
             set
             {
-                (_adapter as BaseAdapter)?.Owners.Remove(this);
                 _adapter = value;
-                (value as BaseAdapter)?.Owners.Add(this);
                 Refresh();
             }
         }
         public int Count => _adapter?.Count ?? 0;
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public IOnItemClickListener OnItemClickListener { get; set; }
-        public interface IOnItemClickListener { void OnItemClick(AdapterView parent, View view, int position, long id); }
         public class ItemClickEventArgs : EventArgs
         {
             public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
@@ -219,8 +208,7 @@ namespace Android.Widget
         }
         public bool PerformItemClick(View view, int position, long id)
         {
-            var handled = ItemClick != null || OnItemClickListener != null;
-            OnItemClickListener?.OnItemClick(this, view, position, id);
+            var handled = ItemClick != null;
             ItemClick?.Invoke(this, new ItemClickEventArgs(this, view, position, id));
             return handled;
         }
@@ -234,8 +222,7 @@ namespace Android.Widget
     public class ListView : AdapterView
     {
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int SelectedItemPosition { get; private set; } = -1;
-        public void SetSelection(int position) => SelectedItemPosition = position;
+        public void SetSelection(int position) { }
     }
 
 }

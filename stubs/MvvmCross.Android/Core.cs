@@ -49,9 +49,7 @@ namespace MvvmCross.Platforms.Android.Core
 
     public abstract class MvxAndroidSetup : MvxSetup
     {
-        public Context ApplicationContext { get; private set; }
-
-        public virtual void PlatformInitialize(Context applicationContext) => ApplicationContext = applicationContext;
+        public virtual void PlatformInitialize(Context applicationContext) { }
 
         public override void InitializePrimary()
         {

@@ -1,7 +1,6 @@
 // Stands in for MvvmCross's Android list view: items source, item click command and an item template bound to each item.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
@@ -61,7 +60,6 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         private class MvxItemAdapter : BaseAdapter
         {
             private readonly MvxListView _list;
-            private readonly List<MvxBindingContext> _contexts = new List<MvxBindingContext>();
 
             public MvxItemAdapter(MvxListView list) { _list = list; }
 
@@ -76,7 +74,6 @@ namespace MvvmCross.Platforms.Android.Binding.Views
                 var context = new MvxBindingContext();
                 MvxLayoutBinder.Bind(view, context);
                 context.DataContext = _list.ItemAt(position);
-                _contexts.Add(context);
                 return view;
             }
         }

@@ -7,8 +7,7 @@ namespace MvvmCross.Plugin.Messenger
 {
     public abstract class MvxMessage
     {
-        protected MvxMessage(object sender) { Sender = sender; }
-        public object Sender { get; }
+        protected MvxMessage(object sender) { }
     }
 
     public class MvxSubscriptionToken : IDisposable

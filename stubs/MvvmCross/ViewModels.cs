@@ -105,11 +105,9 @@ namespace MvvmCross.ViewModels
     {
         protected MvxAppStart(IMvxApplication application, IMvxNavigationService navigationService)
         {
-            Application = application;
             NavigationService = navigationService;
         }
 
-        protected IMvxApplication Application { get; }
         protected IMvxNavigationService NavigationService { get; }
 
         public void Start(object hint = null) => NavigateToFirstViewModel(hint).GetAwaiter().GetResult();

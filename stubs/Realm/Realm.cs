@@ -73,8 +73,6 @@ namespace Realms
 
         private Realm(RealmStore store) { _store = store; }
 
-        public RealmConfiguration Config { get; private set; }
-
         public static Realm GetInstance(RealmConfiguration config)
         {
             lock (Stores)
@@ -85,7 +83,7 @@ namespace Realms
                     store.Load();
                     Stores[config.DatabasePath] = store;
                 }
-                return new Realm(store) { Config = config };
+                return new Realm(store);
             }
         }
 

@@ -21,14 +21,14 @@ public static class ServerHost
     const double NearbyKm = 50;
 
     /// <summary>Builds and starts (without blocking) a server on url from a fresh copy of the seed; the store is app.Services.GetRequiredService&lt;Store&gt;().</summary>
-    public static WebApplication Start(string url, string dataFolder = null)
+    public static WebApplication Start(string url)
     {
-        var app = Build(new[] { "--urls", url }, dataFolder, quiet: true);
+        var app = Build(new[] { "--urls", url }, quiet: true);
         app.StartAsync().GetAwaiter().GetResult();
         return app;
     }
 
-    public static WebApplication Build(string[] args, string dataFolder = null, bool quiet = false)
+    public static WebApplication Build(string[] args, bool quiet = false)
     {
         var baseDir = Path.GetDirectoryName(typeof(ServerHost).Assembly.Location);
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = baseDir });
@@ -37,7 +37,7 @@ public static class ServerHost
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
         var store = Store.Load(Path.Combine(baseDir, "seed.json"));
         builder.Services.AddSingleton(store);
-        var files = Path.GetFullPath(dataFolder ?? Path.Combine(baseDir, "files"));
+        var files = Path.GetFullPath(Path.Combine(baseDir, "files"));
         store.WriteFiles(files);
 
         var app = builder.Build();
