@@ -105,7 +105,7 @@ public class Store
         return 6371 * 2 * Math.Asin(Math.Sqrt(a));
     }
 
-    /// <summary>Writes the file host's files named by the data (city images, slide backgrounds and images, performance images, program PDFs) where missing.</summary>
+    /// <summary>Writes the file host's files named by the data (city images, slide backgrounds, program PDFs) where missing.</summary>
     public void WriteFiles(string folder)
     {
         var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGNwSJjwHwAERAIwF2U/hgAAAABJRU5ErkJggg==");
@@ -114,11 +114,9 @@ public class Store
         files["cityimage/city_2"] = png; // the app's own demo entry (AllLocationViewModel)
         foreach (var p in Performances)
         {
-            files[$"performance/{p.Id}"] = png;
             if (p.HasProgramPdf) files[$"programpdf/{p.Id}.pdf"] = Pdf($"Programme: {p.Title}");
             foreach (var s in p.Slides)
             {
-                files[$"slide/{s["Id"]}"] = png;
                 var bg = (string)s["BackgroundImageName"];
                 if (!string.IsNullOrEmpty(bg)) files[$"slide/background/{bg}"] = png;
             }

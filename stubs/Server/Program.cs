@@ -72,8 +72,8 @@ public static class ServerHost
 
     static object Profile(Account a) => new
     {
-        a.Id, a.Email, UserName = a.Email, a.FirstName, a.LastName, a.Phone, a.Role, IsActive = "True", EmailConfirmed = "True",
-        IsEmailNotificationEnable = "False", a.SocialMediaType, SocialMedaiId = a.SocialMediaId, CreateDate = a.CreateDate.ToString("s"), IsDeleted = "False"
+        a.Id, a.Email, UserName = a.Email, a.FirstName, a.LastName, a.Phone, a.Role,
+        a.SocialMediaType, SocialMedaiId = a.SocialMediaId, CreateDate = a.CreateDate.ToString("s")
     };
 
     static IEnumerable<Performance> Near(Store store, double? lat, double? lng) =>
@@ -93,16 +93,15 @@ public static class ServerHost
             {
                 if (bool.TryParse(form["isSocalMedia"], out var social) && social)
                 {
-                    string type = form["socialMediaType"], accessToken = form["accessToken"], socialId = form["socialMediaId"];
+                    string type = form["socialMediaType"], accessToken = form["accessToken"];
                     if (string.IsNullOrEmpty(type) || string.IsNullOrEmpty(accessToken))
                         return Results.Json(new { error = "invalid_grant", error_description = "The social media token is missing." }, statusCode: 400);
                     if (type.Equals("FACEBOOK", StringComparison.OrdinalIgnoreCase)) type = "FB";
-                    var id = string.IsNullOrEmpty(socialId) ? accessToken : socialId;
-                    account = store.Accounts.FirstOrDefault(a => a.SocialMediaType == type && a.SocialMediaId == id);
+                    account = store.Accounts.FirstOrDefault(a => a.SocialMediaType == type && a.SocialMediaId == accessToken);
                     if (account == null)
                     {
-                        account = store.Add(new Account { FirstName = (string)form["firstName"] ?? type, LastName = (string)form["lastName"] ?? "User", Role = "Audience", SocialMediaType = type, SocialMediaId = id });
-                        account.Email = string.IsNullOrEmpty(form["email"]) ? $"{type.ToLowerInvariant()}{account.Id}@social.example" : (string)form["email"];
+                        account = store.Add(new Account { FirstName = type, LastName = "User", Role = "Audience", SocialMediaType = type, SocialMediaId = accessToken });
+                        account.Email = $"{type.ToLowerInvariant()}{account.Id}@social.example";
                     }
                 }
                 else
@@ -116,7 +115,7 @@ public static class ServerHost
             }
             var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
             store.Tokens[token] = account;
-            return Results.Json(new { access_token = token, token_type = "bearer", expires_in = 1209599, userName = account.Email, account.Email, account.Role });
+            return Results.Json(new { access_token = token, token_type = "bearer", userName = account.Email, account.Email, account.Role });
         });
 
         app.MapPost("/Api/Account/AudienceRegister", (SignupBody body) =>
@@ -188,7 +187,7 @@ public static class ServerHost
             if (p == null) return Error(404, "Performance not found.");
             var account = Bearer(store, request);
             if (account != null) lock (store) if (!account.Library.Contains(p.Id)) account.Library.Add(p.Id);
-            return Results.Json(new { Pieces = p.Pieces, PerformanceDetail = Summary(store, p), TotalSlides = p.Slides.Count() });
+            return Results.Json(new { Pieces = p.Pieces, PerformanceDetail = Summary(store, p) });
         });
 
         app.MapGet("/api/Performances/GetPerformanceState", (long id) =>
@@ -216,8 +215,8 @@ public static class ServerHost
             lock (store) return account.Library.Remove(body.PerformanceId) ? Success(true) : Error(400, "The performance is not in your library.");
         });
 
-        // The file host: cityimage/{name}, slide/background/{name}, slide/{id}, performance/{id}, programpdf/{id}.pdf.
-        app.MapMethods("/files/{**path}", new[] { "GET", "HEAD" }, (string path) =>
+        // The file host: cityimage/{name}, slide/background/{name}, programpdf/{id}.pdf.
+        app.MapGet("/files/{**path}", (string path) =>
         {
             var full = Path.GetFullPath(Path.Combine(files, path ?? ""));
             if (!full.StartsWith(files + Path.DirectorySeparatorChar) || !File.Exists(full)) return Error(404, "File not found.");
