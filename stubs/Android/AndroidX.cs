@@ -1,4 +1,4 @@
-// Stands in for the AndroidX libraries the app uses: AppCompat, Core, Preference, LocalBroadcastManager, ViewPager, RecyclerView, DrawerLayout, CardView.
+// Stands in for the AndroidX libraries the app uses: AppCompat, Core, Preference, LocalBroadcastManager, ViewPager, RecyclerView, DrawerLayout.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,7 @@ namespace AndroidX.AppCompat.App
     public class AlertDialog : Android.App.AlertDialog
     {
         public AlertDialog(Context context) : base(context) { }
-        public new class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(() => new AlertDialog(context)) { } }
+        public class Builder : AlertBuilder<Builder, AlertDialog> { public Builder(Context context) : base(() => new AlertDialog(context)) { } }
     }
 }
 

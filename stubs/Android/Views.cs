@@ -1,4 +1,4 @@
-// Stands in for Android.Views (View, ViewGroup, LayoutInflater, menus, window), Android.Views.Animations and Android.Views.InputMethods: views keep properties and raise events; nothing is drawn.
+// Stands in for Android.Views (View, ViewGroup, LayoutInflater), Android.Views.Animations and Android.Views.InputMethods: views keep properties and raise events; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
