@@ -33,7 +33,7 @@ namespace Android.Content
         public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => P.Dir("app_" + name);
         public virtual Java.Lang.Object GetSystemService(string name) => P.SystemService(this, name);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => P.Prefs(name);
-        public virtual void StartActivity(Intent intent) => P.StartActivity(this, intent, -1);
+        public virtual void StartActivity(Intent intent) => P.StartActivity(this, intent);
         public virtual ComponentName StartService(Intent service) => P.StartService(service);
         public virtual Permission CheckSelfPermission(string permission) => P.Dev.IsGranted(permission) ? Permission.Granted : Permission.Denied;
     }
@@ -60,7 +60,6 @@ namespace Android.Content
             ExtraText = "android.intent.extra.TEXT",
             ExtraSubject = "android.intent.extra.SUBJECT", ExtraIntent = "android.intent.extra.INTENT", ExtraTitle = "android.intent.extra.TITLE";
         private Bundle _extras;
-        private readonly List<string> _categories = new List<string>();
         public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
@@ -68,7 +67,6 @@ namespace Android.Content
         public Intent(Intent o)
         {
             Action = o.Action; Data = o.Data; Type = o.Type; ComponentType = o.ComponentType; Flags = o.Flags;
-            _categories.AddRange(o._categories);
             if (o._extras != null) _extras = new Bundle(o._extras);
         }
         public string Action { get; set; }
@@ -80,7 +78,7 @@ namespace Android.Content
         public Intent SetDataAndType(Android.Net.Uri u, string t) { Data = u; Type = t; return this; }
         public Intent SetFlags(ActivityFlags f) { Flags = f; return this; }
         public Intent AddFlags(ActivityFlags f) { Flags |= f; return this; }
-        public Intent AddCategory(string c) { _categories.Add(c); return this; }
+        public Intent AddCategory(string c) => this;
         private Intent Put(string k, object v) { (_extras ??= new Bundle()).Put(k, v); return this; }
         public Intent PutExtra(string name, string v) => Put(name, v);
         public Intent PutExtra(string name, Intent v) => Put(name, v);
