@@ -55,7 +55,6 @@ namespace AndroidStandIn
         public (double Latitude, double Longitude)? Gps { get; private set; }
         public void SetGps(double latitude, double longitude) { Gps = (latitude, longitude); P?.DeliverLocation(); }
         public string FacebookToken { get; set; }
-        public IReadOnlyCollection<string> GrantedPermissions { get { lock (_lock) return _granted.ToList(); } }
         internal bool IsGranted(string permission)
         {
             if (!Proc.Dangerous.Contains(permission)) return P?.Res.DeclaredPermissions.Contains(permission) == true;
