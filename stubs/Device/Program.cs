@@ -36,17 +36,18 @@ namespace Landatra.Device
                 var words = line.Trim().Split(' ', 2);
                 var rest = words.Length > 1 ? words[1].Trim() : "";
                 var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                var afterFirst = rest.Split(' ', 2) is { Length: 2 } pair ? pair[1] : null;
                 try
                 {
                     switch (words[0])
                     {
                         case "": case "show": break;
                         case "tap": device.Tap(parts[0], parts.Length > 1 ? int.Parse(parts[1]) : 0); break;
-                        case "type": device.Type(parts[0], rest.Length > parts[0].Length ? rest.Substring(parts[0].Length + 1) : ""); break;
+                        case "type": device.Type(parts[0], afterFirst ?? ""); break;
                         case "pick": device.PickItem(parts[0], int.Parse(parts[1])); break;
                         case "swipe": device.Swipe(parts[0], int.Parse(parts[1])); break;
                         case "dialog": device.TapDialogButton(rest); break;
-                        case "page": device.Page(parts[0], rest.Length > parts[0].Length ? rest.Substring(parts[0].Length + 1) : null); break;
+                        case "page": device.Page(parts[0], afterFirst); break;
                         case "back": device.Back(); break;
                         case "push": device.DeliverPush(parts.Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "")); break;
                         case "network": device.NetworkConnected = rest == "on"; break;

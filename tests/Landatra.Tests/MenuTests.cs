@@ -12,8 +12,7 @@ namespace Landatra.Tests
             phone.WaitForActivity("WelcomeView");
             if (loggedIn) LogIn(phone, "user@example.com", "Passw0rd!");
             else phone.Tap("tvSkip");
-            phone.WaitForText("Location Permission");
-            phone.TapDialogButton("Deny");
+            Answer(phone, "Location Permission", "Deny");
             Explore(phone);
             return phone;
         }
@@ -31,8 +30,7 @@ namespace Landatra.Tests
         private static void Alert(AndroidStandIn.Device phone, string tap, string message)
         {
             phone.Tap(tap);
-            phone.WaitForText(message);
-            phone.TapDialogButton("OK");
+            Answer(phone, message, "OK");
         }
 
         private static void OpenProfile(AndroidStandIn.Device phone)

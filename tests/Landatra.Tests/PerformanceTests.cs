@@ -125,8 +125,7 @@ namespace Landatra.Tests
             Assert.Contains("progress_bar 0/2", screen);
             Assert.Contains("ivSync @drawable/iconSync", screen);
             phone.Tap("ivSync");
-            phone.WaitForText("Sync feature will activate when the Live broadcast begins.");
-            phone.TapDialogButton("OK");
+            Answer(phone, "Sync feature will activate when the Live broadcast begins.", "OK");
 
             Backend.Store.Performance(102).PerformanceState = "Live";
             (broadcast.CurrentSectionId, broadcast.CurrentSlideId) = (211, 2002);
@@ -154,8 +153,7 @@ namespace Landatra.Tests
             Backend.Store.Performance(101).Slides.First()["SlideContent"] = "<p>Revised welcome.</p>";
             phone.WaitForText("Start Performance");
             phone.Tap("btnDownload");
-            phone.WaitForText("Performance Updated.");
-            phone.TapDialogButton("Update");
+            Answer(phone, "Performance Updated.", "Update");
             phone.WaitForActivity("PerformanceSlideView", 30000);
             phone.WaitFor(() => !new PerformanceRepository().GetDownloadedPerformance().IsDeprecated);
             phone.Swipe("vpSlides", -5);
@@ -176,8 +174,7 @@ namespace Landatra.Tests
             phone.Back();
 
             phone.Tap("btnRemove");
-            phone.WaitForText("Are you sure you want to delete this performance?");
-            phone.TapDialogButton("Not Now");
+            Answer(phone, "Are you sure you want to delete this performance?", "Not Now");
             phone.Tap("btnRemove");
             phone.TapDialogButton("OK");
             phone.WaitForText("please download from the performance list");

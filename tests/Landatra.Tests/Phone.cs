@@ -85,6 +85,16 @@ namespace Landatra.Tests
             phone.Tap("btnLogin");
         }
 
+        protected static void Answer(AndroidStandIn.Device phone, string text, string button)
+        {
+            phone.WaitForText(text);
+            phone.TapDialogButton(button);
+        }
+
+        /// <summary>Waits for the home screen with its live-performance check done.</summary>
+        protected static void WaitForHome(AndroidStandIn.Device phone) =>
+            phone.WaitFor(() => phone.Render() is var screen && screen.StartsWith("HomeView") && !screen.Contains("[progress]"));
+
         public void Dispose() => Phone?.Quit();
     }
 }

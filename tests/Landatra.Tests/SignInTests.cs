@@ -20,12 +20,6 @@ namespace Landatra.Tests
             return phone;
         }
 
-        private static void Answer(AndroidStandIn.Device phone, string text, string button)
-        {
-            phone.WaitForText(text);
-            phone.TapDialogButton(button);
-        }
-
         private static ISharedPreferences Prefs(AndroidStandIn.Device phone) => PreferenceManager.GetDefaultSharedPreferences(phone.CurrentActivity);
 
         private static string[] Stack(AndroidStandIn.Device phone) => phone.Activities.Select(a => a.GetType().Name).ToArray();
@@ -215,7 +209,7 @@ namespace Landatra.Tests
             var phone = Welcome();
             phone.Run(() => Prefs(phone).Edit().PutBoolean("is_location_permission_checked", true).Apply());
             phone.Tap("tvSkip");
-            phone.WaitFor(() => phone.Render() is var screen && screen.StartsWith("HomeView") && !screen.Contains("[progress]"));
+            WaitForHome(phone);
             phone.Tap("home");
             phone.PickItem("lvMenu", 1);
             phone.WaitForText("btnLogin");

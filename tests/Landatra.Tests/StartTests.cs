@@ -44,10 +44,8 @@ namespace Landatra.Tests
             phone.WaitForActivity("WelcomeView");
             phone.SetGps(39.8017, -89.6437);
             phone.Tap("tvSkip");
-            phone.WaitForText("Location Permission");
-            phone.TapDialogButton("Allow");
-            phone.WaitForText("access this device's location?");
-            phone.TapDialogButton("Allow");
+            Answer(phone, "Location Permission", "Allow");
+            Answer(phone, "access this device's location?", "Allow");
             phone.WaitForText("Spring Symphony Gala");
             phone.Quit();
 
@@ -55,7 +53,7 @@ namespace Landatra.Tests
             phone.WaitForActivity("WelcomeView");
             phone.SetGps(43.0247, -108.3801);
             phone.Tap("tvSkip");
-            phone.WaitFor(() => phone.Render() is var screen && screen.StartsWith("HomeView") && !screen.Contains("[progress]"));
+            WaitForHome(phone);
             phone.Tap("llNearby");
             phone.WaitForText("Toolbar toolbar \"Nearby Performances\"");
             phone.WaitForText("Riverton Pops Live");
