@@ -45,7 +45,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         internal object ItemAt(int position) => _itemsSource?.Cast<object>().ElementAtOrDefault(position);
 
-        internal int Count => _itemsSource?.Cast<object>().Count() ?? 0;
+        internal new int Count => _itemsSource?.Cast<object>().Count() ?? 0;
 
         /// <summary>The layout named by the "MvxItemTemplate" attribute ("@layout/name").</summary>
         internal int ItemTemplateId

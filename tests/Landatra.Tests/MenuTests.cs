@@ -74,6 +74,7 @@ namespace Landatra.Tests
             Explore(phone);
             Menu(phone, 4, "AboutEnCueView");
             phone.Tap("llOpenBrowser");
+            phone.WaitFor(() => phone.ExternalIntents.Count == 2);
             Assert.Equal(new[] { "browser: " + Backend.Store.StaticLinks.FeedbackLink, "browser: " + Backend.Store.StaticLinks.AboutUsLink }, phone.ExternalIntents);
         }
 

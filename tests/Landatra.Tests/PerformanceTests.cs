@@ -156,6 +156,7 @@ namespace Landatra.Tests
             Answer(phone, "Performance Updated.", "Update");
             phone.WaitForActivity("PerformanceSlideView", 30000);
             phone.WaitFor(() => !new PerformanceRepository().GetDownloadedPerformance().IsDeprecated);
+            phone.WaitForText("progress_bar");
             phone.Swipe("vpSlides", -5);
             phone.WaitForText("Revised welcome.");
         }

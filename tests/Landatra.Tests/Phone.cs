@@ -39,6 +39,7 @@ namespace Landatra.Tests
         public static void Reset()
         {
             _server.StopAsync().GetAwaiter().GetResult();
+            _server.DisposeAsync().AsTask().GetAwaiter().GetResult();
             _server = ServerHost.Start(Url);
         }
     }
