@@ -57,8 +57,8 @@ namespace Landatra.Mobile.Core.Standard
         {
             try
             {
-                var isUserExit = Mvx.IoCProvider.Resolve<IAuthenticationRepository>().IsLoginRequired();
-                // When login is required the permission screen is pushed first, and the welcome
+                var isUserExit = !Mvx.IoCProvider.Resolve<IAuthenticationRepository>().IsLoginRequired();
+                // With a stored login the permission screen is pushed first, and the welcome
                 // screen is still pushed after it.
                 if (isUserExit)
                 {

@@ -41,11 +41,12 @@ namespace Landatra.Tests
         {
             TestHome.New();
             var repository = new AuthenticationRepository();
-            Assert.False(repository.IsLoginRequired());
+            Assert.True(repository.IsLoginRequired());
             Assert.Equal(string.Empty, repository.GetToken());
 
             await repository.AddAuth("first", "Audience");
             await repository.AddAuth("second", "DemoAccount");
+            Assert.False(repository.IsLoginRequired());
 
             Assert.Equal("second", new AuthenticationRepository().GetToken());
             Assert.True(repository.IsDemoUser());

@@ -80,7 +80,7 @@ namespace Landatra.Mobile.Database.Standard.Repository
 
         public bool IsLoginRequired()
         {
-            return All.Any();
+            return !All.Any();
         }
 
         internal override AuthenticationModelRm CreateInstance()

@@ -68,9 +68,7 @@ namespace Landatra.Mobile.Database.Standard.Repository
 
             using (var trans = RealmDb.BeginWrite())
             {
-                // Replaces the local reference with a mapped object that is not added to the
-                // realm, so the entity fetched above is not the one changed.
-                firstModel = model.Map<T, TM>();
+                // The stored entity fetched above is the one changed.
                 UpdateModel(firstModel, model);
                 trans.Commit();
             }
