@@ -77,6 +77,6 @@ namespace MvvmCross.Logging
     public class MvxConsoleLog : IMvxLog
     {
         public void Error(string format, params object[] args)
-            => Console.WriteLine("Error: " + format + (args.Length > 0 ? " " + string.Join(" ", args) : ""));
+            => Console.WriteLine("Error: " + string.Format(format, args));
     }
 }

@@ -116,6 +116,8 @@ namespace Landatra.Tests
             var phone = Start(true);
             OpenEditPassword(phone, "Passw0rd!", "Better#pass1", "Better#pass2");
             Alert(phone, "btnUpdatePassword", "Password does not match");
+            phone.Type("etConfirmPassword", "better#PASS1");
+            Alert(phone, "btnUpdatePassword", "Password does not match");
             phone.Type("etNewPassword", "Short#1");
             phone.Type("etConfirmPassword", "Short#1");
             Alert(phone, "btnUpdatePassword", "at least one symbol and be 8 or more");

@@ -17,6 +17,7 @@ namespace Landatra.Tests
             Assert.True(new PresentationParams { SuccessViewModelName = "PerformanceViewModel" }.IsNull());
             Assert.False(new PresentationParams { SuccessViewModelName = "PerformanceViewModel", IsPerformanceLibrary = true }.IsNull());
             Assert.False(new PresentationParams { SuccessViewModelName = "PerformanceViewModel", Lat = 1 }.IsNull());
+            Assert.False(new PresentationParams { SuccessViewModelName = "PerformanceViewModel", Lat = -33.45, Lng = -70.66 }.IsNull());
             Assert.False(new PresentationParams { SuccessViewModelName = "HomeViewModel" }.IsNull());
         }
 

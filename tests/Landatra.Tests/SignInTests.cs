@@ -138,6 +138,10 @@ namespace Landatra.Tests
             phone.Tap("btnNext");
             phone.WaitForText("Create a password");
             phone.Type("txtPassword", "abcdefg!");
+            Backend.Store.Add(new Stubs.Server.Account { Email = "ada@example.com" });
+            phone.Tap("btnNext");
+            Answer(phone, "An account with this email address already exists.", "OK");
+            Backend.Store.Accounts.RemoveAll(a => a.Email == "ada@example.com");
             phone.Tap("btnNext");
             phone.WaitForActivity("PermissionView");
             Assert.Contains(Backend.Store.Accounts, a => a.Email == "ada@example.com" && a.LastName == "Lovelace" && a.Password == "abcdefg!");
@@ -152,7 +156,7 @@ namespace Landatra.Tests
             phone.WaitForActivity("LoginView");
             phone.Tap("tvForgotPassword");
             phone.WaitForActivity("ForgotPasswordView");
-            phone.Type("txtEmail", "nobody@example.com");
+            phone.Type("txtEmail", "nobody+reset@example.museum");
             phone.Tap("btnReset");
             Answer(phone, MessageConstant.AccountDoesNotExit, "OK");
 

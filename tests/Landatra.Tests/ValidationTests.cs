@@ -24,6 +24,8 @@ namespace Landatra.Tests
             login.LoginModel.Password = "Passw0rd!";
             Assert.True(login.Validate());
             Assert.Empty(login.ValidationErrors);
+            login.LoginModel.Username = "ada+news@example.museum";
+            Assert.True(login.Validate());
         }
 
         [Fact]
@@ -44,6 +46,8 @@ namespace Landatra.Tests
             signup.SignupCommand.Execute();
             Assert.Equal("Email", signup.ViewState);
             Assert.Equal("Please enter a valid email address.", signup.ValidationErrors[AppConstant.EmailValidationKey]);
+            signup.SignupModel.Email = "ada+news@example.museum";
+            Assert.True(signup.ValidateEmail());
 
             signup.SignupModel.Password = "abcdefgh";
             Assert.False(signup.ValidatePasssword());

@@ -21,10 +21,10 @@ namespace Landatra.Mobile.Core.Standard.Model
                 return true;
             }
             // Example: PerformanceViewModel with CityId 0, library off and coordinates 0,0 counts
-            // as null.
+            // as null; negative coordinates are real places.
             return (SuccessViewModelName == "PerformanceSlideViewModel" && PerformanceId <= 0)
                    || (SuccessViewModelName == "PerformanceViewModel" &&
-                   CityId <= 0 && !IsPerformanceLibrary && Lat <= 0 && Lng <= 0);
+                   CityId <= 0 && !IsPerformanceLibrary && Lat == 0 && Lng == 0);
         }
     }
 }

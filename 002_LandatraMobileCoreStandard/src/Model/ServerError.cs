@@ -13,9 +13,8 @@ namespace Landatra.Mobile.Core.Standard.Model
         {
             get
             {
-                // A null Message makes Join throw ArgumentNullException instead of producing the
-                // server message.
-                return string.Join(",",Message);
+                // A body without Message gives an empty text.
+                return string.Join(",",Message ?? new List<string>());
             }
         }
     }

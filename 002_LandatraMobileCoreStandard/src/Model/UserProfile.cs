@@ -27,13 +27,13 @@ namespace Landatra.Mobile.Core.Standard.Model
         public string CreateDate { get; set; }
         public string IsDeleted { get; set; }
         /// <summary>
-        /// True when SocialMedaiId is null or empty.
+        /// True when SocialMedaiId is set.
         /// </summary>
         public bool IsSocialMediaUser
         {
             get
             {
-                return string.IsNullOrEmpty(SocialMedaiId);
+                return !string.IsNullOrEmpty(SocialMedaiId);
             }
         }
     }

@@ -20,8 +20,8 @@ namespace Landatra.Mobile.Core.Standard.Service
                 {
                     return;
                 }
-                Mvx.IoCProvider.Resolve<IMvxLog>().Error("Exception > Message >", exception.Message);
-                Mvx.IoCProvider.Resolve<IMvxLog>().Error("Exception > StackTrace >", exception.StackTrace);
+                Mvx.IoCProvider.Resolve<IMvxLog>().Error("Exception > Message > {0}", exception.Message);
+                Mvx.IoCProvider.Resolve<IMvxLog>().Error("Exception > StackTrace > {0}", exception.StackTrace);
 
             });
         }

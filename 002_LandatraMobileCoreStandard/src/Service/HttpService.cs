@@ -130,8 +130,7 @@ namespace Landatra.Mobile.Core.Standard.Service
 
             var content = new FormUrlEncodedContent(bodyData);
 
-            // Blocks on the request instead of awaiting it.
-            var response = _httpClient.PostAsync(url, content).Result;
+            var response = await _httpClient.PostAsync(url, content);
 
             // On failure the error body is discarded and an empty string is returned.
             if (response.IsSuccessStatusCode)
@@ -178,7 +177,7 @@ namespace Landatra.Mobile.Core.Standard.Service
         {
             if (routeValue != null)
             {
-                // Example: {a=1, b_c=2} becomes url?a=1&b-c=2; values are not URL-encoded.
+                // Example: {a=1, b_c="x y"} becomes url?a=1&b-c=x%20y; values are URL-encoded.
                 return url + "?" + BuildParameter(routeValue);
             }
             return url;
@@ -190,7 +189,7 @@ namespace Landatra.Mobile.Core.Standard.Service
                 return string.Empty;
             }
             var searchRequestData = this.RoutingValues(parameter)
-                .Select(x => string.Format("{0}={1}", x.Key, x.Value));
+                .Select(x => string.Format("{0}={1}", x.Key, Uri.EscapeDataString(Convert.ToString(x.Value))));
             return string.Join("&", searchRequestData);
         }
         private IDictionary<string, object> RoutingValues(object data)

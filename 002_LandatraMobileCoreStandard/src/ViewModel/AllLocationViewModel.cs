@@ -137,7 +137,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             }
             catch (Exception e)
             {
-                Console.WriteLine("~~Error : ", e);
+                Console.WriteLine("~~Error : {0}", e);
             }
             finally
             {

@@ -45,14 +45,13 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
         /// Goes to the permission screen when the user can still change location permission;
         /// otherwise goes straight on.
         /// </summary>
-        public void GoToHome()
+        public async void GoToHome()
         {
             
             if (_permissionService.IsLocationPermissionModifiable())
             {
-                // Blocks until navigation completes, then returns so the finish step is not run
-                // here.
-                Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PermissionViewModel, IParam>(PresentationParams).GetAwaiter().GetResult();
+                // Awaits the navigation, then returns so the finish step is not run here.
+                await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PermissionViewModel, IParam>(PresentationParams);
                 return;
             }
 
@@ -84,23 +83,23 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                         // second branch.
                         Type SuccessViewModelName = Type.GetType(PresentationParams.SuccessViewModelName);
                         if (SuccessViewModelName != null && SuccessViewModelName.ToString().Contains("PerformanceViewModel"))
-                            Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PerformanceViewModel, IParam>(PresentationParams, bundle).GetAwaiter().GetResult();
+                            await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PerformanceViewModel, IParam>(PresentationParams, bundle);
                         else if (SuccessViewModelName != null && SuccessViewModelName.ToString().Contains("PerformanceSlideViewModel"))
-                            Mvx.IoCProvider.Resolve<IMvxNavigationService>()
-                                .Navigate<PerformanceSlideViewModel, IParam>(PresentationParams, bundle).GetAwaiter().GetResult();
+                            await Mvx.IoCProvider.Resolve<IMvxNavigationService>()
+                                .Navigate<PerformanceSlideViewModel, IParam>(PresentationParams, bundle);
                         else
-                            Mvx.IoCProvider.Resolve<IMvxNavigationService>()
-                                .Navigate<PresentationParams>(SuccessViewModelName, PresentationParams, bundle).GetAwaiter().GetResult();
+                            await Mvx.IoCProvider.Resolve<IMvxNavigationService>()
+                                .Navigate<PresentationParams>(SuccessViewModelName, PresentationParams, bundle);
                         return;
                     }
 
-                    Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<HomeViewModel>().GetAwaiter().GetResult();
+                    await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<HomeViewModel>();
                     return;
                 }
 
                 // Demo users and users without location permission land on the city list.
-                NavigationWithoutInternetCheck<AllLocationViewModel>(
-                    ViewModelNames.WelcomeViewModel).GetAwaiter().GetResult();
+                await NavigationWithoutInternetCheck<AllLocationViewModel>(
+                    ViewModelNames.WelcomeViewModel);
             }
             catch (Exception e)
             {
@@ -135,7 +134,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             }
             catch (Exception e)
             {
-                Console.WriteLine("~~Error : ", e);
+                Console.WriteLine("~~Error : {0}", e);
                 await Mvx.IoCProvider.Resolve<IDialogService>().Alert(
                     "Please enter valid credentials", "Error.");
             }
@@ -167,7 +166,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             }
             catch (Exception e)
             {
-                Console.WriteLine("~~Error : ", e);
+                Console.WriteLine("~~Error : {0}", e);
                 await Mvx.IoCProvider.Resolve<IDialogService>().Alert(
                     "Please enter valid credentials", "Error.");
             }

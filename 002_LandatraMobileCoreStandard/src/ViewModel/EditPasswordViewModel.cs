@@ -52,14 +52,15 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             IsBusy = true;
             try
             {
+                CheckUser();
                 PasswordChangeModel.CurrentPassword = PasswordChangeModel.CurrentPassword.Trim();
                 PasswordChangeModel.NewPassword = PasswordChangeModel.NewPassword.Trim();
                 PasswordChangeModel.ConfirmPassword = PasswordChangeModel.ConfirmPassword.Trim();
-                // Returns silently when the new or confirm password is empty.
-                if ((_isSocialUser && !string.IsNullOrEmpty(PasswordChangeModel.CurrentPassword)) || string.IsNullOrEmpty(PasswordChangeModel.NewPassword) || string.IsNullOrEmpty(PasswordChangeModel.ConfirmPassword)) return;
-                // Matching ignores case under the current culture, so "Abc!" and "abc!" count as
-                // equal.
-                if (!PasswordChangeModel.NewPassword.Equals(PasswordChangeModel.ConfirmPassword, StringComparison.CurrentCultureIgnoreCase))
+                // Returns silently when the new or confirm password is empty, or the current one for
+                // a user who signs in with a password.
+                if ((!_isSocialUser && string.IsNullOrEmpty(PasswordChangeModel.CurrentPassword)) || string.IsNullOrEmpty(PasswordChangeModel.NewPassword) || string.IsNullOrEmpty(PasswordChangeModel.ConfirmPassword)) return;
+                // Matching is exact, so "Abc!" and "abc!" differ.
+                if (!PasswordChangeModel.NewPassword.Equals(PasswordChangeModel.ConfirmPassword, StringComparison.Ordinal))
                 {
                     await _dialogService.Alert("Password does not match", "Password");
                     return;
@@ -83,7 +84,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             {
                 // Every failure other than a missing connection is reported as a wrong current
                 // password.
-                Console.WriteLine("~~Error : ", e);
+                Console.WriteLine("~~Error : {0}", e);
                 await _dialogService.Alert("Current Password is wrong.", "Password");
             }
             finally

@@ -117,7 +117,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             }
             catch (Exception exception)
             {
-                Console.WriteLine("~~Error : ", exception);
+                Console.WriteLine("~~Error : {0}", exception);
                 // Any server or parsing failure is reported as an unknown account.
                 await _dialogs.Alert(MessageConstant.AccountDoesNotExit, "");
             }
@@ -134,7 +134,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             var validationHelper = new ValidationHelper();
             validationHelper.AddRequiredRule(() => EmailAddress, "Email address is required.");
             validationHelper.AddRule(() => EmailAddress,
-            () => RuleResult.Assert(Regex.IsMatch(EmailAddress, @"^[_a-zA-Z0-9-]+(\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-zA-Z]{2,4})$"), "Please enter a valid email address."));
+            () => RuleResult.Assert(Regex.IsMatch(EmailAddress, @"^[_a-zA-Z0-9+-]+(\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-zA-Z]{2,})$"), "Please enter a valid email address."));
 
             var results = validationHelper.ValidateAll();
 

@@ -156,7 +156,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
         /// <summary>
         /// Polls for a location up to 4 times, 1 second apart, so the wait is about 4 seconds at
         /// most. It stops early once both Lat and Lng are non-zero. IsBusy is set to true for the
-        /// whole wait.
+        /// whole wait, and cleared however it ends.
         /// </summary>
         internal async Task<Location> GetLocation()
         {
@@ -165,22 +165,28 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             bool isDone = false;
             int reTry = 0;
 
-            while (!isDone)
+            try
             {
-                reTry++;
-                await Task.Delay(1000);
-                location = await _permissionService.GetCurrentLocationAsync();
-                // A coordinate of exactly 0 counts as "not yet available", so a true zero latitude
-                // or longitude always uses all 4 tries.
-                isDone = location.Lat != 0 && location.Lng != 0;
+                while (!isDone)
+                {
+                    reTry++;
+                    await Task.Delay(1000);
+                    location = await _permissionService.GetCurrentLocationAsync();
+                    // A coordinate of exactly 0 counts as "not yet available", so a true zero latitude
+                    // or longitude always uses all 4 tries.
+                    isDone = location.Lat != 0 && location.Lng != 0;
 
-                if (reTry == 4)
-                    isDone = true;
+                    if (reTry == 4)
+                        isDone = true;
 
-                if (isDone)
-                    break;
+                    if (isDone)
+                        break;
+                }
             }
-            IsBusy = false;
+            finally
+            {
+                IsBusy = false;
+            }
             // After 4 failed tries this can still hold zero coordinates, which the caller must
             // check with HasLocation.
             return location;

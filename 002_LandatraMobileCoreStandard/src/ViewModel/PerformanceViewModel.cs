@@ -241,6 +241,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             }
             catch (Exception e)
             {
+                await _dialogService.Alert("Fail to download", "EnCue");
                 Console.WriteLine("~~Error : {0}", e);
             }
             finally

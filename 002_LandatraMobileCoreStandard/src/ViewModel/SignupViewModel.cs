@@ -175,9 +175,10 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             }
             catch (Exception ex)
             {
-                // Any other failure, including a failed register or email check, is only written
-                // to the console and the step stays put.
+                // Any other failure, including a failed register or email check, is shown with its
+                // message and the step stays put.
                 Console.WriteLine("~~Error : {0}", ex);
+                await _dialogService.Alert(ex.Message, MessageConstant.Error);
             }
             finally
             {
@@ -357,7 +358,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             var validationHelper = new ValidationHelper();
             validationHelper.AddRequiredRule(() => SignupModel.Email, "Email address is required.");
             validationHelper.AddRule(() => SignupModel.Email,
-                () => RuleResult.Assert(System.Text.RegularExpressions.Regex.IsMatch(SignupModel.Email, "^[_a-zA-Z0-9-]+(\\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,4})$"), "Please enter a valid email address."));
+                () => RuleResult.Assert(System.Text.RegularExpressions.Regex.IsMatch(SignupModel.Email, "^[_a-zA-Z0-9+-]+(\\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,})$"), "Please enter a valid email address."));
             var result = validationHelper.ValidateAll();
             // Errors change only on failure; on success the earlier (cleared) dictionary is kept.
             if (!result.IsValid)
