@@ -52,7 +52,8 @@ namespace Landatra.Mobile.Android.Standard
             _tvDescription = FindViewById<TextView>(Resource.Id.tvDescription);
             // Starts hidden and is shown for good only when the fade ends, so it stays visible
             // after the animation.
-            _tvDescription.Visibility = ViewStates.Invisible;
+            if (_tvDescription != null)
+                _tvDescription.Visibility = ViewStates.Invisible;
         }
         private void StartTextAnimation()
         {

@@ -17,9 +17,6 @@ namespace Landatra.Tests
             return phone;
         }
 
-        /// <summary>Waits for the city list with no progress over it.</summary>
-        private static void Explore(AndroidStandIn.Device phone) => phone.WaitFor(() => phone.Render() is var s && s.Contains("Springfield") && !s.Contains("[progress]"));
-
         private static void Menu(AndroidStandIn.Device phone, int item, string view)
         {
             phone.Tap("home");

@@ -96,6 +96,9 @@ namespace Landatra.Tests
         protected static void WaitForHome(AndroidStandIn.Device phone) =>
             phone.WaitFor(() => phone.Render() is var screen && screen.StartsWith("HomeView") && !screen.Contains("[progress]"));
 
+        /// <summary>Waits for the city list with no progress over it.</summary>
+        protected static void Explore(AndroidStandIn.Device phone) => phone.WaitFor(() => phone.Render() is var s && s.Contains("Springfield") && !s.Contains("[progress]"));
+
         public void Dispose() => Phone?.Quit();
     }
 }

@@ -71,6 +71,20 @@ namespace Landatra.Tests
         }
 
         [Fact]
+        public void ASystemPromptDenyLeadsToTheCityListWithItsMenu()
+        {
+            var phone = Welcome();
+            phone.Tap("tvSkip");
+            Answer(phone, "Location Permission", "Allow");
+            Answer(phone, "access this device's location?", "Deny");
+            phone.WaitForActivity("AllLocationView");
+            Explore(phone);
+            phone.Tap("home");
+            phone.PickItem("lvMenu", 2);
+            phone.WaitForActivity("FaqsView");
+        }
+
+        [Fact]
         public void LogInRefusesEmptyFieldsAWrongPasswordAndNoInternet()
         {
             var phone = Welcome();
@@ -211,8 +225,10 @@ namespace Landatra.Tests
         public void ALogInAskedForByTheGuestLibraryReturnsToTheLibrary()
         {
             var phone = Welcome();
-            phone.Run(() => Prefs(phone).Edit().PutBoolean("is_location_permission_checked", true).Apply());
+            phone.SetGps(39.8017, -89.6437);
             phone.Tap("tvSkip");
+            Answer(phone, "Location Permission", "Allow");
+            Answer(phone, "access this device's location?", "Allow");
             WaitForHome(phone);
             phone.Tap("home");
             phone.PickItem("lvMenu", 1);
@@ -222,7 +238,7 @@ namespace Landatra.Tests
             phone.Type("txtEmail", "user@example.com");
             phone.Type("txtPassword", "Passw0rd!");
             phone.Tap("btnLogin");
-            phone.WaitFor(() => Stack(phone).Last() == "PerformanceView" && Stack(phone).Length == 4);
+            phone.WaitFor(() => Stack(phone).SequenceEqual(new[] { "WelcomeView", "PermissionView", "HomeView", "PerformanceView", "PerformanceView" }));
             phone.WaitForText("Autumn Serenade");
         }
     }

@@ -62,8 +62,7 @@ namespace Landatra.Mobile.Android.Standard.Adapters
             var view = inflater.Inflate(Resource.Layout.pager_slide__home, container, false);
             var content = view.FindViewById<LinearLayout>(Resource.Id.ll_content);
 
-            // Reusing a cached WebView is followed by CashWebView, which destroys the cached
-            // instance first, so the reused object ends up destroyed while it is still displayed.
+            // A cached WebView is reused; CashWebView keeps it, as it is the one cached.
             var webView = _webViews.ContainsKey(position) ? _webViews[position] : new WebView(_context);
             webView.Settings.TextZoom = TextZoom;
             webView.SetBackgroundColor(Color.Transparent);
@@ -151,23 +150,23 @@ namespace Landatra.Mobile.Android.Standard.Adapters
                         "Android.openBrowser(url);" +
                         "setTimeout(function () { addAEventListner() }, 2000);" +
                     "};" +
-                    "var addAEventListner = function () {" +
+                    "var addSEventListner = function () {" +
                         "for (var i = 0; i < signupButton.length; i++) {" +
                             "signupButton[i].addEventListener(\"click\", signup)" +
                         "}" +
                     "};" +
-                    "var removeAEventListner = function () {" +
+                    "var removeSEventListner = function () {" +
                         "for (var i = 0; i < signupButton.length; i++) {" +
                             "signupButton[i].removeEventListener(\"click\", signup)" +
                         "}" +
                     "};" +
                     "var signup = function (e) {" +
                         "e.preventDefault();" +
-                        "removeAEventListner();" +
+                        "removeSEventListner();" +
                         "Android.signup(\"__sign__up__\");" +
-                        "setTimeout(function () { addAEventListner() }, 2000);" +
+                        "setTimeout(function () { addSEventListner() }, 2000);" +
                     "};" +
-                    "if (signupButton) { addAEventListner() };" +
+                    "if (signupButton) { addSEventListner() };" +
                     "addEventListner();" +
                     "addAEventListner();" +
                 "</script>");
@@ -227,11 +226,13 @@ namespace Landatra.Mobile.Android.Standard.Adapters
         }
 
         /// <summary>
-        /// Add throws on a duplicate key, so any WebView already cached for this position is
+        /// Add throws on a duplicate key, so any other WebView already cached for this position is
         /// destroyed and removed first.
         /// </summary>
         private void CashWebView(int position, WebView webView)
         {
+            if (_webViews.ContainsKey(position) && _webViews[position] == webView)
+                return;
             DestroyWebView(position);
             _webViews.Add(position, webView);
         }

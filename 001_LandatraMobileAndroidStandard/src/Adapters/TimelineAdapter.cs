@@ -28,10 +28,9 @@ namespace Landatra.Mobile.Android.Standard.Adapters
             var section = _sections[position];
             var viewHolder = holder as ViewHolder;
             viewHolder.MTextView.Text = section.Name;
-            // Progress is assigned before Max; a ProgressBar clamps Progress to the current Max,
-            // so a value above the old Max may be cut short.
-            viewHolder.ProgressBar.Progress = section.Progress;
+            // Max is assigned before Progress, as a ProgressBar clamps Progress to the current Max.
             viewHolder.ProgressBar.Max = section.MaxProgressValue;
+            viewHolder.ProgressBar.Progress = section.Progress;
             var layoutParams = viewHolder.ParentLayout.LayoutParameters;
             // Width is 100 px per slide, so a section with 3 slides is 300 px wide and one with no
             // slides has zero width.

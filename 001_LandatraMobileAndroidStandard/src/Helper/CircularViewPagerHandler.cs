@@ -19,7 +19,9 @@ namespace Landatra.Mobile.Android.Standard.Helper
 
         public void OnPageScrollStateChanged(int state)
         {
-            // Assumes six pages where 0 and 5 copy the real ends: 5 jumps to 1 and 0 jumps to 4.
+            // Assumes six pages where 0 and 5 copy the real ends: 5 jumps to 1 and 0 jumps to 4,
+            // once the scroll has come to rest.
+            if (state != ViewPager.ScrollStateIdle) return;
             if (_mCurrentPosition == 5) _mViewPager.SetCurrentItem(1, false);
             if (_mCurrentPosition == 0) _mViewPager.SetCurrentItem(4, false);
         }

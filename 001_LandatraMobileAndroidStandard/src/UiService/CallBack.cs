@@ -61,6 +61,10 @@ namespace Landatra.Mobile.Android.Standard.UiService
                 case LocationSettingsStatusCodes.SettingsChangeUnavailable:
                     _onCallBack.Invoke(true);
                     break;
+                // Any other status, such as an error or a cancel, leaves location off.
+                default:
+                    _onCallBack.Invoke(false);
+                    break;
             }
         }
     }

@@ -39,10 +39,10 @@ namespace Landatra.Mobile.Android.Standard.UiService
         {
             var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
 
-            // A stored "Deny" from the custom dialog wins over everything else, so this returns
-            // false even when a provider is on.
+            // A stored "Deny" from the custom dialog, or a refused system permission, wins over
+            // everything else, so this returns false even when a provider is on.
             var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mc.Activity).GetBoolean("location_permission_deny", false);
-            if (isUserDeny)
+            if (isUserDeny || IsLocationPermissionRefused(mc.Activity))
             {
                 return false;
             }
@@ -75,6 +75,12 @@ namespace Landatra.Mobile.Android.Standard.UiService
             return true;
         }
 
+        private static bool IsLocationPermissionRefused(Context context)
+        {
+            return ContextCompat.CheckSelfPermission(context, Manifest.Permission.AccessFineLocation) != Permission.Granted &&
+                   ContextCompat.CheckSelfPermission(context, Manifest.Permission.AccessCoarseLocation) != Permission.Granted;
+        }
+
         public async Task<bool> IsLocationAccessNeedToOn()
         {
             return false;
@@ -86,7 +92,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
 
             var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mc.Activity).GetBoolean("location_permission_deny", false);
-            if (isUserDeny)
+            if (isUserDeny || IsLocationPermissionRefused(mc.Activity))
             {
                 return false;
             }
@@ -239,9 +245,10 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         private static void GetDefaultPermissionPopup(IMvxAndroidCurrentTopActivity mvxTopActivity)
         {
-            // API 28 and below have no background location permission, so only fine and coarse are
-            // requested, with request code 1; newer versions add background with code 2.
-            if ((int) Build.VERSION.SdkInt <= 28)
+            // API 28 and below have no background location permission, and API 30 and above ignore
+            // a request that adds it to fine and coarse, so only fine and coarse are requested there,
+            // with request code 1; API 29 adds background with code 2.
+            if ((int) Build.VERSION.SdkInt <= 28 || (int) Build.VERSION.SdkInt >= 30)
             {
                 // The request is skipped if either fine or coarse is already granted.
                 if (ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessFineLocation) !=

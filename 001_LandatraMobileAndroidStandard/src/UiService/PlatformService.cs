@@ -66,7 +66,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
                 mvxTopActivity.Activity.StartActivity(webIntent);
 
                 var intent = new Intent(Intent.ActionView);
-                webIntent.SetDataAndType(Uri.Parse("https://files.example/programpdf/255.pdf"),
+                intent.SetDataAndType(Uri.Parse("https://files.example/programpdf/255.pdf"),
                     "application/pdf");
                 var newIntent = Intent.CreateChooser(intent, "Hello");
                 newIntent.SetFlags(ActivityFlags.NewTask);
@@ -124,7 +124,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
                 }
                 catch (Exception e)
                 {
-                    System.Console.WriteLine("~~Error : ", e);
+                    System.Console.WriteLine("~~Error : {0}", e);
                 }
 
                 // An empty string means the download failed; callers must check for it.
