@@ -18,7 +18,7 @@ namespace Landatra.Mobile.Database.Standard.Common
             //Get the properties of source argument. 
             var sourceProperties = source.GetType().GetRuntimeProperties();
             //Get the type of return type.
-            var destProperties = destination.GetType();
+            var destinationType = destination.GetType();
             // Names are matched exactly. A destination without the name is skipped, but a
             // same-named property of another type makes SetValue throw. A null source throws, and
             // TRt needs a parameterless constructor.
@@ -27,7 +27,7 @@ namespace Landatra.Mobile.Database.Standard.Common
                 //Getting the value of source property for each property.
                 var propertyValue = sourceProperty.GetValue(source);
                 //Getting the destination property and set the value to desttination  property. 
-                destProperties.GetRuntimeProperty(sourceProperty.Name)?.
+                destinationType.GetRuntimeProperty(sourceProperty.Name)?.
                     SetValue(destination, propertyValue);
             }
             return destination;

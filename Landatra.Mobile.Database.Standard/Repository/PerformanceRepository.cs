@@ -76,18 +76,18 @@ namespace Landatra.Mobile.Database.Standard.Repository
 
         public PerformanceModel GetDownloadedPerformance()
         {
-            var all = All.FirstOrDefault(p => !p.IsLibraryPerformance);
+            var performanceRm = All.FirstOrDefault(p => !p.IsLibraryPerformance);
 
             // An empty model, not null, when nothing has been downloaded; callers must check its
             // fields.
-            if (all == null)
+            if (performanceRm == null)
             {
                 return new PerformanceModel();
             }
 
-            var performance = all.Map<PerformanceModel>();
+            var performance = performanceRm.Map<PerformanceModel>();
             // Only the modification date is converted back here.
-            performance.ModifiedDate = all.DateModifiedOffset.FromUnixTime();
+            performance.ModifiedDate = performanceRm.DateModifiedOffset.FromUnixTime();
             return performance;
         }
 
@@ -180,16 +180,16 @@ namespace Landatra.Mobile.Database.Standard.Repository
 
         public string GetContent(SlideModel slideModel, long performanceId)
         {
-            var firstOrDefault = All.FirstOrDefault(x => x.Id == performanceId);
+            var performanceRm = All.FirstOrDefault(x => x.Id == performanceId);
 
             // Each level must exist: a missing performance, piece, section or slide ends in a
             // NullReferenceException.
-            var slideRms =
-                firstOrDefault.TimelineRm.FirstOrDefault(x => x.Id == slideModel.PieceId).SectionsRm
+            var slideRm =
+                performanceRm.TimelineRm.FirstOrDefault(x => x.Id == slideModel.PieceId).SectionsRm
                     .FirstOrDefault(x => x.Id == slideModel.SectionId && x.IsEndingIntermission == slideModel.IsEndingIntermission).SlidesRm
                     .FirstOrDefault(x => x.Id == slideModel.Id);
 
-            return slideRms.SlideContent;
+            return slideRm.SlideContent;
         }
 
         public void UpdatePerformanceState(PerformanceModel performance)

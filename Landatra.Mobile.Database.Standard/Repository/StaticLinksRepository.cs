@@ -21,8 +21,8 @@ namespace Landatra.Mobile.Database.Standard.Repository
 			await RealmDb.WriteAsync(x =>
 			{
 				// Map takes the destination type first, then the source.
-				StaticLinksRm user = Mapper.Map<StaticLinksRm, Core.Standard.Model.StaticLinks>(staticLinks);
-				x.Add(user);
+				StaticLinksRm links = Mapper.Map<StaticLinksRm, Core.Standard.Model.StaticLinks>(staticLinks);
+				x.Add(links);
 			});
 		}
 		
