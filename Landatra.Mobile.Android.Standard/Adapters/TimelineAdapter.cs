@@ -44,8 +44,7 @@ namespace Landatra.Mobile.Android.Standard.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var view = _activity.LayoutInflater.Inflate(Resource.Layout.timeline_row, parent, false);
-            ViewHolder vh = new ViewHolder(view);
-            return vh;
+            return new ViewHolder(view);
         }
 
         public override int ItemCount => _sections.Count;

@@ -10,8 +10,8 @@ namespace Landatra.Mobile.Android.Standard.Helper
     /// The type parameter is not used; any success result calls onSuccess and drops the result
     /// object.
     /// </summary>
-    public class FacebookLoginCallback<LoginResult> :
-        Java.Lang.Object, IFacebookCallback where LoginResult : Java.Lang.Object
+    public class FacebookLoginCallback<TResult> :
+        Java.Lang.Object, IFacebookCallback where TResult : Java.Lang.Object
     {
         private readonly Action _onSuccess;
 

@@ -27,10 +27,10 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         public void OnResult(Java.Lang.Object result)
         {
-            // Assumes the result is a LocationSettingsResult; anything else makes result1 null and
+            // Assumes the result is a LocationSettingsResult; anything else makes settingsResult null and
             // the switch throws.
-            var result1 = result as LocationSettingsResult;
-            switch (result1.Status.StatusCode)
+            var settingsResult = result as LocationSettingsResult;
+            switch (settingsResult.Status.StatusCode)
             {
                 case CommonStatusCodes.Success:
                     _onCallBack.Invoke(true);
@@ -51,7 +51,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
                     // Request code 100 must match the one the activity checks before publishing
                     // LocationCallBack.
-                    result1.Status.StartResolutionForResult(_activity,
+                    settingsResult.Status.StartResolutionForResult(_activity,
                         100);
                 }
 

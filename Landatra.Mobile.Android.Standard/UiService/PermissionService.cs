@@ -37,17 +37,17 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         public bool IsLocationPermissionGranted()
         {
-            var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+            var mvxTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
 
             // A stored "Deny" from the custom dialog, or a refused system permission, wins over
             // everything else, so this returns false even when a provider is on.
-            var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mc.Activity).GetBoolean("location_permission_deny", false);
-            if (isUserDeny || IsLocationPermissionRefused(mc.Activity))
+            var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity).GetBoolean("location_permission_deny", false);
+            if (isUserDeny || IsLocationPermissionRefused(mvxTopActivity.Activity))
             {
                 return false;
             }
 
-            var gpsStatus = (LocationManager) mc.Activity.GetSystemService(Context.LocationService);
+            var locationManager = (LocationManager) mvxTopActivity.Activity.GetSystemService(Context.LocationService);
 
             var isGpsOn = false;
             var isNetworkOn = false;
@@ -55,7 +55,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             // off, not as an error.
             try
             {
-                isGpsOn = gpsStatus.IsProviderEnabled(LocationManager.GpsProvider);
+                isGpsOn = locationManager.IsProviderEnabled(LocationManager.GpsProvider);
             }
             catch (Exception e)
             {
@@ -63,7 +63,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
             try
             {
-                isNetworkOn = gpsStatus.IsProviderEnabled(LocationManager.NetworkProvider);
+                isNetworkOn = locationManager.IsProviderEnabled(LocationManager.NetworkProvider);
             }
             catch (Exception e)
             {
@@ -89,21 +89,21 @@ namespace Landatra.Mobile.Android.Standard.UiService
         [Obsolete]
         public async Task<bool> IsLocationEnablePermissionGranted()
         {
-            var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+            var mvxTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
 
-            var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mc.Activity).GetBoolean("location_permission_deny", false);
-            if (isUserDeny || IsLocationPermissionRefused(mc.Activity))
+            var isUserDeny = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity).GetBoolean("location_permission_deny", false);
+            if (isUserDeny || IsLocationPermissionRefused(mvxTopActivity.Activity))
             {
                 return false;
             }
 
-            var gpsStatus = (LocationManager) mc.Activity.GetSystemService(Context.LocationService);
+            var locationManager = (LocationManager) mvxTopActivity.Activity.GetSystemService(Context.LocationService);
 
             var isGpsOn = false;
             var isNetworkOn = false;
             try
             {
-                isGpsOn = gpsStatus.IsProviderEnabled(LocationManager.GpsProvider);
+                isGpsOn = locationManager.IsProviderEnabled(LocationManager.GpsProvider);
             }
             catch (Exception e)
             {
@@ -111,7 +111,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
             try
             {
-                isNetworkOn = gpsStatus.IsProviderEnabled(LocationManager.NetworkProvider);
+                isNetworkOn = locationManager.IsProviderEnabled(LocationManager.NetworkProvider);
             }
             catch (Exception e)
             {
@@ -121,8 +121,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             // becomes the result.
             if (isGpsOn == false && isNetworkOn == false)
             {
-                var userLocation = await EnableLocation(mc.Activity);
-                return userLocation;
+                return await EnableLocation(mvxTopActivity.Activity);
             }
 
             return true;
@@ -138,15 +137,15 @@ namespace Landatra.Mobile.Android.Standard.UiService
             _googleApiClient = new GoogleApiClient.Builder(activity)
                 .AddConnectionCallbacks(() =>
                 {
-                    var mLocationRequest = LocationRequest.Create();
-                    mLocationRequest.SetPriority(LocationRequest.PriorityHighAccuracy);
+                    var locationRequest = LocationRequest.Create();
+                    locationRequest.SetPriority(LocationRequest.PriorityHighAccuracy);
                     // Interval 10 s and fastest 5 s are in milliseconds; they only shape the
                     // settings check, and no updates are requested here.
-                    mLocationRequest.SetInterval(10 * 1000L);
-                    mLocationRequest.SetFastestInterval(5 * 1000L);
+                    locationRequest.SetInterval(10 * 1000L);
+                    locationRequest.SetFastestInterval(5 * 1000L);
 
                     var settingsBuilder = new LocationSettingsRequest.Builder()
-                        .AddLocationRequest(mLocationRequest);
+                        .AddLocationRequest(locationRequest);
 
                     // Makes the settings dialog always appear, even if the user has dismissed it
                     // before.
@@ -169,11 +168,11 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         public bool IsLocationPermissionModifiable()
         {
-            var mc = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+            var mvxTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
             // Modifiable until the user has answered the custom dialog once; the key is set by
             // "Deny" here but not by "Allow".
             return !PreferenceManager
-                .GetDefaultSharedPreferences(mc.Activity)
+                .GetDefaultSharedPreferences(mvxTopActivity.Activity)
                 .GetBoolean("is_location_permission_checked", false);
         }
 
@@ -188,8 +187,8 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         public void InitializeLocationPermission(PermissionViewModel permissionViewModel)
         {
-            var mvx = Mvx.IoCProvider.Resolve<IMvxMainThreadAsyncDispatcher>();
-            mvx.ExecuteOnMainThreadAsync(async () =>
+            var dispatcher = Mvx.IoCProvider.Resolve<IMvxMainThreadAsyncDispatcher>();
+            dispatcher.ExecuteOnMainThreadAsync(async () =>
             {
                 // Waits 1.5 s so the top activity is in place before a dialog is attached to it.
                 await Task.Delay(1500);
@@ -232,10 +231,10 @@ namespace Landatra.Mobile.Android.Standard.UiService
                     // Deny records both that the question was answered and that it was refused;
                     // IsLocationPermissionGranted then returns false from then on.
                     var sharedPreference = PreferenceManager.GetDefaultSharedPreferences(mvxTopActivity.Activity);
-                    var mc = sharedPreference.Edit();
-                    mc.PutBoolean("is_location_permission_checked", true);
-                    mc.PutBoolean("location_permission_deny", true);
-                    mc.Apply();
+                    var editor = sharedPreference.Edit();
+                    editor.PutBoolean("is_location_permission_checked", true);
+                    editor.PutBoolean("location_permission_deny", true);
+                    editor.Apply();
                     permissionViewModel.OnPermissionFinish();
                 });
 
@@ -248,7 +247,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             // API 28 and below have no background location permission, and API 30 and above ignore
             // a request that adds it to fine and coarse, so only fine and coarse are requested there,
             // with request code 1; API 29 adds background with code 2.
-            if ((int) Build.VERSION.SdkInt <= 28 || (int) Build.VERSION.SdkInt >= 30)
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.P || Build.VERSION.SdkInt >= BuildVersionCodes.R)
             {
                 // The request is skipped if either fine or coarse is already granted.
                 if (ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessFineLocation) !=
@@ -341,8 +340,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
                 }
             });
 
-            var location1 = await tcs.Task;
-            return location1;
+            return await tcs.Task;
         }
     }
 }

@@ -51,8 +51,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         public string GetCountryName()
         {
-            var result = GetCountryBasedOnSimCardOrNetwork();
-            return result;
+            return GetCountryBasedOnSimCardOrNetwork();
         }
 
         public Task<string> SaveFile(byte[] file)
@@ -86,7 +85,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             mvxTopActivity.Activity.StartActivity(webIntent);
         }
 
-        public Task<string> DownloadImage(string filePath, string backgroundImageName, string folderName)
+        public Task<string> DownloadImage(string imageUrl, string backgroundImageName, string folderName)
         {
             return Task.Run(async () =>
             {
@@ -99,7 +98,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
                     var directory = cw.GetDir(folderName, FileCreationMode.Private);
                     var mypath = new File(directory, backgroundImageName);
 
-                    var url = new URL(filePath);
+                    var url = new URL(imageUrl);
 
                     var connection = url.OpenConnection();
                     connection.Connect();
@@ -220,7 +219,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
                 }
 
                 // On CDMA phones the network country is not used.
-                if ((int) manager.PhoneType != (int) PhoneType.Cdma)
+                if (manager.PhoneType != PhoneType.Cdma)
                 {
                     var countryBasedOnNetwork = manager.NetworkCountryIso;
                     if (countryBasedOnNetwork is {Length: 2}) // getNetworkCountryIso() is sometimes ok on loading CDMA

@@ -31,7 +31,7 @@ namespace Android
 namespace Android.OS
 {
     public interface IBinder { }
-    public enum BuildVersionCodes { Q = 29 }
+    public enum BuildVersionCodes { P = 28, Q = 29, R = 30 }
     public static class Build
     {
         public static class VERSION
