@@ -31,8 +31,7 @@ namespace Landatra.Mobile.Core.Standard
             foreach (var error in result.ErrorList)
             {
                 var targetNameOfProperty = error.Target.ToString();
-                var errorText = error.ErrorText;
-                errorList[targetNameOfProperty] = errorText;
+                errorList[targetNameOfProperty] = error.ErrorText;
             }
             return errorList;
         }

@@ -33,8 +33,7 @@ namespace Landatra.Mobile.Core.Standard.Helper
             DateTime dt1 = Convert.ToDateTime(sdate1);
             DateTime dt2 = Convert.ToDateTime(sdate2);
 
-            int result = DateTime.Compare(dt1, dt2);
-            return result;
+            return DateTime.Compare(dt1, dt2);
         }
 
         public static byte[] GetBytesFromBase64(string base64String)

@@ -84,8 +84,7 @@ namespace Landatra.Mobile.Core.Standard.Service
                System.Text.Encoding.UTF8,
                "application/json");
             var response = await _httpClient.PostAsync(url, content);
-            var result = await this.ReadResponse<T>(response);
-            return result;
+            return await this.ReadResponse<T>(response);
         }
         public async Task<string> Login(string url, LoginModel model)
         {

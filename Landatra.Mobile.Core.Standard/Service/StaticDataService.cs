@@ -26,8 +26,7 @@ namespace Landatra.Mobile.Core.Standard.Service
         {
             try
             {
-                var url = ApiConstant.GetStaticLinks;
-                var links = await _httpService.Get<StaticLinks>(url);
+                var links = await _httpService.Get<StaticLinks>(ApiConstant.GetStaticLinks);
                 // Nothing is stored when the response is null, so any previously stored links
                 // stay.
                 if (links != null)

@@ -81,15 +81,15 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                         // The type name is matched as a substring, so a name containing
                         // "PerformanceSlideViewModel" but not "PerformanceViewModel" picks the
                         // second branch.
-                        Type SuccessViewModelName = Type.GetType(PresentationParams.SuccessViewModelName);
-                        if (SuccessViewModelName != null && SuccessViewModelName.ToString().Contains("PerformanceViewModel"))
+                        Type successViewModelType = Type.GetType(PresentationParams.SuccessViewModelName);
+                        if (successViewModelType != null && successViewModelType.ToString().Contains("PerformanceViewModel"))
                             await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PerformanceViewModel, IParam>(PresentationParams, bundle);
-                        else if (SuccessViewModelName != null && SuccessViewModelName.ToString().Contains("PerformanceSlideViewModel"))
+                        else if (successViewModelType != null && successViewModelType.ToString().Contains("PerformanceSlideViewModel"))
                             await Mvx.IoCProvider.Resolve<IMvxNavigationService>()
                                 .Navigate<PerformanceSlideViewModel, IParam>(PresentationParams, bundle);
                         else
                             await Mvx.IoCProvider.Resolve<IMvxNavigationService>()
-                                .Navigate<PresentationParams>(SuccessViewModelName, PresentationParams, bundle);
+                                .Navigate<PresentationParams>(successViewModelType, PresentationParams, bundle);
                         return;
                     }
 

@@ -96,13 +96,13 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             LogoutCommand = new MvxAsyncCommand(LogoutCommandExecution);
         }
 
-        private void NavigationCommandExecute(Type viewModelName)
+        private void NavigationCommandExecute(Type viewModelType)
         {
             try
             {
                 // Exceptions from navigation are only logged, so a failed navigation leaves the
                 // user on the current screen.
-                Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(viewModelName, default).GetAwaiter().GetResult();
+                Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(viewModelType, default).GetAwaiter().GetResult();
             }
             catch (System.Exception e)
             {
@@ -172,11 +172,11 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
 
                     if (defaultNav != null)
                     {
-                        var btParam = new MvxBundle(new Dictionary<string, string>
+                        var bundle = new MvxBundle(new Dictionary<string, string>
                         {
                             { "WithoutNavigationBackPresenter", "" }
                         });
-                        await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(defaultNav, (IMvxBundle)btParam, default);
+                        await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(defaultNav, (IMvxBundle)bundle, default);
                     }
                 }
             }, true);

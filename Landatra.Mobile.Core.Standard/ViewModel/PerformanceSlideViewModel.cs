@@ -95,9 +95,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                 // Images under "performance" are cleared before the new set is fetched, so the
                 // slides only ever show images from the latest download.
                 await _platformService.ClearDownloadImages("performance");
-                // nameof(performance) is the literal "performance", the same folder name that was
-                // just cleared.
-                var updatedTimeline = await _imageDownloadHelper.DownloadImage(downloadPerformance.Pieces, nameof(performance));
+                var updatedTimeline = await _imageDownloadHelper.DownloadImage(downloadPerformance.Pieces, AppConstant.PerformandceImageFolder);
                 performance.IsDownloaded = true;
                 performance.Timeline = updatedTimeline;
                 MergePerformanceBasicInfo(performance, downloadPerformance);

@@ -116,7 +116,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                 // Only one performance's images are kept under "performance"; downloading a new
                 // one replaces the images of the previous one.
                 await _platformService.ClearDownloadImages("performance");
-                var updatedTimeline = await _imageDownloadHelper.DownloadImage(downloadPerformance.Pieces, nameof(performance));
+                var updatedTimeline = await _imageDownloadHelper.DownloadImage(downloadPerformance.Pieces, AppConstant.PerformandceImageFolder);
 
                 performance.IsDownloaded = true;
                 performance.IsDeprecated = false;

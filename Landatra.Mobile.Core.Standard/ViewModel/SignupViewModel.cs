@@ -279,8 +279,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                 // Earlier "performance" images are removed before the new ones are fetched into
                 // that folder.
                 await _platformService.ClearDownloadImages("performance");
-                var timeline = await DownloadImage(download.Timeline.ToList());
-                performance.Timeline = timeline;
+                performance.Timeline = await DownloadImage(download.Timeline.ToList());
                 await performanceRepository.Add(performance);
                 return true;
 

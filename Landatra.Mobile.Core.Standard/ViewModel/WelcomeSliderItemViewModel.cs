@@ -8,7 +8,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
         private string _description;
         private string _imageName;
         private string _title;
-        private string _backgroundImage;
+        private string _backgroundImageName;
 
         public string Title
         {
@@ -25,10 +25,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
         /// Left empty on every slide but the first in ContentService.
         /// </summary>
         public string ImageName { get => _imageName; set { _imageName = value; RaisePropertyChanged(() => ImageName); } }
-        /// <summary>
-        /// Backed by _backgroundImage, whose name differs from the property.
-        /// </summary>
-        public string BackgroundImageName { get => _backgroundImage; set { _backgroundImage = value; RaisePropertyChanged(() => BackgroundImageName); } }
+        public string BackgroundImageName { get => _backgroundImageName; set { _backgroundImageName = value; RaisePropertyChanged(() => BackgroundImageName); } }
 
     }
 }

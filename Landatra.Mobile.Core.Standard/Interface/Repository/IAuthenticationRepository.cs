@@ -3,11 +3,11 @@ using System.Threading.Tasks;
 namespace Landatra.Mobile.Core.Standard.Interface.Repository
 {
     /// <summary>
-    /// AddAuth stores two token strings as given. Only AddAuth and LogOff are async.
+    /// AddAuth stores the access token and role as given. Only AddAuth and LogOff are async.
     /// </summary>
     public interface IAuthenticationRepository
     {
-        Task AddAuth(string accessToken, string token);
+        Task AddAuth(string accessToken, string role);
         Task LogOff();
         string GetToken();
         bool CheckToken();
