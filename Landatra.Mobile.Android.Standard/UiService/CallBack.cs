@@ -27,8 +27,8 @@ namespace Landatra.Mobile.Android.Standard.UiService
 
         public void OnResult(Java.Lang.Object result)
         {
-            // Assumes the result is a LocationSettingsResult; anything else makes settingsResult null and
-            // the switch throws.
+            // Assumes the result is a LocationSettingsResult; anything else makes settingsResult null
+            // and the switch throws.
             var settingsResult = result as LocationSettingsResult;
             switch (settingsResult.Status.StatusCode)
             {

@@ -250,10 +250,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             if (Build.VERSION.SdkInt <= BuildVersionCodes.P || Build.VERSION.SdkInt >= BuildVersionCodes.R)
             {
                 // The request is skipped if either fine or coarse is already granted.
-                if (ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessFineLocation) !=
-                    Permission.Granted &&
-                    ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessCoarseLocation) !=
-                    Permission.Granted)
+                if (IsLocationPermissionRefused(mvxTopActivity.Activity))
                 {
                     string[] permissions =
                     {
@@ -265,10 +262,7 @@ namespace Landatra.Mobile.Android.Standard.UiService
             }
             else
             {
-                if (ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessFineLocation) !=
-                    Permission.Granted &&
-                    ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessCoarseLocation) !=
-                    Permission.Granted &&
+                if (IsLocationPermissionRefused(mvxTopActivity.Activity) &&
                     ContextCompat.CheckSelfPermission(mvxTopActivity.Activity, Manifest.Permission.AccessBackgroundLocation) !=
                     Permission.Granted)
                 {
