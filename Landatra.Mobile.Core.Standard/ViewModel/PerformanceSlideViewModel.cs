@@ -94,7 +94,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
 
                 // Images under "performance" are cleared before the new set is fetched, so the
                 // slides only ever show images from the latest download.
-                await _platformService.ClearDownloadImages("performance");
+                await _platformService.ClearDownloadImages(AppConstant.PerformandceImageFolder);
                 var updatedTimeline = await _imageDownloadHelper.DownloadImage(downloadPerformance.Pieces, AppConstant.PerformandceImageFolder);
                 performance.IsDownloaded = true;
                 performance.Timeline = updatedTimeline;

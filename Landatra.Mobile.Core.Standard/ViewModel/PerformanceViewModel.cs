@@ -115,7 +115,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
 
                 // Only one performance's images are kept under "performance"; downloading a new
                 // one replaces the images of the previous one.
-                await _platformService.ClearDownloadImages("performance");
+                await _platformService.ClearDownloadImages(AppConstant.PerformandceImageFolder);
                 var updatedTimeline = await _imageDownloadHelper.DownloadImage(downloadPerformance.Pieces, AppConstant.PerformandceImageFolder);
 
                 performance.IsDownloaded = true;

@@ -278,7 +278,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                 performance.IsDownloaded = true;
                 // Earlier "performance" images are removed before the new ones are fetched into
                 // that folder.
-                await _platformService.ClearDownloadImages("performance");
+                await _platformService.ClearDownloadImages(AppConstant.PerformandceImageFolder);
                 performance.Timeline = await DownloadImage(download.Timeline.ToList());
                 await performanceRepository.Add(performance);
                 return true;
@@ -317,7 +317,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
                         {
                             var imageurl = ImageUrlBuilder.SlideBackgroundImage(slide.BackgroundImageName);
                             slide.BackgroundImagePath =
-                                await _platformService.DownloadImage(imageurl, slide.BackgroundImageName, "performance");
+                                await _platformService.DownloadImage(imageurl, slide.BackgroundImageName, AppConstant.PerformandceImageFolder);
                         }
 
                     }
