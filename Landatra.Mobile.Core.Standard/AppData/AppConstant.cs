@@ -26,7 +26,7 @@ namespace Landatra.Mobile.Core.Standard.AppData
 
 
         public const string EmailValidationRegularExpression =
-            "^[_a-zA-Z0-9-]+(\\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,4})$";
+            "^[_a-zA-Z0-9+-]+(\\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,})$";
 
         public const string NameValidationRegularExpression = "[A-Za-z ]";
 

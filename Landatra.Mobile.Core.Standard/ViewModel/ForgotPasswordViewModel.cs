@@ -134,7 +134,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             var validationHelper = new ValidationHelper();
             validationHelper.AddRequiredRule(() => EmailAddress, "Email address is required.");
             validationHelper.AddRule(() => EmailAddress,
-            () => RuleResult.Assert(Regex.IsMatch(EmailAddress, @"^[_a-zA-Z0-9+-]+(\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-zA-Z]{2,})$"), "Please enter a valid email address."));
+            () => RuleResult.Assert(Regex.IsMatch(EmailAddress, AppConstant.EmailValidationRegularExpression), "Please enter a valid email address."));
 
             var results = validationHelper.ValidateAll();
 

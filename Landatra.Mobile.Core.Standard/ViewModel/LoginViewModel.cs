@@ -109,7 +109,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             helper.AddRequiredRule(() => LoginModel.Password, "Password is required.");
             helper.AddRule(() => LoginModel.Username, () =>
             {
-                return RuleResult.Assert(Regex.IsMatch(LoginModel.Username, "^[_a-zA-Z0-9+-]+(\\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,})$"), "Please enter a valid email address.");
+                return RuleResult.Assert(Regex.IsMatch(LoginModel.Username, AppConstant.EmailValidationRegularExpression), "Please enter a valid email address.");
             });
 
             var result = helper.ValidateAll();
@@ -129,7 +129,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             helperEmail.AddRequiredRule(() => LoginModel.Username, "Email address is required.");
             helperEmail.AddRule(() => LoginModel.Username, () =>
             {
-                return RuleResult.Assert(Regex.IsMatch(LoginModel.Username, "^[_a-zA-Z0-9+-]+(\\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,})$"), "Please enter a valid email address.");
+                return RuleResult.Assert(Regex.IsMatch(LoginModel.Username, AppConstant.EmailValidationRegularExpression), "Please enter a valid email address.");
             });
 
             var result = helperEmail.ValidateAll();

@@ -357,7 +357,7 @@ namespace Landatra.Mobile.Core.Standard.ViewModel
             var validationHelper = new ValidationHelper();
             validationHelper.AddRequiredRule(() => SignupModel.Email, "Email address is required.");
             validationHelper.AddRule(() => SignupModel.Email,
-                () => RuleResult.Assert(System.Text.RegularExpressions.Regex.IsMatch(SignupModel.Email, "^[_a-zA-Z0-9+-]+(\\.[_a-zA-Z0-9+-]+)*@[a-zA-Z0-9-]+(\\.[a-zA-Z0-9-]+)*(\\.[a-zA-Z]{2,})$"), "Please enter a valid email address."));
+                () => RuleResult.Assert(System.Text.RegularExpressions.Regex.IsMatch(SignupModel.Email, AppConstant.EmailValidationRegularExpression), "Please enter a valid email address."));
             var result = validationHelper.ValidateAll();
             // Errors change only on failure; on success the earlier (cleared) dictionary is kept.
             if (!result.IsValid)
